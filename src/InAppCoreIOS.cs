@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public abstract class InAppCoreIOS : InAppBase {
+	#region InAppBase implementation
+	protected override void InitNative ()
+	{
+	}
+	
+	protected override void RequestPurchaseNative (string name)
+	{
+	}
+	protected override void RequestRestoreNative (bool auto = false)
+	{
+	}
+	
+	protected override void purchaseRestoreCallbackNative (string productId)
+	{
+	}
+	
+	protected override void retrieveInAppPricesNative ()
+	{
+	}
+	
+	protected override void purchaseCompleteCallbackNative (string productId)
+	{
+	}
+	
+	protected override void purchaseCancelledCallbackNative (string productId)
+	{
+	}
+	
+	protected override void purchaseErrorCallbackNative (string productId)
+	{
+	}
+	#endregion
+}

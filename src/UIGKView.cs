@@ -1,0 +1,110 @@
+using System;
+using UnityEngine;
+
+public class UIGKView : MonoBehaviour
+{
+	private void Start()
+	{
+		// Remembers the face set in the editor so Fill can restore it after showing "offline".
+		this.facethatShouldView = this.spriteFace.spriteName;
+	}
+
+	public void Fill(int n, string _name, int _stars, bool _completed, bool bFace = true)
+	{
+		this.labelName.text = LocaleManager.getLiteral("achievements_number_" + n.ToString()) + " " + _name;
+		if (bFace)
+		{
+			this.spriteFace.spriteName = this.facethatShouldView;
+		}
+		else
+		{
+			this.spriteFace.spriteName = "offline";
+		}
+		if (_completed)
+		{
+			this.spriteCheckBG.spriteName = "circleGreen_bkg";
+			this.spriteCehck.enabled = true;
+		}
+		else
+		{
+			this.spriteCheckBG.spriteName = "circleOrange_bkg";
+			this.spriteCehck.enabled = false;
+		}
+		for (int i = 0; i < this.spriteStars.Length; i++)
+		{
+			this.spriteStars[i].enabled = false;
+		}
+		// Throws if _stars exceeds the number of star sprites.
+		for (int j = 0; j < _stars; j++)
+		{
+			this.spriteStars[j].enabled = true;
+		}
+	}
+
+	public void GeneretateFriendsFaces(string[] pictures_url)
+	{
+		if (pictures_url != null && pictures_url.Length > 0)
+		{
+			if (this.tFriends != null)
+			{
+				UITexture[] array = this.tFriends;
+				int i = 0;
+				while (i < array.Length)
+				{
+					UITexture original = array[i];
+					UnityEngine.Object.DestroyImmediate(original);
+					i++;
+				}
+				this.tFriends = null;
+			}
+			// Friend faces start half of half the row width left of centre; with width 400 this
+			// gives -100, and each later face moves right by its width plus 5.
+			int num = Mathf.FloorToInt(-(float)this.thisSprite.width / 2f * 0.5f);
+			int num2 = Mathf.FloorToInt((float)(-(float)this.thisSprite.height) * 0.69f);
+			this.tFriends = new UITexture[pictures_url.Length];
+			for (int j = 0; j < pictures_url.Length; j++)
+			{
+				// At most five faces are built; array slots from index 5 onward stay null.
+				if (j == 5)
+				{
+					break;
+				}
+				UnityEngine.Object gameObject = UnityEngine.Object.Instantiate(this.prefab, Vector3.zero, Quaternion.identity);
+				(gameObject as GameObject).transform.parent = base.transform;
+				(gameObject as GameObject).transform.localScale = Vector3.one;
+				UITexture component = (gameObject as GameObject).GetComponent<UITexture>();
+				// Faces are square at 45% of the row height, so a row 100 high gives 45 by 45
+				// faces.
+				component.height = Mathf.FloorToInt((float)this.thisSprite.height * 0.45f);
+				component.width = component.height;
+				this.tFriends[j] = component;
+				(gameObject as GameObject).transform.localPosition = new Vector3((float)num + (float)j * ((float)component.width + 5f), (float)num2, 0f);
+				SocialUtil.GetInstance().FetchImageFromURLAsync(pictures_url[j], delegate(Texture2D theTexture, string data)
+				{
+					// The index travels as the callback's data string and is parsed back, so each
+					// downloaded texture lands in its own slot whatever order the downloads finish
+					// in.
+					this.tFriends[int.Parse(data)].mainTexture = theTexture;
+				}, j.ToString());
+			}
+		}
+	}
+
+	public UISprite spriteFace;
+
+	public UISprite[] spriteStars;
+
+	public UISprite spriteCheckBG;
+
+	public UISprite spriteCehck;
+
+	public UILabel labelName;
+
+	public UISprite thisSprite;
+
+	public UnityEngine.Object prefab;
+
+	private string facethatShouldView;
+
+	private UITexture[] tFriends;
+}

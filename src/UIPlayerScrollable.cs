@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UIPlayerScrollable : MonoBehaviour {
+
+    public UISprite m_bg;
+
+}
