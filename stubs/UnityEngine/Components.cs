@@ -1,0 +1,187 @@
+// Stand-in for UnityEngine's built-in components and assets: rendering, audio, particles and
+// animation hold plain data (nothing is drawn or played); the Animator keeps its parameters and
+// triggers; colliders have bounds for the plain physics in Physics.cs.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Texture : Object { public int width = 1, height = 1; public FilterMode filterMode; public TextureWrapMode wrapMode; }
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+	public class Texture2D : Texture {
+		public Texture2D(int w, int h) { width = w; height = h; }
+		public Texture2D(int w, int h, TextureFormat f, bool mip) : this(w, h) { }
+		/// <summary>Keeps the bytes; a PNG's size is read from its header, anything else is a blank 1x1.</summary>
+		public bool LoadImage(byte[] data) {
+			bool png = data != null && data.Length > 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
+			width = png ? (data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19]) : 1;
+			height = png ? (data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]) : 1;
+			return png;
+		}
+		public void SetPixel(int x, int y, Color c) { }
+		public void Apply() { }
+	}
+	public class Shader : Object {
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+	public class Material : Object {
+		readonly Dictionary<string, object> props = new Dictionary<string, object>();
+		public Shader shader;
+		public Texture mainTexture;
+		public Color color = Color.white;
+		public Material(Shader s) { shader = s; }
+		public Material(Material m) { shader = m.shader; mainTexture = m.mainTexture; color = m.color; name = m.name; }
+		public void SetColor(string n, Color c) { if (n == "_Color") color = c; else props[n] = c; }
+		public Color GetColor(string n) { return n == "_Color" ? color : props.TryGetValue(n, out object v) ? (Color)v : Color.white; }
+		public void SetFloat(string n, float f) { props[n] = f; }
+		public float GetFloat(string n) { return props.TryGetValue(n, out object v) ? (float)v : 0f; }
+		public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; else props[n] = t; }
+		public Texture GetTexture(string n) { return n == "_MainTex" ? mainTexture : props.TryGetValue(n, out object v) ? (Texture)v : null; }
+	}
+	public class Mesh : Object {
+		public Vector3[] vertices = new Vector3[0];
+		public Bounds bounds;
+	}
+	public class Avatar : Object { }
+	public class AudioClip : Object { public float length; }
+	public class RuntimeAnimatorController : Object { }
+
+	public class MeshFilter : Component {
+		public Mesh mesh = new Mesh(), sharedMesh;
+	}
+	public class Renderer : Component {
+		Material mat;
+		public bool enabled = true, castShadows, receiveShadows;
+		public Material[] materials = new Material[0];
+		public Material sharedMaterial { get { return mat; } set { mat = value; } }
+		public Material material { get { return mat ?? (mat = new Material((Shader)null)); } set { mat = value; } }
+		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+	}
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+	public class TrailRenderer : Renderer { public float time; }
+	public class LineRenderer : Renderer { }
+
+	public class Camera : Behaviour {
+		public float fieldOfView = 60f, farClipPlane = 1000f, nearClipPlane = 0.3f;
+		public int cullingMask = -1;
+		public Color backgroundColor;
+		public float[] layerCullDistances = new float[32];
+		public static Camera main { get { foreach (GameObject go in GameObject.all) if (go.tag == "MainCamera" && go.activeInHierarchy) { Camera c = go.GetComponent<Camera>(); if (c) return c; } return null; } }
+		// A plain pinhole: the view looks down the transform's forward axis onto a Screen-sized plane.
+		public Vector3 WorldToScreenPoint(Vector3 p) {
+			Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			return v.z == 0 ? new Vector3(Screen.width / 2f, Screen.height / 2f, 0) : new Vector3(Screen.width / 2f + v.x * f / v.z, Screen.height / 2f + v.y * f / v.z, v.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 s) {
+			float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			Vector3 v = new Vector3((s.x - Screen.width / 2f) * s.z / f, (s.y - Screen.height / 2f) * s.z / f, s.z);
+			return transform.position + transform.rotation * v;
+		}
+		public Ray ScreenPointToRay(Vector3 s) { return new Ray(transform.position, ScreenToWorldPoint(new Vector3(s.x, s.y, 1f)) - transform.position); }
+	}
+	public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
+
+	public class ParticleSystem : Component {
+		bool playing;
+		public float emissionRate, startSize = 1f, startSpeed, startLifetime = 1f, time, playbackSpeed = 1f;
+		public int maxParticles = 1000;
+		public Color startColor = Color.white;
+		public bool loop = true, playOnAwake = true, enableEmission = true;
+		public bool isPlaying { get { return playing; } }
+		public bool isStopped { get { return !playing; } }
+		public void Play() { playing = true; }
+		public void Play(bool withChildren) { Play(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = true; }
+		public void Stop() { playing = false; }
+		public void Stop(bool withChildren) { Stop(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false; }
+		public void Pause() { playing = false; }
+		public void Clear() { time = 0f; }
+		public void Clear(bool withChildren) { Clear(); }
+		public void Emit(int count) { }
+	}
+
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f, time;
+		public bool mute, loop, playOnAwake = true;
+		bool playing;
+		public bool isPlaying { get { return playing; } }
+		public void Play() { playing = true; time = 0f; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volume) { }
+	}
+
+	public class Keyframe { public float time, value; public Keyframe(float t, float v) { time = t; value = v; } }
+	[Serializable]
+	public class AnimationCurve {
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
+		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return Linear(t0, v0, t1, v1); }
+		/// <summary>Piecewise linear between the keys, flat outside them.</summary>
+		public float Evaluate(float t) {
+			if (keys == null || keys.Length == 0) return 0f;
+			if (t <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+				if (t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t));
+			return keys[keys.Length - 1].value;
+		}
+	}
+
+	public class AnimationState { public float time, speed = 1f, length = 1f, normalizedTime; public string name; }
+	public class Animation : Behaviour, System.Collections.IEnumerable {
+		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		string current;
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public AnimationState this[string n] { get { if (!states.TryGetValue(n, out AnimationState s)) states[n] = s = new AnimationState { name = n }; return s; } }
+		public bool isPlaying { get { return current != null; } }
+		public bool Play() { return Play(clip != null ? clip.name : "default"); }
+		public bool Play(string n) { current = n; this[n].time = 0f; return true; }
+		public void CrossFade(string n) { Play(n); }
+		public void Stop() { current = null; }
+		public void Stop(string n) { if (current == n) current = null; }
+		public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0f; }
+		public void Rewind(string n) { this[n].time = 0f; }
+		public void Sample() { }
+		public bool IsPlaying(string n) { return current == n; }
+		public System.Collections.IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
+	}
+	public class AnimationClip : Object { public float length = 1f; }
+
+	public struct AnimatorStateInfo {
+		internal string state;
+		public float normalizedTime, length;
+		public bool IsName(string n) { return state == n || (state != null && state.EndsWith("." + n)); }
+	}
+	/// <summary>Holds parameters and triggers; the scene (host) tells which state a trigger leads to.</summary>
+	public class Animator : Behaviour {
+		internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		internal readonly HashSet<string> triggers = new HashSet<string>();
+		public Avatar avatar;
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		public bool applyRootMotion;
+		public string State = "";
+		public float StateTime;
+		public void SetTrigger(string n) { triggers.Add(n); }
+		public void ResetTrigger(string n) { triggers.Remove(n); }
+		public bool IsTriggerSet(string n) { return triggers.Contains(n); }
+		public void SetBool(string n, bool v) { parameters[n] = v; }
+		public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && (bool)v; }
+		public void SetFloat(string n, float v) { parameters[n] = v; }
+		public float GetFloat(string n) { return parameters.TryGetValue(n, out object v) ? (float)v : 0f; }
+		public void SetInteger(string n, int v) { parameters[n] = v; }
+		public int GetInteger(string n) { return parameters.TryGetValue(n, out object v) ? (int)v : 0; }
+		public void Play(string state) { Play(state, -1, 0f); }
+		public void Play(string state, int layer) { Play(state, layer, 0f); }
+		public void Play(string state, int layer, float normalizedTime) { State = state; StateTime = 0f; }
+		public void Rebind() { triggers.Clear(); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = State, normalizedTime = StateTime, length = 1f }; }
+	}
+}

@@ -1,0 +1,67 @@
+// Stand-in for Unity's physics, plain: colliders are boxes around their transform, the
+// CharacterController moves with the floor at y = 0, raycasts test collider bounds. No rigid bodies.
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Collider : Component {
+		public bool enabled = true, isTrigger;
+		public Vector3 center, size = Vector3.one;
+		public virtual Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+	}
+	public class BoxCollider : Collider { }
+	public class SphereCollider : Collider { public float radius = 0.5f; public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), transform.lossyScale * radius * 2f); } } }
+	public class CapsuleCollider : Collider {
+		public float radius = 0.5f, height = 2f;
+		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f * s.x, height * s.y, radius * 2f * s.z)); } }
+	}
+	public class MeshCollider : Collider { }
+	public class Rigidbody : Component { public bool isKinematic, useGravity = true; public Vector3 velocity; }
+
+	[System.Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public class CharacterController : Collider {
+		public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f;
+		public CollisionFlags collisionFlags;
+		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
+		public Vector3 velocity;
+		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f * s.x, height * s.y, radius * 2f * s.z)); } }
+		/// <summary>Moves by the motion; the floor at y = 0 stops a fall and grounds the controller.</summary>
+		public CollisionFlags Move(Vector3 motion) {
+			Vector3 p = transform.position + motion;
+			collisionFlags = CollisionFlags.None;
+			if (p.y <= 0f) { p.y = 0f; collisionFlags = CollisionFlags.Below; }
+			velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
+			transform.position = p;
+			return collisionFlags;
+		}
+	}
+
+	public static class Physics {
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		public const int DefaultRaycastLayers = -5;
+		static IEnumerable<Collider> Colliders(int mask) {
+			foreach (GameObject go in GameObject.all.ToArray())
+				if (go.activeInHierarchy && (mask & (1 << go.layer)) != 0)
+					foreach (Collider c in go.GetComponents<Collider>())
+						if (c.enabled && !c.isTrigger) yield return c;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) {
+			hit = new RaycastHit();
+			Ray ray = new Ray(origin, direction);
+			bool found = false;
+			foreach (Collider c in Colliders(layerMask))
+				if (c.bounds.IntersectRay(ray, out float d) && d <= maxDistance && (!found || d < hit.distance)) {
+					found = true;
+					hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+				}
+			return found;
+		}
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(origin, direction, out RaycastHit h, maxDistance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(origin, direction, out RaycastHit h, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out RaycastHit h, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray.origin, ray.direction, out hit, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
+	}
+}
