@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine.Advertisements; 
 
-using UnityEngine.UI; 
 
 public class AdVideoManager : MonoBehaviour 
 {

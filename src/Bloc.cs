@@ -301,7 +301,7 @@ public class Bloc : MonoBehaviour
 
         for (int i = 0; i < pItems.Length; i++)
         {
-            if (pItems[i].getActiveType() == PowerUpItem.TYPE.POWER_UP_SHOOT)
+            if (pItems[i].getActiveType() == PowerUpItem.TYPE.SHOOT_BALL)
             {
                 pItems[i].Disable();
             }

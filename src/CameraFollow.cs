@@ -140,7 +140,7 @@ public class CameraFollow : MonoBehaviour {
 		} else
 		if (GlobalData.status == PlayerController.STATE.POWER_UP_SHOOT) {
 			_position.x = Mathf.Lerp (_position.x, _target.position.x, _dampingX * Time.deltaTime);
-			if (GlobalData.bc.getPowerShootState() == BallController.POWERSHOOT_STATES.CHARGING) {
+			if (GlobalData.bc.getPowerShootState() == BallController.POWER_SHOOT_STATE.RISING) {
 				// t is charge progress; with t scaled by 9, z reaches the ball offset once t
 				// passes about 0.11 because Lerp clamps at 1, while y only arrives at full charge.
 				float t = GlobalData.timePowerShoot / GlobalData.bc._timePowerShotRaise;

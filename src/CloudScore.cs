@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using fastJSON;
-using FBPhoto;
 using System;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RawDataLibrary;
 using System;
 using System.Collections.Generic;
 
@@ -119,7 +118,7 @@ public class FacebookRunner : FacebookCore
 			removeList.Clear();
 
 			for (int i = 0; i < friendList.Length; ++i) {
-				int invited = Keys.GetInt("INVITED_" + friendList[i], defaultValue:0);
+				int invited = Keys.GetInt("INVITED_" + friendList[i], default_value:0);
 				if (invited == 1)
 					continue;
 

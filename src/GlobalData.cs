@@ -1208,7 +1208,7 @@ public class GlobalData : MonoBehaviour {
         int correctCost;
         // The skip price depends on how many missions are completed. The other items have fixed
         // prices in ItemCosts.
-        if (item == ItemCosts.ITEM.SKIP) {
+        if (item == ItemCosts.ITEM.SKIP_MISSION) {
             //dynamic cost
             correctCost = GetSkipCost(MissionControl.missionLevel);
             
@@ -1237,7 +1237,7 @@ public class GlobalData : MonoBehaviour {
             }
 
             // Skips count as a purchase but do not count toward the spend-coins mission.
-            if(item != ItemCosts.ITEM.SKIP)
+            if(item != ItemCosts.ITEM.SKIP_MISSION)
                 MissionControl.UpdateMission(MissionControl.MISSION_TYPE.SPEND_COINS, correctCost);
 
             return true;
@@ -1522,7 +1522,7 @@ public class GlobalData : MonoBehaviour {
 
 
 
-        mobileIntegration.trackEvent("InGame Eventos", "Muerte", "Eventos-Muerte-Portero-" + penaltyNum + "-" + wgen.getSceneBlocs()[0].runState.ToString().ToLower());
+        mobileIntegration.trackEvent("InGame Eventos", "Muerte", "Eventos-Muerte-Portero-" + penaltyNum + "-" + wgen.getSceneBlocs()[0].runState.ToString().ToLower(), 0);
     }
 
     public static void CheckHighScoreRunEnd() {
@@ -1555,12 +1555,12 @@ public class GlobalData : MonoBehaviour {
 
         Time.timeScale = 0;
         AudioListener.pause = true;
-        this.ui.uiGame.PauseGUI();
+        ui.uiGame.PauseGUI();
     }
 
     private float lastTimeScale;
     public void Resum() {
-        this.ui.uiGame.ResumGUI();
+        ui.uiGame.ResumGUI();
         AudioListener.pause = false;
         // Restores whatever scale was captured by the matching Pause call.
         Time.timeScale = this.lastTimeScale;

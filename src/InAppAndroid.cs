@@ -43,7 +43,7 @@ public abstract class InAppAndroid : InAppBase{
 		string res = initInapps(ent, permanent, inap_ids);
 		if(res != string.Empty){
 			bool ok = false;	
-			var compare = fastJSON.JsonParser.JsonDecode (res, ref ok);
+			var compare = fastJSON.JsonParser.JsonDecode (res, out ok);
 			if (ok){
 				var Lenguajes = (System.Collections.Generic.Dictionary<string,object>) compare;
 				for(int i = 0; i < productsList.Count; i++){					

@@ -102,7 +102,7 @@ public class LocaleManager
 			loadLocale ("en"); // default language english
 			return;
 		}
-		Dictionary<string, object> local = (Dictionary<string, object>)fastJSON.JsonParser.JsonDecode (data.text, ref success);
+		Dictionary<string, object> local = (Dictionary<string, object>)fastJSON.JsonParser.JsonDecode (data.text, out success);
 		if (success) {
 			locale = local;
 			current_locale = locale_name;

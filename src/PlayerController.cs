@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Drives the runner through a state machine on status. Most transitions go through changeStatus,

@@ -95,7 +95,7 @@ public class UIHighScoreController : UIPanelGeneric {
 		bool success = false;
 		// A failed parse, a cancelled dialog or a reply without "id" gives no reward and leaves
 		// this screen shown.
-		var dict = (Dictionary<string, object>)JsonParser.JsonDecode(result.Text, ref success);
+		var dict = (Dictionary<string, object>)JsonParser.JsonDecode(result.Text, out success);
 		
 		if (success)
 		{

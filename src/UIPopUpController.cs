@@ -24,7 +24,7 @@ public class UIPopUpController : MonoBehaviour {
     //Generate Coin
     public void Generate(UIComonController.UIGamePopUp info)
     {
-        if (info.type == UIComonController.UIGamePopUp.TYPE.COIN)
+        if (info.type == UIComonController.UIGamePopUp.TYPE.NORMAL)
         {
             labelCupAwarded.enabled = false;
             labelCups.enabled = false;

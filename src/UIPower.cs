@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// One power-up slot button. Its look is driven by STATUS, and the slot's free/used flag lives in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Soomla;
 
 public class UIScorePlayerView : MonoBehaviour {
 

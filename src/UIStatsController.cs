@@ -314,11 +314,11 @@ public class UIStatsController : UIPanelGeneric {
 			} else {
 				if(i%2==0)
 				{
-					aux.Fill(sPos,null,sName,sScore,UIScorePlayerView.BG_TYPE.EVEN,spriteBG,sHighest);
+					aux.Fill(sPos,null,sName,sScore,UIScorePlayerView.BG_TYPE.C1,spriteBG,sHighest);
 				}
 				else
 				{
-					aux.Fill(sPos,null,sName,sScore,UIScorePlayerView.BG_TYPE.ODD,spriteBG,sHighest);
+					aux.Fill(sPos,null,sName,sScore,UIScorePlayerView.BG_TYPE.C2,spriteBG,sHighest);
 				}
 			}	
 			

@@ -5,17 +5,11 @@ using System.Security.Cryptography;
 /// <summary>
 /// Classifies the first touch as TAP or one of four swipes and shows debug values on screen.
 /// </summary>
-public class testInputs : MonoBehaviour {
+public partial class testInputs : MonoBehaviour {
 	// Public vars
-	private const float threshold_inch = 0.05f; //threshold 0.05 inch 
-	private static float deltaDistanceInch;
-	public static float dpi; //pixels per pulgada de la pantalla
-	private bool pressedButtonDown; //a la cua?
-	public GUIStyle style;
 
 	// Private vars
 	private static Vector2 toucheDeltaDistance = Vector2.zero;
-	private Vector2 init_pos;
 	private string input;
 	private static bool swipped = false;
 	private static bool fingerDown = false;

@@ -36,6 +36,8 @@ namespace UnityEngine {
 		public Color GetColor(string n) { return n == "_Color" ? color : props.TryGetValue(n, out object v) ? (Color)v : Color.white; }
 		public void SetFloat(string n, float f) { props[n] = f; }
 		public float GetFloat(string n) { return props.TryGetValue(n, out object v) ? (float)v : 0f; }
+		public void SetVector(string n, Vector4 v) { props[n] = v; }
+		public Vector4 GetVector(string n) { return props.TryGetValue(n, out object v) ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; else props[n] = t; }
 		public Texture GetTexture(string n) { return n == "_MainTex" ? mainTexture : props.TryGetValue(n, out object v) ? (Texture)v : null; }
 	}
@@ -68,6 +70,7 @@ namespace UnityEngine {
 		public float fieldOfView = 60f, farClipPlane = 1000f, nearClipPlane = 0.3f;
 		public int cullingMask = -1;
 		public Color backgroundColor;
+		public Rect rect = new Rect(0, 0, 1, 1);
 		public float[] layerCullDistances = new float[32];
 		public static Camera main { get { foreach (GameObject go in GameObject.all) if (go.tag == "MainCamera" && go.activeInHierarchy) { Camera c = go.GetComponent<Camera>(); if (c) return c; } return null; } }
 		// A plain pinhole: the view looks down the transform's forward axis onto a Screen-sized plane.
@@ -181,6 +184,7 @@ namespace UnityEngine {
 		public void Play(string state) { Play(state, -1, 0f); }
 		public void Play(string state, int layer) { Play(state, layer, 0f); }
 		public void Play(string state, int layer, float normalizedTime) { State = state; StateTime = 0f; }
+		public bool IsInTransition(int layer) { return false; }
 		public void Rebind() { triggers.Clear(); }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = State, normalizedTime = StateTime, length = 1f }; }
 	}

@@ -16,7 +16,15 @@ namespace UnityEngine {
 		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), new Vector3(radius * 2f * s.x, height * s.y, radius * 2f * s.z)); } }
 	}
 	public class MeshCollider : Collider { }
-	public class Rigidbody : Component { public bool isKinematic, useGravity = true; public Vector3 velocity; }
+	/// <summary>Holds its settings; a force changes the velocity by force/mass over one physics step.</summary>
+	public class Rigidbody : Component {
+		public bool isKinematic, useGravity = true;
+		public float mass = 1f;
+		public Vector3 velocity, angularVelocity;
+		public void AddForce(Vector3 f) { if (!isKinematic) velocity += f / mass * Time.fixedDeltaTime; }
+		public void AddRelativeTorque(Vector3 t) { if (!isKinematic) angularVelocity += transform.rotation * t / mass * Time.fixedDeltaTime; }
+		public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z)); }
+	}
 
 	[System.Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 	public class CharacterController : Collider {
