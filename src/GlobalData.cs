@@ -237,6 +237,7 @@ public class GlobalData : MonoBehaviour {
     private void Start() {
         LoadSettings();
         GAConnect.init("Soccer Runner", "GA_TRACKING_ID_PLACEHOLDER");
+        mobileIntegration.inicializar(url_app_full, false);
     }
 
     public static void LoadState() {

@@ -379,7 +379,7 @@ public class InterstialManager : MonoBehaviour
             string url = "http://cloudsave.example/get_interstitials.php?g=soccerrunner.v2";
             string response = HTTPRequest.getResponse(url);
 
-            if (response == string.Empty)
+            if (string.IsNullOrEmpty(response))
             {
                 throw new ArgumentException();
             }

@@ -7,31 +7,31 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The game keeps static state, so each test runs in a fresh process of this assembly with a
-/// prefs file of its own: the test method starts the child, and the child runs the body.
+/// The game keeps static state, so each part of a test runs in a fresh process of this assembly
+/// (a fresh launch), with a prefs file of its own unless the test hands one on to a relaunch.
 /// </summary>
 public static class Isolated {
-	static bool inChild;
+	static int childLine = -1;
 
-	public static void Run(object test, Action body, [CallerMemberName] string method = "") {
-		if (inChild) { body(); return; }
-		string prefs = Path.Combine(Path.GetTempPath(), "runner-test-" + method + "-" + Guid.NewGuid().ToString("N") + ".json");
+	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "runner-test-" + Guid.NewGuid().ToString("N") + ".json"); }
+
+	public static void Run(object test, Action body, string prefs = null, [CallerMemberName] string method = "", [CallerLineNumber] int line = 0) {
+		if (childLine >= 0) { if (childLine == line) body(); return; }
+		bool own = prefs == null;
+		prefs = prefs ?? NewPrefs();
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-		psi.ArgumentList.Add("exec");
-		psi.ArgumentList.Add(typeof(Isolated).Assembly.Location);
-		psi.ArgumentList.Add(test.GetType().FullName);
-		psi.ArgumentList.Add(method);
+		foreach (string a in new[] { "exec", typeof(Isolated).Assembly.Location, test.GetType().FullName, method, line.ToString() }) psi.ArgumentList.Add(a);
 		psi.Environment["PREFS_FILE"] = prefs;
 		using Process p = Process.Start(psi);
 		var err = p.StandardError.ReadToEndAsync();
 		string output = p.StandardOutput.ReadToEnd();
 		p.WaitForExit();
-		File.Delete(prefs);
+		if (own) File.Delete(prefs);
 		Assert.True(p.ExitCode == 0, method + " failed in its own process:\n" + output + err.Result);
 	}
 
 	public static int Main(string[] args) {
-		inChild = true;
+		childLine = int.Parse(args[2]);
 		object test = Activator.CreateInstance(Type.GetType(args[0]));
 		try {
 			test.GetType().GetMethod(args[1]).Invoke(test, null);

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Transform: parent/children, local and world position, rotation, scale.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,6 +19,7 @@ namespace UnityEngine {
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
+			if (p != null && p.IsChildOf(this)) { Debug.LogError("Cannot make " + name + " a child of its own child " + p.name + "\n" + Environment.StackTrace); return; }
 			Vector3 pos = position; Quaternion rot = rotation;
 			bool was = gameObject.activeInHierarchy;
 			if (parentT != null) parentT.children.Remove(this);

@@ -1,0 +1,192 @@
+// The scene's objects: what the scripts look up by name or path, the game's components on them, and
+// the inspector values that the scripts' own defaults do not give. Blank art.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scene {
+	public static void Build() {
+		EngineLoop.Loading = true;
+		Obj("GlobalData", typeof(GlobalData), typeof(InputManager));
+
+		GameObject cam = Obj("CameraFollow/Main Camera", typeof(Camera), typeof(Animation));
+		cam.tag = "MainCamera";
+		Obj("CameraFollow", typeof(CameraFollow));
+		Obj("CameraFollow/Main Camera/Fest", typeof(ParticleSystem));
+		Obj("CameraFollow/back_plane/plane", typeof(MeshRenderer));
+
+		Obj("C_Pursuer", typeof(Animator), typeof(PursuerController));
+		Obj("C_Pursuer/mesh", typeof(SkinnedMeshRenderer));
+		Obj("WorldGenerator", typeof(WorldGen), typeof(AudioManager), typeof(CurvedControls));
+
+		GameObject player = Obj("Player", typeof(CharacterController), typeof(CapsuleCollider), typeof(Animator), typeof(AnimController), typeof(CharacterCustomizer), typeof(CollisionController), typeof(PlayerController));
+		player.layer = 16;
+		Obj("Player/FX/Explode_power_up", typeof(ParticleSystem));
+		Obj("Player/FX/Hit", typeof(ParticleSystem));
+		// One model a character (CharactersData MODEL order), each with its bones; the ball sits on the shown one.
+		foreach (string model in Models) {
+			Obj("Player/" + model + "/root/bipPelvis/bipSpine1");
+			Obj("Player/" + model + "/root/Bip_Soccerball");
+			Obj("Player/" + model + "/mesh", typeof(SkinnedMeshRenderer));
+		}
+		GameObject ball = Obj("Player/C_Mark/root/Bip_Soccerball/ball", typeof(SphereCollider), typeof(Rigidbody), typeof(TrailRenderer), typeof(BallController));
+		ball.layer = 10;
+		ball.tag = "Ball";
+		Obj("ShadowPlayer", typeof(MeshRenderer), typeof(ShadowPositioner));
+		Obj("GK", typeof(Animator), typeof(GKController));
+		foreach (string model in new[] { "gorra", "nogorra", "calb" }) Obj("GK/" + model, typeof(Animator));
+		foreach (string path in new[] { "goal_e", "goal_d", "parada_e", "parada_d" })
+			for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) Obj("GK/paths/" + path + "/" + path + i + "/" + j);
+		Obj("CharacterData", typeof(CharactersData));
+		GameObject coinsPowerShot = Obj("CoinsPowerShot");
+		for (int i = 0; i < 20; i++) Obj("CoinsPowerShot/coin" + i, typeof(BoxCollider), typeof(CoinController)).layer = 8;
+
+		Obj("UI", typeof(UIPanel), typeof(UI));
+		Obj("UI/Camera", typeof(Camera), typeof(UICamera));
+		Panel<UIHomeController>("UI/Home");
+		Panel<UIGameController>("UI/Game");
+		Panel<UIMissionController>("UI/Missions");
+		Panel<UIComonController>("UI/Comon");
+		Panel<UIMysteryController>("UI/Mystery");
+		Panel<UIHighScoreController>("UI/HighScore");
+		Panel<UIStoreController>("UI/Store");
+		Panel<UIAchievementsController>("UI/Achievements");
+		Panel<UIStatsController>("UI/Stats");
+		Obj("UI/Splash", typeof(UIPanel));
+		Obj("UI/Loading", typeof(UISprite));
+
+		Obj("Services", typeof(mobileIntegration), typeof(InAppsRunner), typeof(RunnerScoreCloud), typeof(FacebookRunner),
+			typeof(InterstialManager), typeof(RemoteSettings), typeof(AdVideoManager));
+
+		Blocs();
+		Values();
+		WireAll();
+		Obj("UI/Comon/spritePopup/spritePopup", typeof(UISprite));
+		Buttons();
+	}
+
+	static T Panel<T>(string path) where T : UIPanelGeneric {
+		T p = Add<T>(path);
+		p.myPanel = Obj(path, typeof(UIPanel)).GetComponent<UIPanel>();
+		return p;
+	}
+
+	/// <summary>The inspector values the scripts do not set themselves.</summary>
+	static void Values() {
+		UI ui = Find<UI>();
+		ui.txSplash = GameObject.Find("UI/Splash").GetComponent<UIPanel>();
+		ui.spLoading = GameObject.Find("UI/Loading").GetComponent<UISprite>();
+		ui.cameraNGUI = GameObject.Find("UI/Camera").GetComponent<Camera>();
+
+		PlayerController pc = Find<PlayerController>();
+		GameObject player = pc.gameObject;
+		pc.ballBone = GameObject.Find("Player/C_Mark/root/Bip_Soccerball").transform;
+		pc.FX_Hit = GameObject.Find("Player/FX/Hit").GetComponent<ParticleSystem>();
+
+		Find<BallController>().ballBone = pc.ballBone;
+		ShadowPositioner shadow = Find<ShadowPositioner>();
+		shadow.target = player.transform;
+		shadow.targetRenderer = GameObject.Find("Player/C_Mark/mesh").GetComponent<Renderer>();
+
+		GameObject cam = Camera.main.gameObject;
+		GKController gk = Find<GKController>();
+		gk.animGorra = GameObject.Find("GK/gorra").GetComponent<Animator>();
+		gk.animNoGorra = GameObject.Find("GK/nogorra").GetComponent<Animator>();
+		gk.animCalb = GameObject.Find("GK/calb").GetComponent<Animator>();
+		gk.goal_e = Children("GK/paths/goal_e");
+		gk.goal_d = Children("GK/paths/goal_d");
+		gk.parada_e = Children("GK/paths/parada_e");
+		gk.parada_d = Children("GK/paths/parada_d");
+		gk.keeperData = new GKController.KeeperData[20];
+		for (int i = 0; i < 20; i++) gk.keeperData[i] = new GKController.KeeperData { name = "Keeper " + (i + 1), model = (GKController.KeeperData.MODEL)(i % 3) };
+		pc.gkc = gk;
+
+		CameraFollow follow = Find<CameraFollow>();
+		follow.cam = cam.GetComponent<Camera>();
+		follow._target = player.transform;
+		follow.back_plane = GameObject.Find("CameraFollow/back_plane");
+
+		CharacterCustomizer customizer = Find<CharacterCustomizer>();
+		customizer.data = Find<CharactersData>();
+		customizer.ball = Find<BallController>().transform;
+		customizer.animator = player.GetComponent<Animator>();
+		customizer.skinnedMeshRenderers = Array.ConvertAll(Models, m => GameObject.Find("Player/" + m + "/mesh").GetComponent<SkinnedMeshRenderer>());
+		customizer.avatars = Array.ConvertAll(Models, m => new Avatar { name = m });
+
+		AudioManager audio = Find<AudioManager>();
+		audio.aMusic = new[] { new AudioClip { name = "menu" }, new AudioClip { name = "game" } };
+		audio.aClips = Array.ConvertAll(Sounds, n => new AudioClip { name = n });
+
+		CharactersData data = Find<CharactersData>();
+		data.characters = new[] {
+			Character("Mark", 1, CharactersData.Character.MODEL.MARK, Style("Classic", 0, 0), Style("Red", 0, 2000), Style("Gold", 1, 20)),
+			Character("Cheerleader", 2, CharactersData.Character.MODEL.CHEERLEADER, Style("Classic", 0, 5000), Style("Blue", 1, 30)),
+		};
+	}
+
+	static Transform[] Children(string path) {
+		Transform t = GameObject.Find(path).transform;
+		Transform[] r = new Transform[t.childCount];
+		for (int i = 0; i < r.Length; i++) r[i] = t.GetChild(i);
+		return r;
+	}
+
+	static readonly string[] Models = { "C_Mark", "C_Cheerleader", "C_Pursuer_model" };
+
+	/// <summary>The sound clips the scripts play by name (blank).</summary>
+	static readonly string[] Sounds = {
+		"Recoger_moneda", "Camiseta_activar", "Fletxes_guia", "Powerup_salto", "Rebote_barrera", "Rebote_conos", "Rebote_pelota_caja_carton",
+		"Resucitar_con_copa", "abrir_regalo_1", "chocar_metal_caida", "chocar_y_resucitar", "chut", "claxon_aviso_vehiculo", "collision_net",
+		"copa", "deslizar_suelo_tierra", "estrelles", "fletxes_xut_fallo", "fletxes_xut_ok", "high_score", "rebote_cubos_basura",
+		"rebote_pelota_valla", "rebote_pelota_vehiculo", "recoger_powerup", "salto_caida_perseguidor_intro", "celebracion_animadora",
+		"celebracion_goal", "celebracion_karateka", "celebracion_miyagi", "fall2_human", "fallar_goal_ooh", "grito_perseguidor_5",
+		"parada_portero", "porter_defeated", "porter_nou", "visitor_goal_1", "xut"
+	};
+
+	static CharactersData.Character Character(string name, int preset, CharactersData.Character.MODEL model, params CharactersData.Character.STYLE[] styles) {
+		return new CharactersData.Character { name = name, presetNum = preset, model = model, styles = styles };
+	}
+	static CharactersData.Character.STYLE Style(string name, int costType, int cost) {
+		return new CharactersData.Character.STYLE {
+			name = name, color = Color.white, texture = name.ToLowerInvariant(), purchased = cost == 0,
+			cost = new CharactersData.Character.COST { costType = (CharactersData.Character.COST.COST_TYPE)costType, cost = cost }
+		};
+	}
+
+	/// <summary>The pooled blocs of each zone under WorldGenerator, by the names WorldGen asks for.</summary>
+	static void Blocs() {
+		Bloc("street_start_empty_A_0", GlobalData.RUN_STATE.STREET, 1);
+		Bloc("street_empty", GlobalData.RUN_STATE.STREET, 8);
+		Bloc("park_empty", GlobalData.RUN_STATE.PARKING, 8);
+		Bloc("camp_empty", GlobalData.RUN_STATE.STADIUM, 8);
+	}
+
+	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies) {
+		for (int i = 0; i < copies; i++) {
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(GameObject.Find("WorldGenerator").transform, false);
+			Bloc b = go.AddComponent<Bloc>();
+			b.runState = zone;
+			b._depth = 20f;
+			b.starting = true;
+			new GameObject("obstacles").transform.SetParent(go.transform, false);
+			new GameObject("coins").transform.SetParent(go.transform, false);
+			placed.Add(b);
+		}
+	}
+
+	/// <summary>A button for each of the panels' click handlers, named after the handler, wired to it.</summary>
+	static void Buttons() {
+		foreach (Component c in placed.ToArray()) {
+			if (!(c is MonoBehaviour mb) || c.GetType().Assembly != typeof(GlobalData).Assembly) continue;
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
+				if (m.GetParameters().Length != 0 || m.ReturnType != typeof(void)) continue;
+				if (!m.Name.StartsWith("Button") && !m.Name.StartsWith("OnButton") && !m.Name.EndsWith("Clicked")) continue;
+				GameObject go = Obj(PathOf(c.transform) + "/" + m.Name, typeof(BoxCollider), typeof(UIButton));
+				go.GetComponent<UIButton>().onClick.Add(new EventDelegate(mb, m.Name));
+			}
+		}
+	}
+
+	public static T Find<T>() where T : Component { return shared.TryGetValue(typeof(T), out Component c) ? (T)c : null; }
+}
