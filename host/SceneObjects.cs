@@ -60,10 +60,26 @@ public static partial class Scene {
 
 		Blocs();
 		Values();
+		Areas(false);
 		WireAll();
 		Obj("UI/Comon/spritePopup/spritePopup", typeof(UISprite));
+		Areas(true);
 		Buttons();
 	}
+
+	/// <summary>Each area's part of the scene: first its objects, then (wired) the values it sets on what WireAll filled.</summary>
+	static void Areas(bool wired) {
+		RunScene(wired);
+		HomeScene(wired);
+		StoreScene(wired);
+		OnlineScene(wired);
+		AdsScene(wired);
+	}
+	static partial void RunScene(bool wired);
+	static partial void HomeScene(bool wired);
+	static partial void StoreScene(bool wired);
+	static partial void OnlineScene(bool wired);
+	static partial void AdsScene(bool wired);
 
 	static T Panel<T>(string path) where T : UIPanelGeneric {
 		T p = Add<T>(path);
