@@ -9,7 +9,7 @@ using System.Text;
 using UnityEngine;
 
 public static class Host {
-	public const string Commands = "wait <seconds> | tap | swipe left|right|up|down | click <object> | key escape | screen | quit";
+	public const string Commands = "wait <seconds> | tap | swipe left|right|up|down | click <object> | key escape | app pause|resume | screen | quit";
 
 	/// <summary>Builds the scene and loads it, as Unity does when the game starts.</summary>
 	public static void Launch() {
@@ -52,6 +52,13 @@ public static class Host {
 				Input.PressKey(KeyCode.Escape);
 				Frames(2);
 				return "";
+			case "app":
+				// The phone sends the app to the background or brings it back; Unity writes the prefs as it goes.
+				if (arg != "pause" && arg != "resume") return "app pause|resume";
+				EngineLoop.Broadcast("OnApplicationPause", arg == "pause");
+				if (arg == "pause") PlayerPrefs.Save();
+				Frames(1);
+				return "";
 			case "screen":
 				return ScreenText();
 			default:
@@ -88,6 +95,13 @@ public static class Host {
 		if (ui != null)
 			foreach (UIPanelGeneric p in new UIPanelGeneric[] { ui.uiGame, ui.uiHome, ui.uiMission, ui.uiMystery, ui.uiHigh, ui.uiStore, ui.uiAch, ui.uiStats })
 				if (p != null && p.visible) sb.AppendLine("panel: " + p.name);
+		if (GlobalData.player != null) {
+			Vector3 p = GlobalData.player.transform.position;
+			sb.AppendLine(string.Format("player: x {0:F1}  y {1:F1}  z {2:F1}   zone: {3}   score: {4}", p.x, p.y, p.z, GlobalData.runState, GlobalData.score));
+			StringBuilder blocs = new StringBuilder();
+			foreach (Transform b in GlobalData.wgen.transform) if (b.gameObject.activeSelf) blocs.Append(b.name).Append(string.Format(" ({0:F0}) ", b.position.z));
+			sb.AppendLine("blocs: " + blocs);
+		}
 		sb.AppendLine("coins: " + GlobalData.totalCoins + "   cups: " + GlobalData.totalCups + "   high score: " + GlobalData.highScore + "   run coins: " + GlobalData.coins);
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>())
 			if (!string.IsNullOrEmpty(l.text)) sb.AppendLine("  " + Path(l.transform) + ": " + l.text.Replace("\n", " "));

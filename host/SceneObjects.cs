@@ -38,8 +38,7 @@ public static partial class Scene {
 		foreach (string path in new[] { "goal_e", "goal_d", "parada_e", "parada_d" })
 			for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) Obj("GK/paths/" + path + "/" + path + i + "/" + j);
 		Obj("CharacterData", typeof(CharactersData));
-		GameObject coinsPowerShot = Obj("CoinsPowerShot");
-		for (int i = 0; i < 20; i++) Obj("CoinsPowerShot/coin" + i, typeof(BoxCollider), typeof(CoinController)).layer = 8;
+		for (int i = 0; i < 20; i++) Coin("CoinsPowerShot/coin" + i);
 
 		Obj("UI", typeof(UIPanel), typeof(UI));
 		Obj("UI/Camera", typeof(Camera), typeof(UICamera));
@@ -58,7 +57,6 @@ public static partial class Scene {
 		Obj("Services", typeof(mobileIntegration), typeof(InAppsRunner), typeof(RunnerScoreCloud), typeof(FacebookRunner),
 			typeof(InterstialManager), typeof(RemoteSettings), typeof(AdVideoManager));
 
-		Blocs();
 		Values();
 		Areas(false);
 		WireAll();
@@ -167,28 +165,6 @@ public static partial class Scene {
 			name = name, color = Color.white, texture = name.ToLowerInvariant(), purchased = cost == 0,
 			cost = new CharactersData.Character.COST { costType = (CharactersData.Character.COST.COST_TYPE)costType, cost = cost }
 		};
-	}
-
-	/// <summary>The pooled blocs of each zone under WorldGenerator, by the names WorldGen asks for.</summary>
-	static void Blocs() {
-		Bloc("street_start_empty_A_0", GlobalData.RUN_STATE.STREET, 1);
-		Bloc("street_empty", GlobalData.RUN_STATE.STREET, 8);
-		Bloc("park_empty", GlobalData.RUN_STATE.PARKING, 8);
-		Bloc("camp_empty", GlobalData.RUN_STATE.STADIUM, 8);
-	}
-
-	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies) {
-		for (int i = 0; i < copies; i++) {
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(GameObject.Find("WorldGenerator").transform, false);
-			Bloc b = go.AddComponent<Bloc>();
-			b.runState = zone;
-			b._depth = 20f;
-			b.starting = true;
-			new GameObject("obstacles").transform.SetParent(go.transform, false);
-			new GameObject("coins").transform.SetParent(go.transform, false);
-			placed.Add(b);
-		}
 	}
 
 	/// <summary>A button for each of the panels' click handlers, named after the handler, wired to it.</summary>

@@ -39,7 +39,7 @@ public class FacebookParser {
 					theFriendData.id = (string)friendData["id"];
 					theFriendData.name = (string)friendData["name"];
 					theFriendData.picture = "https://graph.facebook.com/" + theFriendData.id + "/picture?width=100&height=100";
-                    if (FacebookCore.GetInstance().me.friends != null && !FacebookCore.GetInstance().me.friends.Contains(theFriendData))
+                    if (FacebookCore.GetInstance().me.friends != null && !FacebookCore.GetInstance().me.friends.Exists(f => f.id == theFriendData.id))
                         FacebookCore.GetInstance().me.friends.Add(theFriendData);
                 }
 			}

@@ -1215,6 +1215,8 @@ public class GlobalData : MonoBehaviour {
             
         }else{
             correctCost = ItemCosts.costs[item];
+            // A refused purchase spends nothing, so it is not reported.
+            if(totalCoins < correctCost) return false;
 
             if(item != ItemCosts.ITEM.SHIRT) {
                 mobileIntegration.trackEvent("Coins Gastadas", "Store", "CoinsGastadas-Store-Objeto-" + item.ToString(), correctCost);
@@ -1308,11 +1310,11 @@ public class GlobalData : MonoBehaviour {
         }
 
 
-        //security check: the ally current charactger style does not exist
+        //security check: a saved style the character does not have goes back to the default 0
         for(int i = 0; i < characterData.characters.Length; i++) {
             if(characterData.characters[i].presetNum == currentCharacterPreset) {
                 if(currentCharacterStyle >= characterData.characters[i].styles.Length) {
-                    currentCharacterStyle = 1;
+                    currentCharacterStyle = 0;
                 }
                 break;
             }
@@ -1594,11 +1596,6 @@ public class GlobalData : MonoBehaviour {
     /// should pause the game
     /// </summary>    
     void OnApplicationPause(bool pauseStatus) {
-        // When time is already stopped the game is already paused, so nothing below runs. That
-        // keeps Pause from recording a time scale of 0 as the one to go back to, and it also skips
-        // the save and the notifications.
-        if (Time.timeScale <= 0.00001f) return;
-
         if (pauseStatus) {
             ScheduleLocalNotification();
             SaveDoubleCoinsState();
@@ -1613,7 +1610,9 @@ public class GlobalData : MonoBehaviour {
 
         
 
-        if (pauseStatus == true) {
+        // When time is already stopped the game is already paused, so it is not paused again.
+        // That keeps Pause from recording a time scale of 0 as the one to go back to.
+        if (pauseStatus == true && Time.timeScale > 0.00001f) {
             if (status != PlayerController.STATE.DIE && 
                 status != PlayerController.STATE.LOADING && 
                 status != PlayerController.STATE.READY) {

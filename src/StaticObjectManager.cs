@@ -2,27 +2,36 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Static pool of the visuals that StaticObjectPlacer markers show. An object is free while it is
-/// inactive; the placer returns it by deactivating it.
+/// Static pool of the visuals that StaticObjectPlacer markers show and of the coins the coin
+/// generators lay. The scene keeps them under "StaticObjects", one child per OBJECT type named
+/// after it. An object is free while it is inactive; its user returns it by deactivating it.
 /// </summary>
 public class StaticObjectManager {
 
-	private static Dictionary<StaticObjectPlacer.OBJECT, List<GameObject>> pool = new Dictionary<StaticObjectPlacer.OBJECT, List<GameObject>>();
+	private static Dictionary<StaticObjectPlacer.OBJECT, List<GameObject>> pool = null;
 
-	/// <summary>
-	/// Adds an object to the pool of its type, inactive.
-	/// </summary>
-	public static void AddStaticObject(StaticObjectPlacer.OBJECT type, GameObject go) {
-		if (!pool.ContainsKey(type))
+	private static void Load() {
+		pool = new Dictionary<StaticObjectPlacer.OBJECT, List<GameObject>>();
+		GameObject root = GameObject.Find("StaticObjects");
+		if (root == null) {
+			Debug.Log("Error, StaticObjects not found");
+			return;
+		}
+		foreach (Transform folder in root.transform) {
+			StaticObjectPlacer.OBJECT type = (StaticObjectPlacer.OBJECT)System.Enum.Parse(typeof(StaticObjectPlacer.OBJECT), folder.name);
 			pool[type] = new List<GameObject>();
-		go.SetActive(false);
-		pool[type].Add(go);
+			foreach (Transform child in folder) {
+				child.gameObject.SetActive(false);
+				pool[type].Add(child.gameObject);
+			}
+		}
 	}
 
 	/// <summary>
 	/// Returns a free object of the type, activated, or null when the pool has none.
 	/// </summary>
 	public static GameObject GetStaticObject(StaticObjectPlacer.OBJECT type) {
+		if (pool == null) Load();
 		List<GameObject> list;
 		if (!pool.TryGetValue(type, out list))
 			return null;
@@ -36,15 +45,18 @@ public class StaticObjectManager {
 	}
 
 	/// <summary>
-	/// Gives every coin object back to the pool, so the coin markers place them again.
+	/// Gives every coin back to the pool, so the generators lay them again.
 	/// </summary>
 	public static void ResetCoins() {
+		if (pool == null) Load();
 		List<GameObject> list;
 		if (!pool.TryGetValue(StaticObjectPlacer.OBJECT.COIN, out list))
 			return;
 		for (int i = 0; i < list.Count; i++) {
-			if (list[i] != null)
+			if (list[i] != null) {
+				list[i].transform.localPosition = Vector3.zero;
 				list[i].SetActive(false);
+			}
 		}
 	}
 }

@@ -36,6 +36,7 @@ public class UIComonController : UIPanelGeneric {
 	private float timeToHideMissionPopup = -1.0f;
 	private bool popUpDown = false;
 	private bool popUpVisible = false;
+	private bool onStats = false;
 
 	//position
 	private Vector3 activeGOMissionCompletedPosition;
@@ -68,7 +69,9 @@ public class UIComonController : UIPanelGeneric {
 	private void Update() {
 
 		// Entering the stats screen drops all pending pop-ups and snaps the current one away.
-		if(GlobalData.ui.getState() == UI.STATE.STATS)
+		bool wasOnStats = onStats;
+		onStats = GlobalData.ui.getState() == UI.STATE.STATS;
+		if(onStats && !wasOnStats)
 		{
 			queuePopup.Clear();
 			Reset();

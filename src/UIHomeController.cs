@@ -9,4 +9,14 @@ public class UIHomeController : UIPanelGeneric {
 	/// Set by MissionControl when the daily window should show on home.
 	/// </summary>
 	public static bool shouldShow = false;
+
+	/// <summary>
+	/// The world was built while loading or when the last run was left, so the run starts at once
+	/// with the pursuer's intro.
+	/// </summary>
+	public void ButtonPlayClicked() {
+		GlobalData.puc.changeStatus( PursuerController.STATE.FALL );
+		GlobalData.cam.startCameraIntro();
+		GlobalData.ui.SetState( UI.STATE.GAME, 3.5f,0,0.2f );
+	}
 }

@@ -162,17 +162,45 @@ namespace UnityEngine {
 		public float normalizedTime, length;
 		public bool IsName(string n) { return state == n || (state != null && state.EndsWith("." + n)); }
 	}
-	/// <summary>Holds parameters and triggers; the scene (host) tells which state a trigger leads to.</summary>
+
+	/// <summary>A state's clip, as the scene gives it: its length, the state it goes on to when it
+	/// ends (none for a loop), its animation events (time, method) and the animated parameters.</summary>
+	public class AnimatorClip {
+		public float Length = 1f;
+		public string Next;
+		public readonly List<KeyValuePair<float, string>> Events = new List<KeyValuePair<float, string>>();
+		public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
+	}
+	/// <summary>The scene's animator data: the state each trigger leads to, and each state's clip.</summary>
+	public class AnimatorController : RuntimeAnimatorController {
+		public readonly Dictionary<string, string> Triggers = new Dictionary<string, string>();
+		public readonly Dictionary<string, AnimatorClip> States = new Dictionary<string, AnimatorClip>();
+		/// <summary>Adds a state reached by the triggers given; events are pairs of time and method.</summary>
+		public AnimatorClip State(string state, float length, string next, params object[] events) {
+			AnimatorClip c = new AnimatorClip { Length = length, Next = next };
+			for (int i = 0; i + 1 < events.Length; i += 2) c.Events.Add(new KeyValuePair<float, string>(Convert.ToSingle(events[i]), (string)events[i + 1]));
+			States[state] = c;
+			return c;
+		}
+	}
+
+	/// <summary>Holds parameters and triggers. With the scene's AnimatorController, a set trigger moves
+	/// to its state, the clip's time runs at speed, its events are sent to the object as Unity's
+	/// animation events are, and a clip that ends goes on to its next state.</summary>
 	public class Animator : Behaviour {
+		internal static readonly List<Animator> all = new List<Animator>();
 		internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		internal readonly HashSet<string> triggers = new HashSet<string>();
+		internal readonly List<string> triggers = new List<string>();
 		public Avatar avatar;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
 		public bool applyRootMotion;
 		public string State = "";
 		public float StateTime;
-		public void SetTrigger(string n) { triggers.Add(n); }
+		public Animator() { all.Add(this); }
+		AnimatorController controller { get { return runtimeAnimatorController as AnimatorController; } }
+		AnimatorClip clip { get { AnimatorClip c = null; controller?.States.TryGetValue(State, out c); return c; } }
+		public void SetTrigger(string n) { if (!triggers.Contains(n)) triggers.Add(n); }
 		public void ResetTrigger(string n) { triggers.Remove(n); }
 		public bool IsTriggerSet(string n) { return triggers.Contains(n); }
 		public void SetBool(string n, bool v) { parameters[n] = v; }
@@ -183,9 +211,37 @@ namespace UnityEngine {
 		public int GetInteger(string n) { return parameters.TryGetValue(n, out object v) ? (int)v : 0; }
 		public void Play(string state) { Play(state, -1, 0f); }
 		public void Play(string state, int layer) { Play(state, layer, 0f); }
-		public void Play(string state, int layer, float normalizedTime) { State = state; StateTime = 0f; }
-		public bool IsInTransition(int layer) { return false; }
+		public void Play(string state, int layer, float normalizedTime) {
+			State = state;
+			AnimatorClip c = clip;
+			StateTime = c != null ? normalizedTime * c.Length : 0f;
+			if (c != null) foreach (KeyValuePair<string, float> f in c.Floats) parameters[f.Key] = f.Value;
+		}
 		public void Rebind() { triggers.Clear(); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = State, normalizedTime = StateTime, length = 1f }; }
+		public bool IsInTransition(int layer) { return false; }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) {
+			AnimatorClip c = clip;
+			return new AnimatorStateInfo { state = State, normalizedTime = c != null ? StateTime / c.Length : StateTime, length = c != null ? c.Length : 1f };
+		}
+
+		internal static void AdvanceAll(float dt) {
+			all.RemoveAll(a => a.destroyed);
+			foreach (Animator a in all.ToArray()) if (a.gameObject != null && a.isActiveAndEnabled) a.Advance(dt);
+		}
+		void Advance(float dt) {
+			AnimatorController ctl = controller;
+			if (ctl == null) return;
+			foreach (string t in triggers)
+				if (ctl.Triggers.TryGetValue(t, out string to)) { triggers.Remove(t); Play(to); break; }
+			AnimatorClip c = clip;
+			if (c == null) return;
+			float before = StateTime;
+			StateTime += dt * speed;
+			string state = State;
+			foreach (KeyValuePair<float, string> e in c.Events)
+				if (e.Key > before && e.Key <= StateTime && State == state) gameObject.SendMessage(e.Value, SendMessageOptions.DontRequireReceiver);
+			if (State == state && c.Next != null && StateTime >= c.Length) Play(c.Next);
+			else if (State == state && c.Next == null && StateTime >= c.Length) StateTime -= c.Length;
+		}
 	}
 }

@@ -213,7 +213,8 @@ namespace UnityEngine {
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
-	/// <summary>Real HTTP to the URL given, done in the background; yield on it, or read text to wait.</summary>
+	/// <summary>Real HTTP to the URL given, done in the background; yield on it, or read text to wait.
+	/// Only this machine is reached: a URL naming another host answers as offline (an error, no text).</summary>
 	public class WWW : YieldInstruction, IDisposable {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		readonly Task<(string, string, byte[])> task;
@@ -223,6 +224,7 @@ namespace UnityEngine {
 			this.url = url;
 			task = Task.Run(async () => {
 				try {
+					if (!new Uri(url).IsLoopback) return ("offline: only this machine is reached, not " + url, "", new byte[0]);
 					HttpResponseMessage r = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 					byte[] b = await r.Content.ReadAsByteArrayAsync();
 					return (r.IsSuccessStatusCode ? null : ((int)r.StatusCode) + " " + r.ReasonPhrase, System.Text.Encoding.UTF8.GetString(b), b);

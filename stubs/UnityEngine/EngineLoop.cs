@@ -28,8 +28,6 @@ namespace UnityEngine {
 	public static class EngineLoop {
 		public static float Step = 1f / 30f;
 		public static bool Loading;
-		/// <summary>Called once a frame before Update: the physics stand-in's trigger pass.</summary>
-		public static Action PhysicsStep;
 		/// <summary>Every exception a script threw (they are logged and the loop goes on, as in Unity).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -86,10 +84,11 @@ namespace UnityEngine {
 			foreach (MonoBehaviour mb in live)
 				if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
 			Each(live, "FixedUpdate");
-			PhysicsStep?.Invoke();
+			Physics.TriggerPass();
 			Each(live, "Update");
 			RunInvokes();
 			RunCoroutines();
+			Animator.AdvanceAll(Time.deltaTime);
 			Each(live, "LateUpdate");
 			Input.EndFrame();
 		}

@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics, plain: colliders are boxes around their transform, the
-// CharacterController moves with the floor at y = 0, raycasts test collider bounds. No rigid bodies.
+// CharacterController moves with the floor at y = 0, raycasts test collider bounds (triggers
+// included, not one the ray starts in). No rigid-body simulation.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -51,14 +52,45 @@ namespace UnityEngine {
 			foreach (GameObject go in GameObject.all.ToArray())
 				if (go.activeInHierarchy && (mask & (1 << go.layer)) != 0)
 					foreach (Collider c in go.GetComponents<Collider>())
-						if (c.enabled && !c.isTrigger) yield return c;
+						if (c.enabled) yield return c;
 		}
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		/// <summary>Once a frame: a moving collider (on a CharacterController's or a Rigidbody's object)
+		/// whose bounds overlap a trigger's, or a trigger's overlapping another collider's, sends
+		/// OnTriggerEnter, then OnTriggerStay each frame, then OnTriggerExit, to both objects.</summary>
+		internal static void TriggerPass() {
+			List<Collider> all = new List<Collider>();
+			foreach (GameObject go in GameObject.all.ToArray())
+				if (go.activeInHierarchy) foreach (Collider c in go.GetComponents<Collider>()) if (c.enabled) all.Add(c);
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			foreach (Collider m in all) {
+				if (m.GetComponent<CharacterController>() == null && m.attachedRigidbody == null) continue;
+				Bounds mb = m.bounds;
+				foreach (Collider o in all)
+					if (o.gameObject != m.gameObject && (o.isTrigger || m.isTrigger) && mb.Intersects(o.bounds) && !now.Contains((o, m))) now.Add((m, o));
+			}
+			foreach ((Collider a, Collider b) in now) {
+				if (!a.enabled || !b.enabled) continue;
+				string msg = touching.Contains((a, b)) ? "OnTriggerStay" : "OnTriggerEnter";
+				if (!a.destroyed && a.gameObject.activeInHierarchy) a.gameObject.SendMessage(msg, b, SendMessageOptions.DontRequireReceiver);
+				if (!b.destroyed && b.gameObject.activeInHierarchy) b.gameObject.SendMessage(msg, a, SendMessageOptions.DontRequireReceiver);
+			}
+			foreach ((Collider a, Collider b) in touching)
+				if (!now.Contains((a, b))) {
+					if (!a.destroyed && a.gameObject.activeInHierarchy) a.gameObject.SendMessage("OnTriggerExit", b, SendMessageOptions.DontRequireReceiver);
+					if (!b.destroyed && b.gameObject.activeInHierarchy) b.gameObject.SendMessage("OnTriggerExit", a, SendMessageOptions.DontRequireReceiver);
+				}
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask) {
 			hit = new RaycastHit();
 			Ray ray = new Ray(origin, direction);
 			bool found = false;
+			// As in Unity: triggers are hit too, and a collider the ray starts inside is not.
 			foreach (Collider c in Colliders(layerMask))
-				if (c.bounds.IntersectRay(ray, out float d) && d <= maxDistance && (!found || d < hit.distance)) {
+				if (!c.bounds.Contains(origin) && c.bounds.IntersectRay(ray, out float d) && d <= maxDistance && (!found || d < hit.distance)) {
 					found = true;
 					hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
 				}

@@ -1,0 +1,167 @@
+// The run's part of the scene: the animators' states and events, the coin pool, the pooled blocs of
+// each zone under WorldGenerator with their coins, piles and power-ups, and the player's and
+// pursuer's inspector values. Blank art.
+using System;
+using UnityEngine;
+
+public static partial class Scene {
+	static partial void RunScene(bool wired) {
+		if (wired) { RunValues(); return; }
+		for (int i = 0; i < 160; i++) Coin("StaticObjects/COIN/coin" + i).SetActive(false);
+		Blocs();
+	}
+
+	static GameObject Coin(string path) {
+		GameObject coin = Obj(path, typeof(BoxCollider), typeof(CoinController));
+		coin.layer = 8;
+		coin.GetComponent<BoxCollider>().isTrigger = true;
+		coin.GetComponent<CoinController>().rebder = Obj(path + "/Quad", typeof(MeshRenderer)).GetComponent<Renderer>();
+		return coin;
+	}
+
+	/// <summary>The player's clips: each trigger leads to the state of the same name.</summary>
+	static AnimatorController PlayerAnimations() {
+		AnimatorController a = new AnimatorController();
+		a.State("idle", 1f, null);
+		a.State("run", 0.7f, null);
+		a.State("startrun", 1f, "run", 0.95f, "onStartRunEnded");
+		foreach (string j in new[] { "jump", "jump2", "jump3" }) a.State(j, 0.6f, "falling", 0.3f, "OnJumpEnded");
+		a.State("falling", 0.5f, null);
+		a.State("fallground", 0.3f, "run", 0.25f, "OnLandEnded");
+		AnimatorClip tackle = a.State("tackle", 1f, "run", 0.5f, "onTackleMid", 0.95f, "onTackleFinished");
+		tackle.Floats["colHeight"] = 0.8f; tackle.Floats["colliderY"] = 0.4f;
+		foreach (string m in new[] { "moveleft", "moveleft2", "moveright", "moveright2" }) a.State(m, 0.3f, "run");
+		a.State("shoot", 0.5f, "run", 0.2f, "handleShoot", 0.45f, "shootAnimationEnded");
+		a.State("receiveball", 0.6f, "run", 0.3f, "onReceiveBallHasBall", 0.55f, "onReceiveBallFinished");
+		a.State("mistakeright", 0.5f, "run");
+		a.State("mistakeleft", 0.5f, "run");
+		a.State("mistakefront", 0.6f, "run", 0.55f, "OnMistakeFrontFinished");
+		foreach (string f in new[] { "failfront", "failfront2", "failfronttrip", "failleft", "failright" }) {
+			AnimatorClip fail = a.State(f, 1.5f, null, 0.3f, "onFailFrontUpdateY");
+			fail.Floats["colHeight"] = 0.5f; fail.Floats["colliderY"] = 0.25f;
+		}
+		a.State("powershot", 1f, null);
+		a.State("penalty", 1.5f, null, 1f, "OnPenaltyReleaseBall");
+		a.State("penaltyshootfinal", 1f, null);
+		a.State("celebration", 2f, "run");
+		a.State("startidle", 0.5f, "idle");
+		a.State("energydrink", 1f, "run");
+		foreach (string s in a.States.Keys) a.Triggers[s] = s;
+		a.States["run"].Floats["colHeight"] = 1.51f; a.States["run"].Floats["colliderY"] = 0.73f;
+		return a;
+	}
+
+	static AnimatorController PursuerAnimations() {
+		AnimatorController a = new AnimatorController();
+		a.State("run", 0.7f, null);
+		a.State("fall", 3f, "run", 1f, "OnPursuerAudioFall", 2.7f, "OnSplash");
+		a.State("tackle", 1f, "run", 0.5f, "onTackleMid", 0.95f, "onTackleFinished");
+		a.State("jump", 0.6f, "run", 0.5f, "OnJumpEnded");
+		a.State("gottcha", 1f, null);
+		foreach (string s in a.States.Keys) a.Triggers[s] = s;
+		return a;
+	}
+
+	/// <summary>The values the scene's inspector gives the run's scripts.</summary>
+	static void RunValues() {
+		PlayerController pc = Find<PlayerController>();
+		pc._gravity = -30f;
+		pc.gameObject.tag = "Player";
+		pc.GetComponent<Animator>().runtimeAnimatorController = PlayerAnimations();
+		pc.GetComponent<CharacterController>().isTrigger = false;
+		Find<PursuerController>().GetComponent<Animator>().runtimeAnimatorController = PursuerAnimations();
+		Find<WorldGen>().tutorialStartBloc = 0;
+
+		UIGameController game = Find<UIGameController>();
+		foreach (Type t in new[] { typeof(TweenAlpha), typeof(TweenScale) }) ((Behaviour)game.labelMult.gameObject.AddComponent(t)).enabled = false;
+	}
+
+	/// <summary>The pooled blocs of each zone under WorldGenerator, by the names WorldGen asks for.</summary>
+	static void Blocs() {
+		Bloc("street_start_empty_A_0", GlobalData.RUN_STATE.STREET, 1, false);
+		Bloc("street_empty", GlobalData.RUN_STATE.STREET, 8, false);
+		Bloc("park_empty", GlobalData.RUN_STATE.PARKING, 8, false);
+		Bloc("camp_empty", GlobalData.RUN_STATE.STADIUM, 8, false);
+		Bloc("park_entrance_0_A_0", GlobalData.RUN_STATE.PARKING, 2, false);
+		Bloc("camp_entrance_0_A_0", GlobalData.RUN_STATE.STADIUM, 2, false);
+		Bloc("street_entrance_0_A_0", GlobalData.RUN_STATE.STREET, 2, false);
+		Bloc("camp_afterdeathentrance_0_A_0", GlobalData.RUN_STATE.STADIUM, 1, false);
+		Bloc("street_coins_A_1", GlobalData.RUN_STATE.STREET, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 0), Coins(CoinsGenerator.TYPE.DIAGONAL, -2));
+		Bloc("street_pile_A_1", GlobalData.RUN_STATE.STREET, 3, true, Pile, PowerUps, Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, 2));
+		Bloc("park_coins_A_1", GlobalData.RUN_STATE.PARKING, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 2), PowerUps);
+		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile);
+	}
+
+	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies, bool candidate, params Action<Transform>[] parts) {
+		for (int i = 0; i < copies; i++) {
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(GameObject.Find("WorldGenerator").transform, false);
+			Bloc b = go.AddComponent<Bloc>();
+			b.runState = zone;
+			b._depth = 20f;
+			b.starting = candidate;
+			b.nextBloc = new System.Collections.Generic.List<Bloc>();
+			new GameObject("obstacles").transform.SetParent(go.transform, false);
+			new GameObject("coins").transform.SetParent(go.transform, false);
+			foreach (int side in new[] { -1, 1 }) {
+				GameObject wall = Obj(PathOf(go.transform) + "/wall" + side, typeof(BoxCollider));
+				wall.transform.localPosition = new Vector3(side * 3.5f, 2.5f, 0);
+				wall.GetComponent<BoxCollider>().size = new Vector3(1, 5, 20);
+			}
+			foreach (Action<Transform> part in parts) part(go.transform);
+			placed.Add(b);
+		}
+	}
+
+	static Action<Transform> Coins(CoinsGenerator.TYPE type, float x) {
+		return bloc => {
+			GameObject g = Obj(PathOf(bloc) + "/coins/coins", typeof(CoinsGenerator));
+			if (g.GetComponents<CoinsGenerator>().Length > 0 && g.GetComponent<CoinsGenerator>().type != type) {
+				g = new GameObject("coins" + type);
+				g.transform.SetParent(bloc.Find("coins"), false);
+				g.AddComponent<CoinsGenerator>();
+			}
+			g.transform.localPosition = new Vector3(x, 0.5f, -6f);
+			CoinsGenerator cg = g.GetComponent<CoinsGenerator>();
+			cg.type = type;
+			cg.dx = x > 0 ? -2f : 2f;
+		};
+	}
+
+	/// <summary>A pile of boxes in the middle lane with its hidden surprise power-up.</summary>
+	static void Pile(Transform bloc) {
+		string path = PathOf(bloc) + "/obstacles/throwable/boxCollection";
+		GameObject pile = Obj(path, typeof(BoxCollider), typeof(ThrowableObjectCollectionController));
+		pile.transform.localPosition = new Vector3(0, 0.5f, 4f);
+		pile.GetComponent<BoxCollider>().isTrigger = true;
+		ThrowableObjectCollectionController t = pile.GetComponent<ThrowableObjectCollectionController>();
+		t.generalCollider = Obj(path + "/general", typeof(BoxCollider)).GetComponent<Collider>();
+		t.coinFX = Obj(path + "/coinFX", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		for (int i = 0; i < 3; i++) {
+			GameObject box = Obj(path + "/box" + i, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer), typeof(ThrowableController));
+			box.transform.localPosition = new Vector3(0, i * 0.5f, 0);
+			box.GetComponent<Rigidbody>().isKinematic = true;
+		}
+		Item(path + "/reward", PowerUpItem.TYPE.RANDOM);
+	}
+
+	static void PowerUps(Transform bloc) {
+		Item(PathOf(bloc) + "/powerups/item", PowerUpItem.TYPE.RANDOM).transform.localPosition = new Vector3(-2, 1, 2f);
+	}
+
+	static GameObject Item(string path, PowerUpItem.TYPE type) {
+		GameObject item = Obj(path, typeof(BoxCollider), typeof(PowerUpItem));
+		item.GetComponent<BoxCollider>().isTrigger = true;
+		item.layer = 9;
+		item.GetComponent<PowerUpItem>().type = type;
+		foreach (PowerUpItem.TYPE t in new[] { PowerUpItem.TYPE.SHOOT_BALL, PowerUpItem.TYPE.MAGNETIC, PowerUpItem.TYPE.JUMP, PowerUpItem.TYPE.X2_SCORE, PowerUpItem.TYPE.X2_COINS, PowerUpItem.TYPE.GOLDEN_BALL }) {
+			GameObject p = Obj(path + "/" + t, typeof(MeshFilter), typeof(MeshRenderer), typeof(PowerUp));
+			PowerUp power = p.GetComponent<PowerUp>();
+			power.type = t;
+			power.mainRenderer = p.GetComponent<Renderer>();
+			power.meshFilter = p.GetComponent<MeshFilter>();
+			power.auxiliarRenderers = new Renderer[] { Obj(path + "/" + t + "/quad", typeof(MeshRenderer)).GetComponent<Renderer>() };
+		}
+		return item;
+	}
+}

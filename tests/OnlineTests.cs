@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests {
+	const string Ann = "{\"id\":\"2701\",\"name\":\"Ann\",\"friends\":[{\"id\":\"2702\",\"name\":\"Bob\"},{\"id\":\"2703\",\"name\":\"Cy\"}],\"invitable\":[{\"id\":\"2711\",\"name\":\"Dee\"}]}";
+
+	/// <summary>The Stats screen as Home's button opens it.</summary>
+	static UIStatsController OpenStats() {
+		UIStatsController.fromGame = false;
+		GlobalData.ui.SetState(UI.STATE.STATS);
+		Host.Wait(1);
+		return GlobalData.ui.uiStats;
+	}
+
+	/// <summary>Facebook's Connect on the Stats screen, as the local user given (the FB_USER setting).</summary>
+	static void SignIn(string user) {
+		Environment.SetEnvironmentVariable("FB_USER", user);
+		OpenStats();
+		Assert.Equal("", Host.Run("click FacebookLoginClicked"));
+		Host.Wait(1);
+	}
+
+	/// <summary>The ranking rows shown: "rank name score".</summary>
+	static List<string> Rows() {
+		List<string> rows = new List<string>();
+		foreach (Transform t in GlobalData.ui.uiStats.table.transform) {
+			UIScorePlayerView row = t.GetComponent<UIScorePlayerView>();
+			rows.Add(row.labelRank.text + " " + row.labelName.text + " " + row.labelScore.text);
+		}
+		return rows;
+	}
+
+	/// <summary>Runs the parts with a game server stand-in started in this process, which their own
+	/// processes find through GAME_SERVER (in a part's process it is already named).</summary>
+	static void WithServer(Action parts) {
+		if (Environment.GetEnvironmentVariable("GAME_SERVER") != null) { parts(); return; }
+		using (GameServer server = GameServer.Start()) {
+			Environment.SetEnvironmentVariable("GAME_SERVER", server.Url);
+			try { parts(); } finally { Environment.SetEnvironmentVariable("GAME_SERVER", null); }
+		}
+	}
+
+	[Fact]
+	public void SignInGivesFifteenCupsOnceAndTheFriendsAndRewardsAnInvitedFriendWhoJoins() {
+		string prefs = Isolated.NewPrefs();
+		Isolated.Run(this, () => {
+			Host.Launch();
+			Host.Wait(3);
+			int cups = GlobalData.totalCups;
+			SignIn(Ann);
+			FacebookCore fb = FacebookCore.GetInstance();
+			Assert.True(fb.isLoggedIn());
+			Assert.Equal("Ann", fb.me.name);
+			Assert.Equal(new[] { "2702", "2703" }, fb.GetFriendIDList());
+			Assert.Equal(cups + 15, GlobalData.totalCups);
+			// The award's pop-up shows on the Stats screen.
+			Assert.Equal("15", GlobalData.ui.uiComon.spritePopup.labelCups.text);
+			Assert.Equal("", Host.Run("click ButtonFaceBookInvite"));
+			Assert.Equal("2711", PlayerPrefs.GetString("INVITATION_SENT"));
+			Host.Quit();
+		}, prefs);
+		// Dee has joined: she is among Ann's friends now.
+		Isolated.Run(this, () => {
+			Host.Launch();
+			Host.Wait(3);
+			int cups = GlobalData.totalCups;
+			SignIn(Ann.Replace("{\"id\":\"2703\",\"name\":\"Cy\"}", "{\"id\":\"2703\",\"name\":\"Cy\"},{\"id\":\"2711\",\"name\":\"Dee\"}"));
+			// The friends kept from the last sign-in are not added twice.
+			Assert.Equal(new[] { "2702", "2703", "2711" }, FacebookCore.GetInstance().GetFriendIDList());
+			// No second 15; one cup for the invited friend, once.
+			Assert.Equal(cups + 1, GlobalData.totalCups);
+			Assert.Equal(1, Keys.GetInt("INVITED_2711"));
+			Assert.Equal("", PlayerPrefs.GetString("INVITATION_SENT"));
+		}, prefs);
+		System.IO.File.Delete(prefs);
+	}
+
+	[Fact]
+	public void SentScoreComesBackRankedAmongTheFriends() {
+		WithServer(() => {
+			// Ann's phone: a high score at the end of a run waits for the sign-in, then reaches the server.
+			Isolated.Run(this, () => {
+				Host.Launch();
+				Host.Wait(3);
+				GlobalData.score = 1500;
+				GlobalData.CheckHighScoreRunEnd();
+				Assert.NotEqual("", Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", ""));
+				SignIn("{\"id\":\"2801\",\"name\":\"Ann\",\"friends\":[{\"id\":\"2800\",\"name\":\"Max\"}]}");
+				Assert.Equal("", Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", ""));
+			});
+			Isolated.Run(this, () => {
+				Host.Launch();
+				Host.Wait(3);
+				// Cy has sent no score: he is not ranked.
+				SignIn("{\"id\":\"2800\",\"name\":\"Max\",\"friends\":[{\"id\":\"2801\",\"name\":\"Ann\"},{\"id\":\"2802\",\"name\":\"Cy\"}]}");
+				Host.Wait(2); Console.WriteLine("DEBUG " + CloudScore.m_FriendScores.Count + " " + GlobalData.ui.uiStats.labelInfoStatus.text + " " + GlobalData.ui.uiStats.table.transform.childCount+ " " + GlobalData.ui.uiStats.tutorialGoHome.activeSelf + " " + FacebookCore.GetInstance().me.scores.Count);
+				Assert.Equal(new List<string> { "1 Ann 1,500", "2 Max 0" }, Rows());
+				GlobalData.score = 2000;
+				GlobalData.CheckHighScoreRunEnd();
+				Host.Wait(1);
+				OpenStats();
+				Assert.Equal(new List<string> { "1 Max 2,000", "2 Ann 1,500" }, Rows());
+				Assert.Equal(1, FacebookCore.GetInstance().me.rank);
+			});
+		});
+	}
+
+	[Fact]
+	public void CloudSaveRestoresThePrefsOnAnotherLaunch() {
+		WithServer(() => {
+			string user = "{\"id\":\"2900\",\"name\":\"Eve\"}";
+			Isolated.Run(this, () => {
+				Host.Launch();
+				Host.Wait(3);
+				SignIn(user);
+				GlobalData.AwardCoins(1234);
+				// Going to the background saves to the cloud.
+				Host.Run("app pause");
+				Host.Wait(1);
+			});
+			// Another phone: fresh prefs, restored at the sign-in.
+			Isolated.Run(this, () => {
+				Host.Launch();
+				Host.Wait(3);
+				Assert.Equal(0, GlobalData.totalCoins);
+				SignIn(user);
+				Assert.Equal(1234, GlobalData.totalCoins);
+				Assert.Equal(1, Keys.GetInt("GIVEN_CUPS_FOR_LOGIN_FB"));
+			});
+		});
+	}
+
+	[Fact]
+	public void StatsAndAchievementsScreensShowTheTotalsAndPlayGames() {
+		Isolated.Run(this, () => {
+			Host.Launch();
+			Host.Wait(3);
+			GlobalData.AwardCoins(1234);
+			GlobalData.AwardCups(7);
+			GlobalData.score = 4321;
+			GlobalData.CheckHighScoreRunEnd();
+			GlobalData.SetAchievement(1, true, 3);
+			GlobalData.SetAchievement(2, true, 2);
+			UIStatsController stats = OpenStats();
+			Assert.Equal("1,234", stats.labelCoins.text);
+			Assert.Equal("12", stats.labelCups.text);
+			Assert.Equal("4,321", stats.labelNumHighScore.text);
+			// Signed out of Facebook: its Connect widget; signed out of Play Games: its sign-in button.
+			Assert.True(stats.wLoginScreen.gameObject.activeSelf);
+			Assert.True(stats.goButtonPlussign.activeSelf);
+			Assert.False(stats.goButtonPlusRank.activeSelf);
+			Host.Run("click ButtonGooglePlusLogin");
+			Assert.True(Phone.SignedIn);
+			Assert.True(stats.goButtonPlusRank.activeSelf);
+			Host.Run("click ButtonGooglePlusShowRank");
+			Assert.Contains(Phone.Calls, c => c.method == "showLeaderboardsGames");
+			// The high score made while signed out is sent with the next one.
+			Assert.False(Phone.LeaderboardScores.ContainsKey(GlobalData.GOOGLE_PLUS_LEADERBOARD_ID));
+			GlobalData.score = 4400;
+			GlobalData.CheckHighScoreRunEnd();
+			Assert.Equal(4400, Phone.LeaderboardScores[GlobalData.GOOGLE_PLUS_LEADERBOARD_ID]);
+
+			GlobalData.ui.SetState(UI.STATE.ACHIEVEMENTS);
+			Host.Wait(1);
+			UIAchievementsController ach = GlobalData.ui.uiAch;
+			Assert.Equal("Goalkeepers defeated: 2", ach.labelDefeated.text);
+			Assert.Equal("5", ach.labelTotalStars.text);
+			Assert.Equal(new[] { true, true, true }, Array.ConvertAll(ach.gkViews[0].spriteStars, s => s.enabled));
+			Assert.Equal(new[] { true, true, false }, Array.ConvertAll(ach.gkViews[1].spriteStars, s => s.enabled));
+			Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_1", "YOUR_ACHIEVEMENT_ID_2" }, Phone.UnlockedAchievements);
+			Host.Run("click ButtonShowAchievementsGoogle");
+			Assert.Contains(Phone.Calls, c => c.method == "showAchievementsGames");
+		});
+	}
+
+	[Fact]
+	public void PausingTheAppSavesAndSchedulesNotificationsAndSavedSettingsApplyAtLaunch() {
+		Isolated.Run(this, () => {
+			// Saved by an earlier launch: sound off, low quality.
+			PlayerPrefs.SetInt("AUDIO_ON", 0);
+			PlayerPrefs.SetInt("QUALITY_SETTINGS", 0);
+			Host.Launch();
+			Host.Wait(3);
+			Assert.True(GlobalData.audioManager.musicSource.mute);
+			Assert.Equal(0, GlobalData.quality);
+			// Sent to the background from the pause menu.
+			Host.Run("click ButtonPlayClicked");
+			Host.Wait(5);
+			Host.Run("key escape");
+			Assert.Equal(0f, Time.timeScale);
+			GlobalData.secondsLeftDoubleCoins = 100;
+			Host.Run("app pause");
+			Assert.Equal(new[] { 259200000, 86400000 }, Phone.Notifications.ConvertAll(n => n.millisFromNow));
+			Assert.Equal(new[] { "soccer_runner_3_days_notification", "soccer_runner_1_days_notification" }, Phone.Notifications.ConvertAll(n => n.id));
+			Assert.NotEqual("", Keys.GetString("DOUBLE_COINS_TIME", ""));
+		});
+	}
+
+	[Fact]
+	public void ScreenChangesAndEventsReachTheTracker() {
+		Isolated.Run(this, () => {
+			Host.Launch();
+			Host.Wait(3);
+			OpenStats();
+			Assert.Contains(Phone.Calls, c => c.target == Phone.Tracker && c.method == "trackPageView" && (string)c.args[0] == "STATS");
+			Host.Run("click FacebookLoginClicked");
+			Assert.Contains(Phone.Calls, c => c.target == Phone.Tracker && c.method == "trackEvent" && (string)c.args[2] == "Social-Conectar-Score");
+			Assert.Contains(GA.Events, e => e.name == "Social:Conectar:Social-Conectar-Score" && e.value == 6000);
+		});
+	}
+}
