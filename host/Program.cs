@@ -70,7 +70,7 @@ public static class Host {
 	public static string Click(string name) {
 		GameObject go = FindVisible(name);
 		if (go == null) return "no visible object " + name;
-		UICamera.lastHit = new RaycastHit();
+		UICamera.lastHit = new RaycastHit { collider = go.GetComponent<Collider>(), point = go.transform.position };
 		UICamera.hoveredObject = go;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Frames(2);

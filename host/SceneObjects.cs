@@ -68,12 +68,14 @@ public static partial class Scene {
 	/// <summary>Each area's part of the scene: first its objects, then (wired) the values it sets on what WireAll filled.</summary>
 	static void Areas(bool wired) {
 		RunScene(wired);
+		BonusScene(wired);
 		HomeScene(wired);
 		StoreScene(wired);
 		OnlineScene(wired);
 		AdsScene(wired);
 	}
 	static partial void RunScene(bool wired);
+	static partial void BonusScene(bool wired);
 	static partial void HomeScene(bool wired);
 	static partial void StoreScene(bool wired);
 	static partial void OnlineScene(bool wired);
@@ -126,6 +128,7 @@ public static partial class Scene {
 		customizer.animator = player.GetComponent<Animator>();
 		customizer.skinnedMeshRenderers = Array.ConvertAll(Models, m => GameObject.Find("Player/" + m + "/mesh").GetComponent<SkinnedMeshRenderer>());
 		customizer.avatars = Array.ConvertAll(Models, m => new Avatar { name = m });
+		customizer.hairRenderer = Obj("Player/C_Mark/hair", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 
 		AudioManager audio = Find<AudioManager>();
 		audio.aMusic = new[] { new AudioClip { name = "menu" }, new AudioClip { name = "game" } };

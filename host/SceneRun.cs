@@ -74,6 +74,13 @@ public static partial class Scene {
 
 		UIGameController game = Find<UIGameController>();
 		foreach (Type t in new[] { typeof(TweenAlpha), typeof(TweenScale) }) ((Behaviour)game.labelMult.gameObject.AddComponent(t)).enabled = false;
+		// The windows that are sprites themselves.
+		game.friendSuperation.gameObject.AddComponent<UISprite>();
+		game.popGK.gameObject.AddComponent<UISprite>();
+		game.goalC.gameObject.AddComponent<UIPanel>();
+
+		BallController ball = Find<BallController>();
+		ball.modelTR = Obj(PathOf(ball.transform) + "/model", typeof(MeshRenderer)).transform;
 	}
 
 	/// <summary>The pooled blocs of each zone under WorldGenerator, by the names WorldGen asks for.</summary>
@@ -89,7 +96,7 @@ public static partial class Scene {
 		Bloc("street_coins_A_1", GlobalData.RUN_STATE.STREET, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 0), Coins(CoinsGenerator.TYPE.DIAGONAL, -2));
 		Bloc("street_pile_A_1", GlobalData.RUN_STATE.STREET, 3, true, Pile, PowerUps, Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, 2));
 		Bloc("park_coins_A_1", GlobalData.RUN_STATE.PARKING, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 2), PowerUps);
-		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile);
+		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile, Goal);
 	}
 
 	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies, bool candidate, params Action<Transform>[] parts) {
@@ -134,6 +141,7 @@ public static partial class Scene {
 		GameObject pile = Obj(path, typeof(BoxCollider), typeof(ThrowableObjectCollectionController));
 		pile.transform.localPosition = new Vector3(0, 0.5f, 4f);
 		pile.GetComponent<BoxCollider>().isTrigger = true;
+		pile.tag = "throwablecol";
 		ThrowableObjectCollectionController t = pile.GetComponent<ThrowableObjectCollectionController>();
 		t.generalCollider = Obj(path + "/general", typeof(BoxCollider)).GetComponent<Collider>();
 		t.coinFX = Obj(path + "/coinFX", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -143,6 +151,22 @@ public static partial class Scene {
 			box.GetComponent<Rigidbody>().isKinematic = true;
 		}
 		Item(path + "/reward", PowerUpItem.TYPE.RANDOM);
+	}
+
+	/// <summary>Goal posts in the right lane that the ball knocks over.</summary>
+	static void Goal(Transform bloc) {
+		string path = PathOf(bloc) + "/obstacles/porteria";
+		GameObject goal = Obj(path, typeof(BoxCollider), typeof(PorteriaThrowable));
+		goal.layer = 9;
+		goal.transform.localPosition = new Vector3(2, 1, 8f);
+		goal.GetComponent<BoxCollider>().isTrigger = true;
+		goal.GetComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+		PorteriaThrowable p = goal.GetComponent<PorteriaThrowable>();
+		p.pals = new GameObject[3];
+		for (int i = 0; i < 3; i++) {
+			p.pals[i] = Obj(path + "/pal" + i, typeof(Rigidbody));
+			p.pals[i].GetComponent<Rigidbody>().isKinematic = true;
+		}
 	}
 
 	static void PowerUps(Transform bloc) {

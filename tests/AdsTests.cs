@@ -20,9 +20,9 @@ public class AdsTests {
 				Host.Wait(3);
 			}
 			int cups = GlobalData.totalCups;
-			GlobalData.ui.SetState(UI.STATE.STORE);
+			Host.Run("click ButtonStoreCupsClicked");
 			Host.Wait(1);
-			GlobalData.ui.uiStore.ButtonBuyClicked("real_keys", ItemCosts.ITEM.WATCH_VIDEO);
+			Host.Run("click WATCH_VIDEO/ButtonBuyClicked");
 			Assert.Equal(cups + 1, GlobalData.totalCups);
 			// The settings served (settings.json) name AdColony first.
 			Assert.Equal(new[] { AdVideoPlatformAdcolony.ADCOLONY_V4VC_ZONE_ID }, AdColony.Shown);

@@ -22,6 +22,7 @@ public static class Isolated {
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 		foreach (string a in new[] { "exec", typeof(Isolated).Assembly.Location, test.GetType().FullName, method, line.ToString() }) psi.ArgumentList.Add(a);
 		psi.Environment["PREFS_FILE"] = prefs;
+		psi.Environment["RANDOM_SEED"] = "1";
 		using Process p = Process.Start(psi);
 		var err = p.StandardError.ReadToEndAsync();
 		string output = p.StandardOutput.ReadToEnd();

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +21,14 @@ public class OnlineTests {
 		Environment.SetEnvironmentVariable("FB_USER", user);
 		OpenStats();
 		Assert.Equal("", Host.Run("click FacebookLoginClicked"));
-		Host.Wait(1);
+	}
+
+	/// <summary>Runs frames until the condition holds: the game server answers in real time, which the
+	/// frames outrun.</summary>
+	static void Until(Func<bool> done) {
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done() && clock.ElapsedMilliseconds < 5000) { Host.Frames(1); Thread.Sleep(5); }
+		Assert.True(done());
 	}
 
 	/// <summary>The ranking rows shown: "rank name score".</summary>
@@ -45,24 +54,31 @@ public class OnlineTests {
 	[Fact]
 	public void SignInGivesFifteenCupsOnceAndTheFriendsAndRewardsAnInvitedFriendWhoJoins() {
 		string prefs = Isolated.NewPrefs();
+		WithServer(() => {
+			Isolated.Run(this, () => {
+				Host.Launch();
+				Host.Wait(3);
+				int cups = GlobalData.totalCups;
+				SignIn(Ann);
+				Host.Wait(1);
+				FacebookCore fb = FacebookCore.GetInstance();
+				Assert.True(fb.isLoggedIn());
+				Assert.Equal("Ann", fb.me.name);
+				Assert.Equal(new[] { "2702", "2703" }, fb.GetFriendIDList());
+				Assert.Equal(cups + 15, GlobalData.totalCups);
+				// The award's pop-up shows on the Stats screen.
+				Assert.Equal("15", GlobalData.ui.uiComon.spritePopup.labelCups.text);
+				// The invite button comes once the friends' scores are in.
+				Until(() => GlobalData.ui.uiStats.buttonInvite.activeSelf);
+				Assert.Equal("", Host.Run("click ButtonFaceBookInvite"));
+				Assert.Equal("2711", PlayerPrefs.GetString("INVITATION_SENT"));
+				Host.Quit();
+			}, prefs);
+		});
+		// Dee has joined: she is among Ann's friends now. (The game server is out of reach: the cloud
+		// save kept at the quit is not restored over this launch's cups.)
 		Isolated.Run(this, () => {
-			Host.Launch();
-			Host.Wait(3);
-			int cups = GlobalData.totalCups;
-			SignIn(Ann);
-			FacebookCore fb = FacebookCore.GetInstance();
-			Assert.True(fb.isLoggedIn());
-			Assert.Equal("Ann", fb.me.name);
-			Assert.Equal(new[] { "2702", "2703" }, fb.GetFriendIDList());
-			Assert.Equal(cups + 15, GlobalData.totalCups);
-			// The award's pop-up shows on the Stats screen.
-			Assert.Equal("15", GlobalData.ui.uiComon.spritePopup.labelCups.text);
-			Assert.Equal("", Host.Run("click ButtonFaceBookInvite"));
-			Assert.Equal("2711", PlayerPrefs.GetString("INVITATION_SENT"));
-			Host.Quit();
-		}, prefs);
-		// Dee has joined: she is among Ann's friends now.
-		Isolated.Run(this, () => {
+			Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
 			Host.Launch();
 			Host.Wait(3);
 			int cups = GlobalData.totalCups;
@@ -88,19 +104,20 @@ public class OnlineTests {
 				GlobalData.CheckHighScoreRunEnd();
 				Assert.NotEqual("", Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", ""));
 				SignIn("{\"id\":\"2801\",\"name\":\"Ann\",\"friends\":[{\"id\":\"2800\",\"name\":\"Max\"}]}");
-				Assert.Equal("", Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", ""));
+				Until(() => Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", "") == "");
 			});
 			Isolated.Run(this, () => {
 				Host.Launch();
 				Host.Wait(3);
 				// Cy has sent no score: he is not ranked.
 				SignIn("{\"id\":\"2800\",\"name\":\"Max\",\"friends\":[{\"id\":\"2801\",\"name\":\"Ann\"},{\"id\":\"2802\",\"name\":\"Cy\"}]}");
-				Host.Wait(2); Console.WriteLine("DEBUG " + CloudScore.m_FriendScores.Count + " " + GlobalData.ui.uiStats.labelInfoStatus.text + " " + GlobalData.ui.uiStats.table.transform.childCount+ " " + GlobalData.ui.uiStats.tutorialGoHome.activeSelf + " " + FacebookCore.GetInstance().me.scores.Count);
+				Until(() => Rows().Count > 0);
 				Assert.Equal(new List<string> { "1 Ann 1,500", "2 Max 0" }, Rows());
 				GlobalData.score = 2000;
 				GlobalData.CheckHighScoreRunEnd();
-				Host.Wait(1);
+				Until(() => Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", "") == "");
 				OpenStats();
+				Until(() => Rows()[0] != "1 Ann 1,500");
 				Assert.Equal(new List<string> { "1 Max 2,000", "2 Ann 1,500" }, Rows());
 				Assert.Equal(1, FacebookCore.GetInstance().me.rank);
 			});
@@ -118,7 +135,7 @@ public class OnlineTests {
 				GlobalData.AwardCoins(1234);
 				// Going to the background saves to the cloud.
 				Host.Run("app pause");
-				Host.Wait(1);
+				Until(() => PlayerPrefs.GetInt("CloudSaveVersionControl") == 1);
 			});
 			// Another phone: fresh prefs, restored at the sign-in.
 			Isolated.Run(this, () => {
@@ -126,7 +143,7 @@ public class OnlineTests {
 				Host.Wait(3);
 				Assert.Equal(0, GlobalData.totalCoins);
 				SignIn(user);
-				Assert.Equal(1234, GlobalData.totalCoins);
+				Until(() => GlobalData.totalCoins == 1234);
 				Assert.Equal(1, Keys.GetInt("GIVEN_CUPS_FOR_LOGIN_FB"));
 			});
 		});
