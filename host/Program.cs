@@ -87,7 +87,7 @@ public static class Host {
 
 	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 
-	/// <summary>What the screen shows: UI state, the shown panel, the visible labels, the totals.</summary>
+	/// <summary>What the screen shows: UI state, the shown panel, the visible labels, the totals, the visible sprites by name.</summary>
 	public static string ScreenText() {
 		StringBuilder sb = new StringBuilder();
 		UI ui = GlobalData.ui;
@@ -105,6 +105,8 @@ public static class Host {
 		sb.AppendLine("coins: " + GlobalData.totalCoins + "   cups: " + GlobalData.totalCups + "   high score: " + GlobalData.highScore + "   run coins: " + GlobalData.coins);
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>())
 			if (!string.IsNullOrEmpty(l.text)) sb.AppendLine("  " + Path(l.transform) + ": " + l.text.Replace("\n", " "));
+		foreach (UISprite s in UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>())
+			if (s.isVisible && !string.IsNullOrEmpty(s.spriteName)) sb.AppendLine("  " + Path(s.transform) + ": [" + s.spriteName + "]");
 		return sb.ToString();
 	}
 

@@ -1,9 +1,9 @@
 // The scene, as Unity would load it: the objects the scripts look up by name or path, the game's
 // components on them, and their inspector references wired. Art is a blank placeholder. A reference
 // that the scene leaves unset gets what Unity's loader gives: "" for a string, an empty array or
-// list, a new serializable object; a component or object reference points at the scene's one
-// object of that type, or else at a blank child named after the field (outside the UI, only for
-// the engine's and NGUI's components).
+// list, a new serializable object; a reference to a game script points at the scene's one object
+// of that type, and any other component reference at a blank child named after the field
+// (outside the UI, only for the engine's and NGUI's components).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -67,12 +67,14 @@ public static partial class Scene {
 		if (t == typeof(GameObject)) return inUI && depth < 4 ? Obj(PathOf(owner.transform) + "/" + name) : null;
 		if (typeof(Component).IsAssignableFrom(t)) {
 			if (t == typeof(Transform)) return inUI && depth < 4 ? Obj(PathOf(owner.transform) + "/" + name).transform : null;
-			if (shared.TryGetValue(t, out Component s)) return s;
+			bool script = t.Assembly == typeof(GlobalData).Assembly;
+			if (script && shared.TryGetValue(t, out Component s)) return s;
 			// Outside the UI a reference to a script or a place left unset stays unset, as in Unity.
-			if (t.IsAbstract || owner == null || depth >= 4 || t.Assembly == typeof(GlobalData).Assembly && !inUI) return null;
+			if (t.IsAbstract || owner == null || depth >= 4 || script && !inUI) return null;
 			// In a holder of its own, as widgets are nested in a scene: a script may switch its parent off.
 			GameObject go = Obj(PathOf(owner.transform) + "/" + name + "/" + name);
 			Component c = go.GetComponent(t) ?? go.AddComponent(t);
+			placed.Add(c);
 			Wire(c, depth + 1);
 			return c;
 		}

@@ -41,8 +41,8 @@ public static partial class Scene {
 			fail.Floats["colHeight"] = 0.5f; fail.Floats["colliderY"] = 0.25f;
 		}
 		a.State("powershot", 1f, null);
-		a.State("penalty", 1.5f, null, 1f, "OnPenaltyReleaseBall");
-		a.State("penaltyshootfinal", 1f, null);
+		a.State("penalty", 1.5f, null);
+		a.State("penaltyshootfinal", 1f, "idle", 0.3f, "OnPenaltyReleaseBall");
 		a.State("celebration", 2f, "run");
 		a.State("startidle", 0.5f, "idle");
 		a.State("energydrink", 1f, "run");
@@ -78,6 +78,7 @@ public static partial class Scene {
 		game.friendSuperation.gameObject.AddComponent<UISprite>();
 		game.popGK.gameObject.AddComponent<UISprite>();
 		game.goalC.gameObject.AddComponent<UIPanel>();
+		foreach (Type t in new[] { typeof(TweenAlpha), typeof(TweenScale) }) ((Behaviour)game.finalScore.bgHighScore.AddComponent(t)).enabled = false;
 
 		BallController ball = Find<BallController>();
 		ball.modelTR = Obj(PathOf(ball.transform) + "/model", typeof(MeshRenderer)).transform;
@@ -97,6 +98,10 @@ public static partial class Scene {
 		Bloc("street_pile_A_1", GlobalData.RUN_STATE.STREET, 3, true, Pile, PowerUps, Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, 2));
 		Bloc("park_coins_A_1", GlobalData.RUN_STATE.PARKING, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 2), PowerUps);
 		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile, Goal);
+		Bloc("street_fences_A_1", GlobalData.RUN_STATE.STREET, 2, true, Obstacle("fenceC", -2, 0.6f), Obstacle("barrier", 2, 3f), Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, -2));
+		Bloc("street_truck_A_1", GlobalData.RUN_STATE.STREET, 2, true, Truck);
+		Bloc("park_rival_A_1", GlobalData.RUN_STATE.PARKING, 2, true, Rival, Obstacle("barrier", 2, 3f));
+		Bloc("camp_fences_A_1", GlobalData.RUN_STATE.STADIUM, 2, true, Obstacle("fenceC", 0, 0.6f), Obstacle("mannequin", -2, 2f));
 	}
 
 	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies, bool candidate, params Action<Transform>[] parts) {
@@ -151,6 +156,61 @@ public static partial class Scene {
 			box.GetComponent<Rigidbody>().isKinematic = true;
 		}
 		Item(path + "/reward", PowerUpItem.TYPE.RANDOM);
+	}
+
+	/// <summary>An obstacle in a lane, as high as given: a low one is jumped, a high one dodged.</summary>
+	static Action<Transform> Obstacle(string name, float x, float height) {
+		return bloc => {
+			GameObject o = Obj(PathOf(bloc) + "/obstacles/" + name, typeof(BoxCollider));
+			o.transform.localPosition = new Vector3(x, height / 2f, 2f);
+			o.GetComponent<BoxCollider>().size = new Vector3(1.6f, height, 0.5f);
+		};
+	}
+
+	/// <summary>A truck that drives down the middle lane at the player once the player enters the bloc.</summary>
+	static void Truck(Transform bloc) {
+		string path = PathOf(bloc) + "/obstacles/moving/truck";
+		GameObject truck = Obj(path, typeof(BoxCollider), typeof(AudioSource), typeof(TruckController));
+		truck.transform.localPosition = new Vector3(0, 1.5f, 60f);
+		truck.GetComponent<BoxCollider>().size = new Vector3(1.8f, 3f, 6f);
+		truck.GetComponent<TruckController>().mainBoxCollider = truck.GetComponent<BoxCollider>();
+		RunBy(bloc, TriggerRunby.RunBy_Type.RUN_BY, 10f, truck);
+	}
+
+	/// <summary>A rival who runs at the player and tackles low: jump him or change lane.</summary>
+	static void Rival(Transform bloc) {
+		string path = PathOf(bloc) + "/obstacles/moving/C_Rival";
+		GameObject rival = Obj(path, typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource), typeof(RivalController));
+		rival.transform.localPosition = new Vector3(0, 0, 40f);
+		CapsuleCollider capsule = rival.GetComponent<CapsuleCollider>();
+		capsule.height = 1.8f; capsule.center = new Vector3(0, 0.9f, 0);
+		AnimatorController a = new AnimatorController();
+		a.State("idle", 1f, null);
+		a.State("run", 0.7f, null);
+		AnimatorClip tackle = a.State("tackle", 1.2f, "run", 0.5f, "onTackleMid", 1.1f, "onTackleFinished");
+		tackle.Floats["colHeight"] = 0.5f; tackle.Floats["colliderY"] = 0.25f;
+		a.States["run"].Floats["colHeight"] = 1.8f; a.States["run"].Floats["colliderY"] = 0.9f;
+		foreach (string st in a.States.Keys) a.Triggers[st] = st;
+		rival.GetComponent<Animator>().runtimeAnimatorController = a;
+		RivalController rc = rival.GetComponent<RivalController>();
+		rc.runAudio = new AudioClip { name = "rival_run" };
+		rc.tackleAudio = new[] { new AudioClip { name = "rival_tackle_1" }, new AudioClip { name = "rival_tackle_2" } };
+		RunBy(bloc, TriggerRunby.RunBy_Type.RUN_BY, 10f, rival);
+	}
+
+	/// <summary>The trigger at the bloc's start that sends its runners to meet the player at T.</summary>
+	static void RunBy(Transform bloc, TriggerRunby.RunBy_Type type, float meetZ, GameObject runner) {
+		string path = PathOf(bloc) + "/triggers/runby";
+		GameObject t = Obj(path, typeof(BoxCollider), typeof(TriggerRunby));
+		t.layer = 9;
+		t.transform.localPosition = new Vector3(0, 1f, -9f);
+		t.GetComponent<BoxCollider>().isTrigger = true;
+		t.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
+		Obj(path + "/T").transform.localPosition = new Vector3(0, 0, meetZ + 9f);
+		Obj(path + "/D").transform.localPosition = new Vector3(0, 0, meetZ + 9f);
+		TriggerRunby r = t.GetComponent<TriggerRunby>();
+		r.type = type;
+		r._objects = new System.Collections.Generic.List<GameObject> { runner };
 	}
 
 	/// <summary>Goal posts in the right lane that the ball knocks over.</summary>

@@ -150,6 +150,7 @@ public class AnimController : MonoBehaviour {
                 anim.ResetTrigger("startidle");
                 anim.ResetTrigger("penalty");
                 anim.ResetTrigger("penaltyshootfinal");
+                anim.ResetTrigger("celebration");
         }
 
 

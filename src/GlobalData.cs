@@ -1216,7 +1216,7 @@ public class GlobalData : MonoBehaviour {
         }else{
             correctCost = ItemCosts.costs[item];
             // A refused purchase spends nothing, so it is not reported.
-            //X
+            if(totalCoins < correctCost) return false;
 
             if(item != ItemCosts.ITEM.SHIRT) {
                 mobileIntegration.trackEvent("Coins Gastadas", "Store", "CoinsGastadas-Store-Objeto-" + item.ToString(), correctCost);
@@ -1314,7 +1314,7 @@ public class GlobalData : MonoBehaviour {
         for(int i = 0; i < characterData.characters.Length; i++) {
             if(characterData.characters[i].presetNum == currentCharacterPreset) {
                 if(currentCharacterStyle >= characterData.characters[i].styles.Length) {
-                    currentCharacterStyle = 1;
+                    currentCharacterStyle = 0;
                 }
                 break;
             }

@@ -712,7 +712,6 @@ public class UIGameController : UIPanelGeneric
             if (!powers[i].gameObject.activeSelf) continue;
 
                 powers[i].RemovePower(i);
-                break;
         }
     }
 

@@ -233,8 +233,9 @@ public class UIGoalController : MonoBehaviour {
 	{
 	}
 
-	void OnUpdateScoreBonus(int param)
+	void OnUpdateScoreBonus(float value)
 	{
+		int param = (int)value;
 		// Skips the label rebuild when the tweened value has not changed since the last frame.
 		if (currentScoreBonus == param)
 			return;

@@ -122,8 +122,7 @@ public class UIMeController : MonoBehaviour {
 		labelName.text = character.name;
 		labelStyle.text = style.name;
 
-		// Swatches past the character's last style are hidden.
-		DeselectAllStyles();
+		// Swatches past the character's last style are hidden; only the shown style's is lit.
 		UIStyleControl[] styles = GetComponentsInChildren<UIStyleControl>(true);
 		for (int i = 0; i < styles.Length; i++) {
 			int index = int.Parse(styles[i].gameObject.name);

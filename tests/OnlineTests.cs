@@ -8,10 +8,9 @@ using Xunit;
 public class OnlineTests {
 	const string Ann = "{\"id\":\"2701\",\"name\":\"Ann\",\"friends\":[{\"id\":\"2702\",\"name\":\"Bob\"},{\"id\":\"2703\",\"name\":\"Cy\"}],\"invitable\":[{\"id\":\"2711\",\"name\":\"Dee\"}]}";
 
-	/// <summary>The Stats screen as Home's button opens it.</summary>
+	/// <summary>The Stats screen, from Home.</summary>
 	static UIStatsController OpenStats() {
-		UIStatsController.fromGame = false;
-		GlobalData.ui.SetState(UI.STATE.STATS);
+		Assert.Equal("", Host.Run("click ButtonStatsClicked"));
 		Host.Wait(1);
 		return GlobalData.ui.uiStats;
 	}
@@ -116,8 +115,10 @@ public class OnlineTests {
 				GlobalData.score = 2000;
 				GlobalData.CheckHighScoreRunEnd();
 				Until(() => Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", "") == "");
+				Host.Run("click UI/Stats/ButtonCloseClicked");
+				Host.Wait(1);
 				OpenStats();
-				Until(() => Rows()[0] != "1 Ann 1,500");
+				Until(() => Rows().Count > 0);
 				Assert.Equal(new List<string> { "1 Max 2,000", "2 Ann 1,500" }, Rows());
 				Assert.Equal(1, FacebookCore.GetInstance().me.rank);
 			});
@@ -179,7 +180,9 @@ public class OnlineTests {
 			GlobalData.CheckHighScoreRunEnd();
 			Assert.Equal(4400, Phone.LeaderboardScores[GlobalData.GOOGLE_PLUS_LEADERBOARD_ID]);
 
-			GlobalData.ui.SetState(UI.STATE.ACHIEVEMENTS);
+			Host.Run("click UI/Stats/ButtonCloseClicked");
+			Host.Wait(1);
+			Assert.Equal("", Host.Run("click ButtonAchievementsClicked"));
 			Host.Wait(1);
 			UIAchievementsController ach = GlobalData.ui.uiAch;
 			Assert.Equal("Goalkeepers defeated: 2", ach.labelDefeated.text);
@@ -195,9 +198,10 @@ public class OnlineTests {
 	[Fact]
 	public void PausingTheAppSavesAndSchedulesNotificationsAndSavedSettingsApplyAtLaunch() {
 		Isolated.Run(this, () => {
-			// Saved by an earlier launch: sound off, low quality.
+			// Saved by an earlier launch: sound off, low quality, the tutorial done.
 			PlayerPrefs.SetInt("AUDIO_ON", 0);
 			PlayerPrefs.SetInt("QUALITY_SETTINGS", 0);
+			PlayerPrefs.SetInt("TUTORIAL_COMPLETED", 1);
 			Host.Launch();
 			Host.Wait(3);
 			Assert.True(GlobalData.audioManager.musicSource.mute);

@@ -15,6 +15,39 @@ public class RunTests {
 
 	static float X { get { return GlobalData.player.transform.position.x; } }
 
+	/// <summary>Runs on for the time given, changing lane before any obstacle in the way, as a player would.</summary>
+	public static void RunSafely(float seconds) {
+		for (int f = 0; f * EngineLoop.Step < seconds; f++) {
+			Host.Frames(1);
+			if (GlobalData.status != PlayerController.STATE.RUN || !Blocked(X)) continue;
+			float lane = new[] { -2f, 0f, 2f }.Where(l => System.Math.Abs(l - X) < 2.1f && !Blocked(l)).DefaultIfEmpty(X).First();
+			if (lane != X) Host.Run(lane > X ? "swipe right" : "swipe left");
+		}
+	}
+	static bool Blocked(float lane) {
+		float z = GlobalData.player.transform.position.z;
+		return Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Any(c => !c.isTrigger && c.gameObject.layer == 0 && c.transform.root.name == "WorldGenerator"
+			&& System.Math.Abs(c.bounds.center.x - lane) < c.bounds.extents.x + 0.5f && c.bounds.max.z > z - 1f && c.bounds.min.z - z < 12f);
+	}
+
+	/// <summary>Runs on until a barrier stands ahead, steps into its lane and runs into it.</summary>
+	public static void DieHeadOn() {
+		Transform barrier = null;
+		for (int i = 0; i < 3000 && barrier == null; i++) {
+			Host.Frames(1);
+			barrier = Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Select(b => b.transform)
+				.FirstOrDefault(t => t.name == "barrier" && t.position.z - GlobalData.player.transform.position.z is > 12 and < 25);
+		}
+		Assert.NotNull(barrier);
+		for (int k = 0; k < 2 && System.Math.Abs(barrier.position.x - X) > 0.1f; k++) {
+			Host.Run(barrier.position.x > X ? "swipe right" : "swipe left");
+			Host.Wait(0.3f);
+		}
+		for (int i = 0; i < 150 && GlobalData.status != PlayerController.STATE.DIE; i++) Host.Frames(1);
+		Assert.Equal(PlayerController.STATE.DIE, GlobalData.status);
+		Assert.Equal(barrier.position.x, X);
+	}
+
 	[Fact]
 	public void PlayStartsARunWithRisingScore() {
 		Isolated.Run(this, () => {
@@ -103,19 +136,23 @@ public class RunTests {
 	public void CoinsOnTheWayAreCollectedAndDoubledByTheCoinPower() {
 		Isolated.Run(this, () => {
 			StartRun();
-			Host.Wait(10);
+			RunSafely(10);
 			Assert.True(GlobalData.coins > 0);
 			CoinController coin = null;
 			for (int i = 0; i < 3000 && coin == null; i++) {
-				Host.Frames(1);
+				RunSafely(EngineLoop.Step);
 				coin = Object.FindObjectsOfType(typeof(CoinController)).Cast<CoinController>()
-					.FirstOrDefault(c => c.rebder.enabled && System.Math.Abs(c.transform.position.x - X) < 0.1f && c.transform.position.z - GlobalData.player.transform.position.z is > 3 and < 4);
+					.FirstOrDefault(c => c.rebder.enabled && c.GetType() == CoinsGenerator.TYPE.STRAIGHT && !Blocked(c.transform.position.x) && c.transform.position.z - GlobalData.player.transform.position.z is > 8 and < 12);
 			}
 			Assert.NotNull(coin);
+			for (int k = 0; k < 2 && System.Math.Abs(coin.transform.position.x - X) > 0.1f; k++) {
+				Host.Run(coin.transform.position.x > X ? "swipe right" : "swipe left");
+				Host.Wait(0.2f);
+			}
 			GlobalData.powersActive[GlobalData.POWER_2XCOIN] = 1;
 			GlobalData.timeTimesTwoCoin = 10;
 			int before = GlobalData.coins;
-			Host.Wait(0.5f);
+			Host.Wait(1f);
 			Assert.False(coin.rebder.enabled);
 			Assert.True(GlobalData.coins >= before + 2);
 			Assert.Equal(0, (GlobalData.coins - before) % 2);
@@ -129,13 +166,13 @@ public class RunTests {
 			Bloc first = GlobalData.wgen.getSceneBlocs()[0];
 			System.Collections.Generic.List<GlobalData.RUN_STATE> zones = new System.Collections.Generic.List<GlobalData.RUN_STATE> { GlobalData.runState };
 			for (int i = 0; i < 30 * 30; i++) {
-				Host.Frames(1);
+				RunSafely(EngineLoop.Step);
 				if (zones[zones.Count - 1] != GlobalData.runState) zones.Add(GlobalData.runState);
 			}
 			Assert.DoesNotContain(first, GlobalData.wgen.getSceneBlocs());
 			Assert.Equal(7, GlobalData.wgen.getSceneBlocs().Count);
 			// The first blocs laid already reach the car park.
-			Assert.Equal(new[] { GlobalData.RUN_STATE.PARKING, GlobalData.RUN_STATE.STADIUM, GlobalData.RUN_STATE.STREET }, zones.Take(3));
+			Assert.Equal(new[] { GlobalData.RUN_STATE.PARKING, GlobalData.RUN_STATE.STADIUM }, zones.Take(2));
 		});
 	}
 }

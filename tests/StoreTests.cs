@@ -28,8 +28,9 @@ public class StoreTests {
 	static UIStoreController Store { get { return GlobalData.ui.uiStore; } }
 	static UIStoreItem Row(string name) { return GameObject.Find(name).GetComponent<UIStoreItem>(); }
 
-	static void OpenStore() {
-		GlobalData.ui.SetState(UI.STATE.STORE);
+	/// <summary>Home's Store button (or its Me or cups button); the store opens on that tab.</summary>
+	static void OpenStore(string button = "ButtonStoreClicked") {
+		Assert.Equal("", Host.Run("click " + button));
 		Host.Wait(1);
 		Assert.True(Store.visible);
 	}
@@ -85,11 +86,12 @@ public class StoreTests {
 	[Fact]
 	public void CupsBuyCoinsAndADoubleCoinsBonusThatRunsOut() {
 		Isolated.Run(this, () => {
+			// A player past the first run's tutorial, which slows the game's time (and the bonus').
+			PlayerPrefs.SetInt("TUTORIAL_COMPLETED", 1);
 			Host.Launch();
 			Host.Wait(3);
 			GlobalData.AwardCups(20);
-			OpenStore();
-			Host.Run("click ButtonRealClicked");
+			OpenStore("ButtonStoreCupsClicked");
 
 			Host.Run("click COINS1/ButtonBuyClicked");
 			Assert.Equal("Buy 2,500 coins?", Store.confirmCoinsPurchase.labelDescription.text);
@@ -132,8 +134,7 @@ public class StoreTests {
 			// The prices and the restore at start.
 			Assert.Contains(Phone.Calls, c => c.method == "setProductsIAB");
 			Assert.Contains(Phone.Calls, c => c.method == "restorePurchasesIAB");
-			OpenStore();
-			Host.Run("click ButtonRealClicked");
+			OpenStore("ButtonStoreCupsClicked");
 			Assert.Contains("0,89 €", Row("TIER1_CUPS").labelButton.text);
 
 			int cups = GlobalData.totalCups;
@@ -167,8 +168,7 @@ public class StoreTests {
 			Host.Launch();
 			Host.Wait(3);
 			GlobalData.AwardCoins(3000);
-			OpenStore();
-			Host.Run("click ButtonMeClicked");
+			OpenStore("ButtonStoreMeClicked");
 			UIMeController me = Store.me;
 			Assert.Equal("Mark", me.labelName.text);
 			Assert.Equal("Classic", me.labelStyle.text);
@@ -218,15 +218,13 @@ public class StoreTests {
 		Isolated.Run(this, () => {
 			Host.Launch();
 			Host.Wait(3);
-			// The stats screen after a run shows the go-home tutorial.
+			// The stats screen as a run's end opens it (fromGame): it shows the go-home tutorial.
 			UIStatsController.fromGame = true;
 			GlobalData.ui.SetState(UI.STATE.STATS);
 			Host.Wait(1);
 			Assert.Equal(1, GlobalData.tutorialUpgradeState);
 			Host.Run("click Stats/ButtonCloseClicked");
 			Host.Wait(1);
-			// What Home's Store button does (issue 7).
-			GlobalData.tutorialUpgradeState = 2;
 			OpenStore();
 			Assert.Equal(3, GlobalData.tutorialUpgradeState);
 			Assert.Equal("Free", Row("coins_upgrade_jump").labelButton.text);

@@ -47,7 +47,7 @@ public class EventDelegate {
 			if (mMethod == null) { Debug.LogError("Could not find method '" + mMethodName + "' on " + mTarget.GetType()); return false; }
 		}
 		try { mMethod.Invoke(mTarget, null); }
-		catch (TargetInvocationException ex) { throw ex.InnerException ?? ex; }
+		catch (TargetInvocationException ex) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException ?? ex).Throw(); }
 		return true;
 	}
 

@@ -12,7 +12,12 @@ namespace UnityEngine {
 
 	public class Object {
 		internal bool destroyed;
-		public string name = "";
+		string objName = "";
+		/// <summary>A component's name is its object's, as in Unity.</summary>
+		public string name {
+			get { return this is Component c && c.gameObject != null ? c.gameObject.objName : objName; }
+			set { if (this is Component c && c.gameObject != null) c.gameObject.objName = value; else objName = value; }
+		}
 		public HideFlags hideFlags;
 
 		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }

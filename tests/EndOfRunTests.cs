@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class EndOfRunTests {
+	static bool Shown(Component c) { return c.gameObject.activeInHierarchy; }
+
+	[Fact]
+	public void ARunIntoABarrierKillsAndALowFenceTrips() {
+		Isolated.Run(this, () => {
+			RunTests.StartRun();
+			MissionControl.activeMissions[0] = new MissionControl.Mission(MissionControl.MISSION_TYPE.MISTAKE, 50, false);
+			Transform fence = null;
+			for (int i = 0; i < 3000 && fence == null; i++) {
+				Host.Frames(1);
+				fence = Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Select(b => b.transform)
+					.FirstOrDefault(t => t.name == "fenceC" && t.position.z - GlobalData.player.transform.position.z is > 12 and < 25);
+			}
+			Assert.NotNull(fence);
+			float x = GlobalData.player.transform.position.x;
+			if (fence.position.x != x) Host.Run(fence.position.x > x ? "swipe right" : "swipe left");
+			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
+			Assert.Equal(PlayerController.STATE.MISTAKE_FRONT, GlobalData.status);
+			Assert.Equal(1, MissionControl.activeMissions[0].current);
+			Host.Wait(1);
+			Assert.Equal(PlayerController.STATE.RUN, GlobalData.status);
+			RunTests.DieHeadOn();
+		});
+	}
+
+	[Fact]
+	public void SaveMeWithCupsSpendsThemAndTheRunGoesOn() {
+		Isolated.Run(this, () => {
+			PlayerPrefs.SetString("DID_SAVE_ME", "yes");
+			RunTests.StartRun();
+			RunTests.DieHeadOn();
+			GlobalData.score = 100;
+			GlobalData.fakeScore = 100;
+			Host.Wait(2);
+			Assert.True(Shown(GlobalData.ui.uiGame.uiSaveMe.spriteSaveMe));
+			Assert.Equal("1", GlobalData.ui.uiGame.uiSaveMe.labelRequiredCups.text);
+			Assert.Equal("", Host.Run("click ButtonSaveMeClicked"));
+			Assert.Equal(4, GlobalData.totalCups);
+			Host.Wait(3);
+			Assert.Equal(PlayerController.STATE.RUN, GlobalData.status);
+			Assert.False(Shown(GlobalData.ui.uiGame.finalScore));
+		});
+	}
+
+	[Fact]
+	public void TooFewCupsShowTheNotEnoughWindowAndSkipEndsTheRun() {
+		Isolated.Run(this, () => {
+			PlayerPrefs.SetString("DID_SAVE_ME", "yes");
+			RunTests.StartRun();
+			GlobalData.totalCups = 0;
+			RunTests.DieHeadOn();
+			GlobalData.score = 100;
+			GlobalData.fakeScore = 100;
+			Host.Wait(2);
+			Host.Run("click ButtonSaveMeClicked");
+			Assert.True(Shown(GlobalData.ui.uiGame.uiSaveMe.spriteNotEnough));
+			Assert.Equal(PlayerController.STATE.DIE, GlobalData.status);
+			// The countdown waits while the window is open; skip ends the run.
+			Host.Wait(6);
+			Assert.False(Shown(GlobalData.ui.uiGame.finalScore));
+			Host.Run("click OnButtonSkip");
+			Assert.True(Shown(GlobalData.ui.uiGame.finalScore));
+		});
+	}
+
+	[Fact]
+	public void TheRunsCoinsAndANewHighScoreAreSaved() {
+		string prefs = Isolated.NewPrefs();
+		Isolated.Run(this, () => {
+			RunTests.StartRun();
+			Host.Wait(8);
+			RunTests.DieHeadOn();
+			int coins = GlobalData.coins, score = GlobalData.score;
+			Assert.True(coins > 0 && score > 0);
+			// The first death offers the free save-me tutorial, which waits; skip ends the run.
+			Host.Wait(2);
+			Host.Run("click OnButtonSkip");
+			Assert.True(Shown(GlobalData.ui.uiGame.finalScore));
+			Assert.Equal(coins.ToString(), GlobalData.ui.uiGame.finalScore.labelCoins.text);
+			Assert.True(GlobalData.ui.uiGame.finalScore.bgHighScore.activeSelf);
+			Assert.Equal("", Host.Run("click ButtonContinue"));
+			Host.Wait(1);
+			Assert.Equal(UI.STATE.STATS, GlobalData.ui.getState());
+			Host.Quit();
+			PlayerPrefs.SetString("saved", coins + " " + score);
+			PlayerPrefs.Save();
+		}, prefs);
+		Isolated.Run(this, () => {
+			Host.Launch();
+			string[] saved = PlayerPrefs.GetString("saved").Split(' ');
+			Assert.Equal(int.Parse(saved[0]), GlobalData.totalCoins);
+			Assert.Equal(int.Parse(saved[1]), GlobalData.highScore);
+		}, prefs);
+		System.IO.File.Delete(prefs);
+	}
+
+	[Fact]
+	public void AGoldenBallOpensToAPrizeThatIsSaved() {
+		string prefs = Isolated.NewPrefs();
+		Isolated.Run(this, () => {
+			RunTests.StartRun();
+			GlobalData.goldenBalls = 1;
+			RunTests.DieHeadOn();
+			Host.Wait(2);
+			Host.Run("click OnButtonSkip");
+			Host.Run("click ButtonContinue");
+			Host.Wait(1);
+			Assert.Equal(UI.STATE.MYSTERY, GlobalData.ui.getState());
+			int coins = GlobalData.totalCoins, cups = GlobalData.totalCups, plus5 = GlobalData.nInitialPlus5, shirts = GlobalData.nSamarretes, shots = GlobalData.nInitialShoot;
+			Host.Run("tap");
+			Host.Wait(2);
+			Assert.Equal(0, GlobalData.goldenBalls);
+			Assert.True(GlobalData.totalCoins > coins || GlobalData.totalCups > cups || GlobalData.nInitialPlus5 > plus5 || GlobalData.nSamarretes > shirts || GlobalData.nInitialShoot > shots);
+			Host.Quit();
+			PlayerPrefs.SetString("saved", GlobalData.totalCoins + " " + GlobalData.totalCups);
+			PlayerPrefs.Save();
+		}, prefs);
+		Isolated.Run(this, () => {
+			Host.Launch();
+			Assert.Equal(PlayerPrefs.GetString("saved"), GlobalData.totalCoins + " " + GlobalData.totalCups);
+		}, prefs);
+		System.IO.File.Delete(prefs);
+	}
+}
