@@ -1,7 +1,8 @@
 // Stand-in for the phone's Java side behind AndroidJavaObject / AndroidJavaClass: the Unity
 // activity (Play Games, Google Play billing, AdMob banner and interstitial, share, notifications,
 // requests), the analytics tracker and the display metrics. Every call is kept in Phone.Calls and
-// written to the log, and answered plainly:
+// written to the log (one without arguments only the first time: the game polls some every frame),
+// and answered plainly:
 // - Play Games: not signed in until "signInGames"; what is sent is kept; no leaderboard data.
 // - billing: answers unpaid. A purchase stays pending and nothing is awarded; only a test's own
 //   call (Phone.CompletePurchase, CancelPurchase, FailPurchase, CompleteRestore) settles one.
@@ -38,6 +39,7 @@ public static class Phone {
 
 	/// <summary>Every call made on a Java object, in order.</summary>
 	public static readonly List<PhoneCall> Calls = new List<PhoneCall>();
+	static readonly HashSet<string> logged = new HashSet<string>();
 
 	public static int VersionCode = 1;
 
@@ -133,7 +135,7 @@ public static class Phone {
 		args = args ?? new object[0];
 		PhoneCall call = new PhoneCall { target = target.className, method = method, args = args };
 		Calls.Add(call);
-		Debug.Log("[phone] " + call);
+		if (args.Length > 0 || logged.Add(target.className + "." + method)) Debug.Log("[phone] " + call);
 		switch (target.className) {
 			case Activity: return ActivityCall(method, args);
 			case Tracker: return null;
