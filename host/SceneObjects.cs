@@ -63,6 +63,13 @@ public static partial class Scene {
 		Obj("UI/Comon/spritePopup/spritePopup", typeof(UISprite));
 		Areas(true);
 		Buttons();
+		// The save-me window's parts lie on its two sprites (the video's button on its own), shown only while they ask.
+		UISaveMe saveMe = Find<UIGameController>().uiSaveMe;
+		foreach (Transform t in saveMe.transform)
+			if (!saveMe.spriteSaveMe.transform.IsChildOf(t) && !saveMe.spriteNotEnough.transform.IsChildOf(t) && !saveMe.tutorialSave.transform.IsChildOf(t))
+				t.parent = (t.name == "ButtonBuyCupsClicked" || t.name == "labelBuyButton" ? saveMe.spriteNotEnough : saveMe.spriteSaveMe).transform;
+		saveMe.spriteSaveMe.transform.Find("ButtonWatchVideo").parent = saveMe.goButtonVideo.transform;
+		SceneButton(PathOf(saveMe.spriteNotEnough.transform) + "/CloseNotEnoughWindow", saveMe, "CloseNotEnoughWindow");
 	}
 
 	/// <summary>Each area's part of the scene: first its objects, then (wired) the values it sets on what WireAll filled.</summary>

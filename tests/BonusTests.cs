@@ -146,7 +146,7 @@ public class BonusTests {
 			GlobalData.GetAchievement(1, ref completed, ref stars);
 			Assert.False(completed);
 			// Saved with a cup, the player comes back before the same penalty.
-			Assert.True(Until(() => Game.uiSaveMe.gameObject.activeInHierarchy, 3));
+			Assert.True(Until(() => Game.uiSaveMe.spriteSaveMe.gameObject.activeInHierarchy, 3));
 			Assert.Equal("", Host.Run("click ButtonSaveMeClicked"));
 			Assert.True(Until(() => GlobalData.status == PlayerController.STATE.RUN, 3));
 			Assert.True(Until(() => GlobalData.status == PlayerController.STATE.ANIMATING_PENALTY_SHOT, 5));

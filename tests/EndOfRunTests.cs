@@ -60,10 +60,11 @@ public class EndOfRunTests {
 			Host.Run("click ButtonSaveMeClicked");
 			Assert.True(Shown(GlobalData.ui.uiGame.uiSaveMe.spriteNotEnough));
 			Assert.Equal(PlayerController.STATE.DIE, GlobalData.status);
-			// The countdown waits while the window is open; skip ends the run.
+			// The countdown waits while the window is open; closed, skip ends the run.
 			Host.Wait(6);
 			Assert.False(Shown(GlobalData.ui.uiGame.finalScore));
-			Host.Run("click OnButtonSkip");
+			Assert.Equal("", Host.Run("click CloseNotEnoughWindow"));
+			Assert.Equal("", Host.Run("click OnButtonSkip"));
 			Assert.True(Shown(GlobalData.ui.uiGame.finalScore));
 		});
 	}
