@@ -104,7 +104,7 @@ public static class Host {
 		}
 		sb.AppendLine("coins: " + GlobalData.totalCoins + "   cups: " + GlobalData.totalCups + "   high score: " + GlobalData.highScore + "   run coins: " + GlobalData.coins);
 		foreach (UILabel l in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>())
-			if (!string.IsNullOrEmpty(l.text)) sb.AppendLine("  " + Path(l.transform) + ": " + l.text.Replace("\n", " "));
+			if (l.isVisible && !string.IsNullOrEmpty(l.text)) sb.AppendLine("  " + Path(l.transform) + ": " + l.text.Replace("\n", " "));
 		foreach (UISprite s in UnityEngine.Object.FindObjectsOfType(typeof(UISprite)).Cast<UISprite>())
 			if (s.isVisible && !string.IsNullOrEmpty(s.spriteName)) sb.AppendLine("  " + Path(s.transform) + ": [" + s.spriteName + "]");
 		return sb.ToString();
