@@ -35,6 +35,18 @@ public static partial class Scene {
 	}
 	public static T Add<T>(string path) where T : Component { return Obj(path, typeof(T)).GetComponent<T>(); }
 
+	/// <summary>A part added without Obj's component list, so that no other script's field is pointed at it.</summary>
+	static T Part<T>(string path) where T : Component {
+		GameObject go = Obj(path);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	/// <summary>A part that takes clicks: its collider and button.</summary>
+	static UIButton PartButton(string path) {
+		Part<BoxCollider>(path);
+		return Part<UIButton>(path);
+	}
+
 	static readonly Dictionary<string, Transform> roots = new Dictionary<string, Transform>();
 	static Transform Root(string name) { return roots.TryGetValue(name, out Transform t) ? t : null; }
 

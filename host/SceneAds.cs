@@ -19,13 +19,12 @@ public static partial class Scene {
 			Find<UIComonController>().rateWindow = rate;
 			return;
 		}
-		string server = (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8085").TrimEnd('/');
 		RemoteSettings settings = Find<RemoteSettings>();
-		settings.baseURL = server + "/settings/";
+		settings.baseURL = GameServer + "/settings/";
 		settings.game_settings_name = "soccerrunner";
 		// The game's direct requests (HTTPRequest, WebClient) go to this machine only: the interstitial
 		// rules' address is not served there, so InterstialManager keeps its bundled rules.
-		WebRequest.DefaultWebProxy = new WebProxy(server);
+		WebRequest.DefaultWebProxy = new WebProxy(GameServer);
 
 		UIRateWindow w = Find<UIComonController>().rateWindow;
 		SceneButton("UI/Comon/rateWindow/step1/OnButtonRateLike", w, "OnButtonRateLike");
@@ -36,8 +35,6 @@ public static partial class Scene {
 	}
 
 	static void SceneButton(string path, MonoBehaviour target, string method) {
-		GameObject go = Obj(path);
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		PartButton(path).onClick.Add(new EventDelegate(target, method));
 	}
 }

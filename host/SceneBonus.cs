@@ -2,7 +2,7 @@
 // time bars, red marks, stars) and the goal celebration with its star tweens; the stadium's
 // penalty bloc with its kick trigger and the goalkeeper, the bloc after it with the celebration
 // trigger, and the tutorial blocs with their hints. The tray's slots are Home's part.
-// Parts are added without Obj's component list (BonusPart), so that no other script's widget
+// Parts are added without Obj's component list (Part), so that no other script's widget
 // field is pointed at them. Blank art.
 using UnityEngine;
 
@@ -21,7 +21,7 @@ public static partial class Scene {
 		penaltyCam.localPosition = new Vector3(0, 1.7f, -2.2f);
 		penaltyCam.localRotation = Quaternion.Euler(10f, 0, 0);
 		Find<PlayerController>().currentCameraPenaltyPlayerTR = penaltyCam;
-		Find<GKController>().cameraPenaltyGK = BonusPart<Camera>("GK/cameraPenaltyGK");
+		Find<GKController>().cameraPenaltyGK = Part<Camera>("GK/cameraPenaltyGK");
 		foreach (Animator a in Find<GKController>().GetComponentsInChildren<Animator>(true)) a.runtimeAnimatorController = KeeperAnimations();
 
 		Bloc("camp_entrance_0_A_1", GlobalData.RUN_STATE.STADIUM, 1, false, PenaltySpot);
@@ -52,13 +52,8 @@ public static partial class Scene {
 		return a;
 	}
 
-	static T BonusPart<T>(string path) where T : Component {
-		GameObject go = Obj(path);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
 	static UISprite BonusSprite(string path, string spriteName) {
-		UISprite s = BonusPart<UISprite>(path);
+		UISprite s = Part<UISprite>(path);
 		s.spriteName = spriteName;
 		return s;
 	}
@@ -79,7 +74,7 @@ public static partial class Scene {
 	/// <summary>The four arrows, each sliding the way to swipe, and the tap text.</summary>
 	static UISwipeController SwipePrompts(string path) {
 		UISwipeController swipe = Obj(path, typeof(UISwipeController)).GetComponent<UISwipeController>();
-		swipe.myPanel = BonusPart<UIPanel>(path);
+		swipe.myPanel = Part<UIPanel>(path);
 		swipe.spriteLeft = BonusSprite(path + "/arrowLeft", "arrow_left");
 		swipe.spriteRight = BonusSprite(path + "/arrowRight", "arrow_right");
 		swipe.spriteUp = BonusSprite(path + "/arrowUp", "arrow_up");
@@ -88,7 +83,7 @@ public static partial class Scene {
 		swipe.rightTween = Slide(swipe.spriteRight, Vector3.right);
 		swipe.upTween = Slide(swipe.spriteUp, Vector3.up);
 		swipe.downTween = Slide(swipe.spriteDown, Vector3.down);
-		swipe.labelTap = BonusPart<UILabel>(path + "/labelTap");
+		swipe.labelTap = Part<UILabel>(path + "/labelTap");
 		swipe.colorTutorialSwipe = Color.green;
 		swipe.colorPenaltySwipe = Color.white;
 		return swipe;
@@ -105,9 +100,9 @@ public static partial class Scene {
 	/// <summary>The penalty's countdown, its two time bars and red marks, and the stars earned.</summary>
 	static UIPenaltyView PenaltyView(string path) {
 		UIPenaltyView view = Obj(path, typeof(UIPenaltyView)).GetComponent<UIPenaltyView>();
-		view.myPanel = BonusPart<UIPanel>(path);
+		view.myPanel = Part<UIPanel>(path);
 		view.spriteSeparator = BonusSprite(path + "/separator", "");
-		view.labelTime = BonusPart<UILabel>(path + "/labelTime");
+		view.labelTime = Part<UILabel>(path + "/labelTime");
 		TweenScale pulse = Tween<TweenScale>(view.labelTime, 0.3f);
 		pulse.from = Vector3.one * 1.5f;
 		view.redLeft = BonusSprite(path + "/redLeft", "");
@@ -124,20 +119,20 @@ public static partial class Scene {
 	/// report their end to the controller, the cup and the particles.</summary>
 	static UIGoalController GoalCelebration(string path) {
 		UIGoalController goal = Obj(path, typeof(UIGoalController)).GetComponent<UIGoalController>();
-		BonusPart<UIPanel>(path);
+		Part<UIPanel>(path);
 		goal.sBG = BonusSprite(path + "/bg", "");
 		goal.texGoal = BonusSprite(path + "/goal", "goal");
 		TweenScale zoom = Tween<TweenScale>(goal.texGoal, 0.3f);
 		zoom.from = Vector3.one * 3f;
 		goal.bgBlue = BonusSprite(path + "/bgBlue", "");
 		Tween<TweenAlpha>(goal.bgBlue, 0.3f).from = 0f;
-		goal.labelBonus = BonusPart<UILabel>(path + "/labelBonus");
+		goal.labelBonus = Part<UILabel>(path + "/labelBonus");
 		Tween<TweenAlpha>(goal.labelBonus, 0.3f).from = 0f;
-		goal.labelScore = BonusPart<UILabel>(path + "/labelScore");
+		goal.labelScore = Part<UILabel>(path + "/labelScore");
 		Tween<TweenAlpha>(goal.labelScore, 0.3f).from = 0f;
 		goal.spriteCup = BonusSprite(path + "/cup", "cup");
-		goal.labelNumCups = BonusPart<UILabel>(path + "/cup/labelNumCups");
-		goal.fxCup = BonusPart<ParticleSystem>(path + "/cup/fx");
+		goal.labelNumCups = Part<UILabel>(path + "/cup/labelNumCups");
+		goal.fxCup = Part<ParticleSystem>(path + "/cup/fx");
 		goal.fxStars = new ParticleSystem[3];
 		UISprite[] stars = new UISprite[3], bgs = new UISprite[3];
 		for (int i = 0; i < 3; i++) {
@@ -149,7 +144,7 @@ public static partial class Scene {
 			TweenScale land = Tween<TweenScale>(stars[i], 0.3f);
 			land.from = Vector3.one * 3f;
 			land.onFinished.Add(new EventDelegate(goal, "OnStar" + (i + 1) + "Finished"));
-			goal.fxStars[i] = BonusPart<ParticleSystem>(star + "/fx");
+			goal.fxStars[i] = Part<ParticleSystem>(star + "/fx");
 		}
 		goal.star1 = stars[0]; goal.star2 = stars[1]; goal.star3 = stars[2];
 		goal.star1bg = bgs[0]; goal.star2bg = bgs[1]; goal.star3bg = bgs[2];
@@ -194,7 +189,7 @@ public static partial class Scene {
 	static void BonusTrigger(GameObject go, float z) {
 		go.layer = 9;
 		go.transform.localPosition = new Vector3(0, 1f, z);
-		BoxCollider box = BonusPart<BoxCollider>(PathOf(go.transform));
+		BoxCollider box = Part<BoxCollider>(PathOf(go.transform));
 		box.isTrigger = true;
 		box.size = new Vector3(6f, 3f, 1f);
 	}

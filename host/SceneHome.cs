@@ -2,7 +2,7 @@
 // rows and skip window, and in the game's HUD the pause panel with its mission rows, the power tray's
 // slots (where the run-start items are offered) and the checkpoint picker with its five prices.
 // Where a script shows or hides a button, its field is the object the scene's button is on.
-// Parts are added without Obj's component list (HomePart), so that no other script's UILabel,
+// Parts are added without Obj's component list (Part), so that no other script's UILabel,
 // UISprite or BoxCollider field is pointed at them.
 using UnityEngine;
 
@@ -16,35 +16,35 @@ public static partial class Scene {
 		for (int i = 0; i < 5; i++) {
 			string path = "UI/Home/dailyWindow/day" + (i + 1);
 			UIChallengeDayView day = Obj(path, typeof(UIChallengeDayView)).GetComponent<UIChallengeDayView>();
-			day.spriteBG = HomePart<UISprite>(path + "/bg");
-			day.labelDay = HomePart<UILabel>(path + "/labelDay");
-			day.labelCoins = HomePart<UILabel>(path + "/labelCoins");
-			day.spriteTick = HomePart<UISprite>(path + "/tick");
+			day.spriteBG = Part<UISprite>(path + "/bg");
+			day.labelDay = Part<UILabel>(path + "/labelDay");
+			day.labelCoins = Part<UILabel>(path + "/labelCoins");
+			day.spriteTick = Part<UISprite>(path + "/tick");
 			home.days[i] = day;
 		}
 
 		UIMissionController missions = Find<UIMissionController>();
-		missions.labelLevel = HomePart<UILabel>("UI/Missions/labelLevel");
-		missions.labelMult = HomePart<UILabel>("UI/Missions/labelMult");
+		missions.labelLevel = Part<UILabel>("UI/Missions/labelLevel");
+		missions.labelMult = Part<UILabel>("UI/Missions/labelMult");
 		missions.tick = new GameObject[3];
 		missions.labelDes = new UILabel[3];
 		missions.skipRows = new UIStoreItem[3];
 		for (int i = 0; i < 3; i++) {
 			string path = "UI/Missions/mission" + (i + 1);
-			missions.labelDes[i] = HomePart<UILabel>(path + "/labelDes");
+			missions.labelDes[i] = Part<UILabel>(path + "/labelDes");
 			missions.tick[i] = Obj(path + "/tick");
-			UIStoreItem skip = HomePart<UISprite>(path + "/skip").gameObject.AddComponent<UIStoreItem>();
+			UIStoreItem skip = Part<UISprite>(path + "/skip").gameObject.AddComponent<UIStoreItem>();
 			skip.name = "item_skip" + (i + 1);
 			skip.item = ItemCosts.ITEM.SKIP_MISSION;
 			// The row's button is the screen's ButtonSkipN, so a done mission's row cannot be pressed.
-			skip.button = HomeButton("UI/Missions/ButtonSkip" + (i + 1));
-			skip.labelButton = HomePart<UILabel>("UI/Missions/ButtonSkip" + (i + 1) + "/labelButton");
+			skip.button = PartButton("UI/Missions/ButtonSkip" + (i + 1));
+			skip.labelButton = Part<UILabel>("UI/Missions/ButtonSkip" + (i + 1) + "/labelButton");
 			missions.skipRows[i] = skip;
 		}
 		UISkipMissionWindow window = Obj("UI/Missions/skipWindow", typeof(UISkipMissionWindow)).GetComponent<UISkipMissionWindow>();
-		window.labelPlayerCoins = HomePart<UILabel>("UI/Missions/skipWindow/labelPlayerCoins");
-		window.labelPlayerCups = HomePart<UILabel>("UI/Missions/skipWindow/labelPlayerCups");
-		window.labelButtonCost = HomePart<UILabel>("UI/Missions/skipWindow/labelButtonCost");
+		window.labelPlayerCoins = Part<UILabel>("UI/Missions/skipWindow/labelPlayerCoins");
+		window.labelPlayerCups = Part<UILabel>("UI/Missions/skipWindow/labelPlayerCups");
+		window.labelButtonCost = Part<UILabel>("UI/Missions/skipWindow/labelButtonCost");
 		missions.skipWindow = window;
 
 		UIGameController game = Find<UIGameController>();
@@ -53,7 +53,7 @@ public static partial class Scene {
 		pause.labelDes = new UILabel[3];
 		for (int i = 0; i < 3; i++) {
 			pause.tick[i] = Obj("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/tick");
-			pause.labelDes[i] = HomePart<UILabel>("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/labelDes");
+			pause.labelDes[i] = Part<UILabel>("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/labelDes");
 			pause.labelDes[i].gameObject.AddComponent<BoxCollider>();
 		}
 		pause.window = Obj("UI/Game/uiPause/uiPause/window");
@@ -69,15 +69,15 @@ public static partial class Scene {
 		for (int i = 0; i < 5; i++) {
 			string path = "UI/Game/tablepower/tablepower/" + (i + 1);
 			UIPower slot = Obj(path).AddComponent<UIPower>();
-			slot.icon = HomePart<UISprite>(path + "/icon");
-			slot.iconOverlay = HomePart<UISprite>(path + "/iconOverlay");
-			slot.ButtonBG = HomePart<UISprite>(path + "/ButtonBG");
-			slot.bolaBG = HomePart<UISprite>(path + "/bolaBG");
-			slot.bolaOverlay = HomePart<UISprite>(path + "/bolaOverlay");
-			slot.tweenBlink = HomePart<UISprite>(path + "/blink").gameObject.AddComponent<TweenAlpha>();
-			slot.goRebg = HomePart<UISprite>(path + "/rebg").gameObject;
-			slot.labelDrinkNum = HomePart<UILabel>(path + "/rebg/labelDrinkNum");
-			slot.button = HomeButton(path + "/button");
+			slot.icon = Part<UISprite>(path + "/icon");
+			slot.iconOverlay = Part<UISprite>(path + "/iconOverlay");
+			slot.ButtonBG = Part<UISprite>(path + "/ButtonBG");
+			slot.bolaBG = Part<UISprite>(path + "/bolaBG");
+			slot.bolaOverlay = Part<UISprite>(path + "/bolaOverlay");
+			slot.tweenBlink = Part<UISprite>(path + "/blink").gameObject.AddComponent<TweenAlpha>();
+			slot.goRebg = Part<UISprite>(path + "/rebg").gameObject;
+			slot.labelDrinkNum = Part<UILabel>(path + "/rebg/labelDrinkNum");
+			slot.button = PartButton(path + "/button");
 			slot.button.onClick.Add(new EventDelegate(game, "PowerButtonClicked"));
 		}
 
@@ -90,20 +90,10 @@ public static partial class Scene {
 		for (int i = 0; i < 5; i++) {
 			string path = "UI/Game/checkPoint/checkPoint/gk" + (i + 1);
 			checkPoint.button[i] = Obj(path + "/button");
-			checkPoint.labelButton[i] = HomePart<UILabel>(path + "/button/label");
+			checkPoint.labelButton[i] = Part<UILabel>(path + "/button/label");
 			checkPoint.locked[i] = Obj(path + "/locked");
 		}
-		checkPoint.labelCups = HomePart<UILabel>("UI/Game/checkPoint/checkPoint/labelCups");
+		checkPoint.labelCups = Part<UILabel>("UI/Game/checkPoint/checkPoint/labelCups");
 		game.checkPoint = checkPoint;
-	}
-
-	static UIButton HomeButton(string path) {
-		HomePart<BoxCollider>(path);
-		return HomePart<UIButton>(path);
-	}
-
-	static T HomePart<T>(string path) where T : Component {
-		GameObject go = Obj(path);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 }

@@ -39,10 +39,12 @@ public static partial class Scene {
 		// goalkeepers beaten.
 		RunnerScoreCloud cloud = Find<RunnerScoreCloud>();
 		cloud.RenmetraGameID = new[] { "soccerrunner", "soccerrunner_gk" };
-		string server = (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8085").TrimEnd('/');
-		cloud.GlobalScoresURL = server + "/scores.php";
-		cloud.RenmetraCloudSaveURL = server + "/do.php";
+		cloud.GlobalScoresURL = GameServer + "/scores.php";
+		cloud.RenmetraCloudSaveURL = GameServer + "/do.php";
 	}
+
+	/// <summary>The game server stand-in's address: the GAME_SERVER setting, by default this machine's port 8085.</summary>
+	static string GameServer { get { return (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8085").TrimEnd('/'); } }
 
 	/// <summary>The ranking row the Stats screen instantiates (outside the UI, as a prefab).</summary>
 	static GameObject ScoreRow() {

@@ -127,12 +127,7 @@ public static partial class Scene {
 
 	static Action<Transform> Coins(CoinsGenerator.TYPE type, float x) {
 		return bloc => {
-			GameObject g = Obj(PathOf(bloc) + "/coins/coins", typeof(CoinsGenerator));
-			if (g.GetComponents<CoinsGenerator>().Length > 0 && g.GetComponent<CoinsGenerator>().type != type) {
-				g = new GameObject("coins" + type);
-				g.transform.SetParent(bloc.Find("coins"), false);
-				g.AddComponent<CoinsGenerator>();
-			}
+			GameObject g = Obj(PathOf(bloc) + "/coins/coins" + type, typeof(CoinsGenerator));
 			g.transform.localPosition = new Vector3(x, 0.5f, -6f);
 			CoinsGenerator cg = g.GetComponent<CoinsGenerator>();
 			cg.type = type;

@@ -20,25 +20,25 @@ public static partial class Scene {
 			return;
 		}
 
-		store.labelCoins = StoreWidget<UILabel>(StorePath + "/Header/labelCoins");
-		store.labelCups = StoreWidget<UILabel>(StorePath + "/Header/labelCups");
-		store.headerBG = StoreWidget<UISprite>(StorePath + "/Header");
-		store.spriteHeaderCoin = StoreWidget<UISprite>(StorePath + "/Header/spriteHeaderCoin");
-		store.spriteHeaderCup = StoreWidget<UISprite>(StorePath + "/Header/spriteHeaderCup");
-		store.labelDoubleDTimer = StoreWidget<UILabel>(StorePath + "/Header/DoubleCoinsTimer/labelDoubleDTimer");
+		store.labelCoins = Part<UILabel>(StorePath + "/Header/labelCoins");
+		store.labelCups = Part<UILabel>(StorePath + "/Header/labelCups");
+		store.headerBG = Part<UISprite>(StorePath + "/Header");
+		store.spriteHeaderCoin = Part<UISprite>(StorePath + "/Header/spriteHeaderCoin");
+		store.spriteHeaderCup = Part<UISprite>(StorePath + "/Header/spriteHeaderCup");
+		store.labelDoubleDTimer = Part<UILabel>(StorePath + "/Header/DoubleCoinsTimer/labelDoubleDTimer");
 
 		// The tab buttons are the store's own click handlers' buttons; the current tab's is disabled.
-		store.meButton = StoreButton(StorePath + "/ButtonMeClicked");
-		StoreWidget<UILabel>(StorePath + "/ButtonMeClicked/label").text = "ME";
-		StoreWidget<LabelLocalization>(StorePath + "/ButtonMeClicked/label");
-		store.coinsButton = StoreButton(StorePath + "/ButtonCoinsClicked");
-		store.realButton = StoreButton(StorePath + "/ButtonRealClicked");
+		store.meButton = PartButton(StorePath + "/ButtonMeClicked");
+		Part<UILabel>(StorePath + "/ButtonMeClicked/label").text = "ME";
+		Part<LabelLocalization>(StorePath + "/ButtonMeClicked/label");
+		store.coinsButton = PartButton(StorePath + "/ButtonCoinsClicked");
+		store.realButton = PartButton(StorePath + "/ButtonRealClicked");
 
 		List<UIStoreItem> rows = new List<UIStoreItem>();
 
 		// Coins tab: upgrades, items, mission skips (a row's first item is its next level's, Fill keeps it so).
 		string coins = StorePath + "/ScrollPanelCoins";
-		store.scrollViewCoins = StoreWidget<UIScrollView>(coins);
+		store.scrollViewCoins = Part<UIScrollView>(coins);
 		foreach (string power in new[] { "shot", "jump", "magnet", "x2score", "x2coin" })
 			rows.Add(StoreRow(coins, "coins_upgrade_" + power, "coins_upgrade_" + power, ItemCosts.ITEM.HEADSTART, false, true));
 		rows.Add(StoreRow(coins, "coins_item_goldenball", "coins_item_goldenball", ItemCosts.ITEM.GOLDEN_BALL, false, false));
@@ -51,8 +51,8 @@ public static partial class Scene {
 		// Trophies tab: the keys title, video, invite, Facebook, the trophies title, then cups for
 		// money, cups for coins, cups for double coins.
 		string real = StorePath + "/ScrollPanelMoney";
-		store.scrollViewReal = StoreWidget<UIScrollView>(real);
-		store.labelKeys = StoreWidget<UILabel>(real + "/Grid/labelKeys");
+		store.scrollViewReal = Part<UIScrollView>(real);
+		store.labelKeys = Part<UILabel>(real + "/Grid/labelKeys");
 		UIStoreItem video = StoreRow(real, ItemCosts.ITEM.WATCH_VIDEO.ToString(), "real_keys", ItemCosts.ITEM.WATCH_VIDEO, false, false);
 		UIStoreItem invite = StoreRow(real, ItemCosts.ITEM.INVITE_FRIEND.ToString(), "real_keys", ItemCosts.ITEM.INVITE_FRIEND, false, false);
 		UIStoreItem facebook = StoreRow(real, ItemCosts.ITEM.CONNECT_FACEBOOK.ToString(), "real_keys", ItemCosts.ITEM.CONNECT_FACEBOOK, false, false);
@@ -63,8 +63,8 @@ public static partial class Scene {
 		rows.Add(video);
 		rows.Add(invite);
 		rows.Add(facebook);
-		store.labelCupsTitle = StoreWidget<UILabel>(real + "/Grid/labelCupsTitle");
-		store.labelCupsReal = StoreWidget<UILabel>(real + "/Grid/labelCupsTitle/labelCupsReal");
+		store.labelCupsTitle = Part<UILabel>(real + "/Grid/labelCupsTitle");
+		store.labelCupsReal = Part<UILabel>(real + "/Grid/labelCupsTitle/labelCupsReal");
 		foreach (ItemCosts.ITEM item in new[] {
 			ItemCosts.ITEM.TIER1_CUPS, ItemCosts.ITEM.TIER2_CUPS, ItemCosts.ITEM.TIER3_CUPS, ItemCosts.ITEM.TIER4_CUPS, ItemCosts.ITEM.TIER5_CUPS, ItemCosts.ITEM.TIER6_CUPS,
 			ItemCosts.ITEM.COINS1, ItemCosts.ITEM.COINS2, ItemCosts.ITEM.COINS3, ItemCosts.ITEM.COINS4, ItemCosts.ITEM.COINS5,
@@ -74,10 +74,10 @@ public static partial class Scene {
 
 		// Cups for coins or double coins: the confirmation, with its own ButtonConfirm and ButtonClose.
 		UIConfirmationCoinsPurchase confirm = Add<UIConfirmationCoinsPurchase>(StorePath + "/confirmCoinsPurchase");
-		confirm.labelDescription = StoreWidget<UILabel>(StorePath + "/confirmCoinsPurchase/labelDescription");
-		StoreButton(StorePath + "/confirmCoinsPurchase/ButtonConfirm");
-		confirm.labelCostButton = StoreWidget<UILabel>(StorePath + "/confirmCoinsPurchase/ButtonConfirm/labelCostButton");
-		StoreButton(StorePath + "/confirmCoinsPurchase/ButtonClose");
+		confirm.labelDescription = Part<UILabel>(StorePath + "/confirmCoinsPurchase/labelDescription");
+		PartButton(StorePath + "/confirmCoinsPurchase/ButtonConfirm");
+		confirm.labelCostButton = Part<UILabel>(StorePath + "/confirmCoinsPurchase/ButtonConfirm/labelCostButton");
+		PartButton(StorePath + "/confirmCoinsPurchase/ButtonClose");
 		store.confirmCoinsPurchase = confirm;
 
 		// The upgrade tutorial scrolls the coins tab until the jump row shows, and marks its price free.
@@ -97,37 +97,37 @@ public static partial class Scene {
 	static void StoreMeTab(UIStoreController store) {
 		string path = StorePath + "/me";
 		UIMeController me = Add<UIMeController>(path);
-		me.labelName = StoreWidget<UILabel>(path + "/labelName");
-		me.labelStyle = StoreWidget<UILabel>(path + "/labelStyle");
-		me.goBuy = StoreButton(path + "/ButtonBuyClicked").gameObject;
-		me.labelCost = StoreWidget<UILabel>(path + "/ButtonBuyClicked/labelCost");
-		me.spriteCostCoin = StoreWidget<UISprite>(path + "/ButtonBuyClicked/spriteCostCoin");
-		me.spriteCostCup = StoreWidget<UISprite>(path + "/ButtonBuyClicked/spriteCostCup");
-		me.goChoose = StoreButton(path + "/ButtonChooseClicked").gameObject;
-		me.goChosen = StoreWidget<UISprite>(path + "/spriteChosen").gameObject;
-		StoreButton(path + "/ButtonNextClicked");
-		StoreButton(path + "/ButtonPreviousClicked");
+		me.labelName = Part<UILabel>(path + "/labelName");
+		me.labelStyle = Part<UILabel>(path + "/labelStyle");
+		me.goBuy = PartButton(path + "/ButtonBuyClicked").gameObject;
+		me.labelCost = Part<UILabel>(path + "/ButtonBuyClicked/labelCost");
+		me.spriteCostCoin = Part<UISprite>(path + "/ButtonBuyClicked/spriteCostCoin");
+		me.spriteCostCup = Part<UISprite>(path + "/ButtonBuyClicked/spriteCostCup");
+		me.goChoose = PartButton(path + "/ButtonChooseClicked").gameObject;
+		me.goChosen = Part<UISprite>(path + "/spriteChosen").gameObject;
+		PartButton(path + "/ButtonNextClicked");
+		PartButton(path + "/ButtonPreviousClicked");
 
 		int swatches = 0;
 		foreach (CharactersData.Character c in Find<CharactersData>().characters) swatches = Math.Max(swatches, c.styles.Length);
 		for (int i = 0; i < swatches; i++) {
 			UIStyleControl style = Add<UIStyleControl>(path + "/styles/" + i);
-			style.colorSprite = StoreWidget<UISprite>(path + "/styles/" + i + "/colorSprite");
-			style.selectedSprite = StoreWidget<UISprite>(path + "/styles/" + i + "/selectedSprite");
-			StoreButton(path + "/styles/" + i + "/ButtonClicked");
+			style.colorSprite = Part<UISprite>(path + "/styles/" + i + "/colorSprite");
+			style.selectedSprite = Part<UISprite>(path + "/styles/" + i + "/selectedSprite");
+			PartButton(path + "/styles/" + i + "/ButtonClicked");
 		}
 
 		// A model a character, in CharactersData's MODEL order, each with the bones the customizer looks for.
-		CharacterCustomizer preview = StoreWidget<CharacterCustomizer>(path + "/preview");
+		CharacterCustomizer preview = Part<CharacterCustomizer>(path + "/preview");
 		foreach (string model in Models) {
 			Obj(path + "/preview/" + model + "/root/bipPelvis/bipSpine1");
 			Obj(path + "/preview/" + model + "/root/Bip_Soccerball");
-			StoreWidget<SkinnedMeshRenderer>(path + "/preview/" + model + "/mesh");
+			Part<SkinnedMeshRenderer>(path + "/preview/" + model + "/mesh");
 		}
 		preview.data = Find<CharactersData>();
 		preview.ball = Obj(path + "/preview/ball").transform;
-		preview.animator = StoreWidget<Animator>(path + "/preview");
-		preview.hairRenderer = StoreWidget<MeshRenderer>(path + "/preview/hair");
+		preview.animator = Part<Animator>(path + "/preview");
+		preview.hairRenderer = Part<MeshRenderer>(path + "/preview/hair");
 		preview.skinnedMeshRenderers = Array.ConvertAll(Models, m => GameObject.Find(path + "/preview/" + m + "/mesh").GetComponent<SkinnedMeshRenderer>());
 		preview.avatars = Array.ConvertAll(Models, m => new Avatar { name = m });
 		me.preview = preview;
@@ -140,28 +140,16 @@ public static partial class Scene {
 		string path = tab + "/Grid/" + objectName;
 		UIStoreItem row = Add<UIStoreItem>(path);
 		row.transform.localPosition = new Vector3(0, -150f * grid.childCount, 0);
-		StoreWidget<UISprite>(path);
+		Part<UISprite>(path);
 		row.name = rowName;
 		row.item = item;
-		row.button = StoreButton(path + "/ButtonBuyClicked");
-		row.labelButton = StoreWidget<UILabel>(path + "/ButtonBuyClicked/labelButton");
-		if (current) row.labelCurrent = StoreWidget<UILabel>(path + "/labelCurrent");
+		row.button = PartButton(path + "/ButtonBuyClicked");
+		row.labelButton = Part<UILabel>(path + "/ButtonBuyClicked/labelButton");
+		if (current) row.labelCurrent = Part<UILabel>(path + "/labelCurrent");
 		if (upgrade) {
-			row.labelName = StoreWidget<UILabel>(path + "/labelName");
-			row.spriteProgress = StoreWidget<UISprite>(path + "/spriteProgress");
+			row.labelName = Part<UILabel>(path + "/labelName");
+			row.spriteProgress = Part<UISprite>(path + "/spriteProgress");
 		}
 		return row;
-	}
-
-	/// <summary>A component of the store's own, left out of the scene's shared objects.</summary>
-	static T StoreWidget<T>(string path) where T : Component {
-		GameObject go = Obj(path);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	/// <summary>The button that Buttons() wires to the handler the path's last part names.</summary>
-	static UIButton StoreButton(string path) {
-		StoreWidget<BoxCollider>(path);
-		return StoreWidget<UIButton>(path);
 	}
 }

@@ -9,11 +9,6 @@ public class UIInfoTutorial : MonoBehaviour {
 
 	private float timeHide = -1f;
 
-	void Awake() {
-		if (labelInfo == null)
-			labelInfo = GetComponentInChildren<UILabel>(true);
-	}
-
 	void Update() {
 		// A timeHide of -1 means nothing is shown.
 		if (timeHide >= 0 && Time.time >= timeHide) {

@@ -28,22 +28,13 @@ public class UIMissionController : UIPanelGeneric {
 
 		// The same text as the pause panel: the goal, and what is left of it until it is done.
 		for(int i=0; i<MissionControl.activeMissions.Length; ++i) {
-			int type = (int)MissionControl.activeMissions[i].type;
-			string total = MissionControl.activeMissions[i].oneRun ? "run" : "total";
-			int number = MissionControl.activeMissions[i].number;
-			int current = MissionControl.activeMissions[i].current;
-			string aux = MissionControl.activeMissions[i].aux == " " ? string.Empty : LocaleManager.getLiteral(MissionControl.activeMissions[i].aux);
-			string desc;
-
-			if(MissionControl.activeMissions[i].completed) {
-				tick[i].SetActive(true);
-				desc = LocaleManager.getLiteral("MISSION_"+type+"_"+total,"n",number.ToString(),"aux",aux);
-			}
-			else {
-				tick[i].SetActive(false);
-				desc = LocaleManager.getLiteral("MISSION_"+type+"_"+total,"n",number.ToString(),"aux",aux)
-						+ LocaleManager.getLiteral("r_remaining","r",(number-current).ToString());
-			}
+			MissionControl.Mission m = MissionControl.activeMissions[i];
+			string total = m.oneRun ? "run" : "total";
+			string aux = m.aux == " " ? string.Empty : LocaleManager.getLiteral(m.aux);
+			string desc = LocaleManager.getLiteral("MISSION_"+(int)m.type+"_"+total,"n",m.number.ToString(),"aux",aux);
+			if(!m.completed)
+				desc += LocaleManager.getLiteral("r_remaining","r",(m.number-m.current).ToString());
+			tick[i].SetActive(m.completed);
 			labelDes[i].text = desc;
 		}
 

@@ -116,10 +116,10 @@ public static class Phone {
 
 	internal static void Created(AndroidJavaObject o, object[] args) {
 		Debug.Log("[phone] new " + o.className);
-		if (o.className == DisplayMetrics)
+		if (o.className == DisplayMetrics) {
 			foreach (string f in new[] { "density", "scaledDensity", "xdpi", "ydpi" }) o.fields[f] = 0f;
-		if (o.className == DisplayMetrics)
 			foreach (string f in new[] { "densityDpi", "widthPixels", "heightPixels" }) o.fields[f] = 0;
+		}
 	}
 
 	internal static object GetStatic(string className, string field) {

@@ -19,10 +19,13 @@ public class UIGrid : MonoBehaviour {
 	void Start() { Reposition(); }
 	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 
-	public List<Transform> GetChildList() {
+	public List<Transform> GetChildList() { return ChildList(transform, hideInactive, sorting == Sorting.Alphabetic); }
+
+	/// <summary>The children to lay out (UIGrid's and UITable's): active ones only when asked, by name when asked.</summary>
+	internal static List<Transform> ChildList(Transform parent, bool hideInactive, bool byName) {
 		List<Transform> list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		foreach (Transform t in parent) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
+		if (byName) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;
 	}
 

@@ -19,12 +19,7 @@ public class UITable : MonoBehaviour {
 	void Start() { Reposition(); }
 	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
 
-	public List<Transform> GetChildList() {
-		List<Transform> list = new List<Transform>();
-		foreach (Transform t in transform) if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		return list;
-	}
+	public List<Transform> GetChildList() { return UIGrid.ChildList(transform, hideInactive, sorting == Sorting.Alphabetic); }
 
 	Vector2 SizeOf(Transform t) {
 		float w = 0f, h = 0f;
