@@ -80,10 +80,6 @@ public class EventDelegate {
 			if (del.oneShot) list.Remove(del);
 		}
 	}
-	public static bool IsValid(List<EventDelegate> list) {
-		if (list != null) foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-		return false;
-	}
 
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback) {
 		if (list == null) return null;

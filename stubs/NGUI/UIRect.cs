@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIRect: what widgets and panels share. An alpha that multiplies with the
-// alpha of the UIRect above it (finalAlpha), and the four anchor points, kept as data (nothing is
+// alpha of the UIRect above it (finalAlpha), and the anchor points, kept as data (nothing is
 // laid out from them).
 using UnityEngine;
 
@@ -13,7 +13,6 @@ public abstract class UIRect : MonoBehaviour {
 		public AnchorPoint(float relative) { target = null; this.relative = relative; absolute = 0; }
 	}
 
-	public AnchorPoint leftAnchor = new AnchorPoint(0f);
 	public AnchorPoint rightAnchor = new AnchorPoint(1f);
 	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
 	public AnchorPoint topAnchor = new AnchorPoint(1f);

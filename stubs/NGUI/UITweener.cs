@@ -25,7 +25,6 @@ public abstract class UITweener : MonoBehaviour {
 
 	/// <summary>How far the factor moves a second, signed by the direction of play.</summary>
 	public float amountPerDelta { get { return sign * (duration > 0f ? 1f / duration : 1000f); } }
-	public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); } }
 
 	void Awake() {
 		// A clone must not share the original's list.
@@ -77,7 +76,6 @@ public abstract class UITweener : MonoBehaviour {
 
 	public void Play() { Play(true); }
 	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
 	public void Play(bool forward) {
 		sign = forward ? 1f : -1f;
 		enabled = true;

@@ -19,7 +19,6 @@ namespace UnityEngine {
 			height = png ? (data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]) : 1;
 			return png;
 		}
-		public void SetPixel(int x, int y, Color c) { }
 		public void Apply() { }
 	}
 	public class Shader : Object {
@@ -33,16 +32,13 @@ namespace UnityEngine {
 		public Material(Shader s) { shader = s; }
 		public Material(Material m) { shader = m.shader; mainTexture = m.mainTexture; color = m.color; name = m.name; }
 		public void SetColor(string n, Color c) { if (n == "_Color") color = c; else props[n] = c; }
-		public Color GetColor(string n) { return n == "_Color" ? color : props.TryGetValue(n, out object v) ? (Color)v : Color.white; }
 		public void SetFloat(string n, float f) { props[n] = f; }
 		public float GetFloat(string n) { return props.TryGetValue(n, out object v) ? (float)v : 0f; }
 		public void SetVector(string n, Vector4 v) { props[n] = v; }
 		public Vector4 GetVector(string n) { return props.TryGetValue(n, out object v) ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; else props[n] = t; }
-		public Texture GetTexture(string n) { return n == "_MainTex" ? mainTexture : props.TryGetValue(n, out object v) ? (Texture)v : null; }
 	}
 	public class Mesh : Object {
-		public Vector3[] vertices = new Vector3[0];
 		public Bounds bounds;
 	}
 	public class Avatar : Object { }
@@ -64,14 +60,10 @@ namespace UnityEngine {
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
 	public class TrailRenderer : Renderer { public float time; }
-	public class LineRenderer : Renderer { }
 
 	public class Camera : Behaviour {
 		public float fieldOfView = 60f, farClipPlane = 1000f, nearClipPlane = 0.3f;
-		public int cullingMask = -1;
-		public Color backgroundColor;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public float[] layerCullDistances = new float[32];
 		public static Camera main { get { foreach (GameObject go in GameObject.all) if (go.tag == "MainCamera" && go.activeInHierarchy) { Camera c = go.GetComponent<Camera>(); if (c) return c; } return null; } }
 		// A plain pinhole: the view looks down the transform's forward axis onto a Screen-sized plane.
 		public Vector3 WorldToScreenPoint(Vector3 p) {
@@ -84,18 +76,14 @@ namespace UnityEngine {
 			Vector3 v = new Vector3((s.x - Screen.width / 2f) * s.z / f, (s.y - Screen.height / 2f) * s.z / f, s.z);
 			return transform.position + transform.rotation * v;
 		}
-		public Ray ScreenPointToRay(Vector3 s) { return new Ray(transform.position, ScreenToWorldPoint(new Vector3(s.x, s.y, 1f)) - transform.position); }
 	}
-	public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
 
 	public class ParticleSystem : Component {
 		bool playing;
 		public float emissionRate, startSize = 1f, startSpeed, startLifetime = 1f, time, playbackSpeed = 1f;
 		public int maxParticles = 1000;
-		public Color startColor = Color.white;
 		public bool loop = true, playOnAwake = true, enableEmission = true;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public void Play() { playing = true; }
 		public void Play(bool withChildren) { Play(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = true; }
 		public void Stop() { playing = false; }
@@ -103,7 +91,6 @@ namespace UnityEngine {
 		public void Pause() { playing = false; }
 		public void Clear() { time = 0f; }
 		public void Clear(bool withChildren) { Clear(); }
-		public void Emit(int count) { }
 	}
 
 	public class AudioSource : Behaviour {
@@ -126,14 +113,6 @@ namespace UnityEngine {
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
 		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return Linear(t0, v0, t1, v1); }
-		/// <summary>Piecewise linear between the keys, flat outside them.</summary>
-		public float Evaluate(float t) {
-			if (keys == null || keys.Length == 0) return 0f;
-			if (t <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-				if (t <= keys[i].time) return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t));
-			return keys[keys.Length - 1].value;
-		}
 	}
 
 	public class AnimationState { public float time, speed = 1f, length = 1f, normalizedTime; public string name; }
@@ -141,18 +120,15 @@ namespace UnityEngine {
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		string current;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public AnimationState this[string n] { get { if (!states.TryGetValue(n, out AnimationState s)) states[n] = s = new AnimationState { name = n }; return s; } }
 		public bool isPlaying { get { return current != null; } }
 		public bool Play() { return Play(clip != null ? clip.name : "default"); }
 		public bool Play(string n) { current = n; this[n].time = 0f; return true; }
-		public void CrossFade(string n) { Play(n); }
 		public void Stop() { current = null; }
 		public void Stop(string n) { if (current == n) current = null; }
 		public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0f; }
 		public void Rewind(string n) { this[n].time = 0f; }
 		public void Sample() { }
-		public bool IsPlaying(string n) { return current == n; }
 		public System.Collections.IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
 	}
 	public class AnimationClip : Object { public float length = 1f; }
@@ -194,7 +170,6 @@ namespace UnityEngine {
 		public Avatar avatar;
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		public bool applyRootMotion;
 		public string State = "";
 		public float StateTime;
 		public Animator() { all.Add(this); }
@@ -202,13 +177,10 @@ namespace UnityEngine {
 		AnimatorClip clip { get { AnimatorClip c = null; controller?.States.TryGetValue(State, out c); return c; } }
 		public void SetTrigger(string n) { if (!triggers.Contains(n)) triggers.Add(n); }
 		public void ResetTrigger(string n) { triggers.Remove(n); }
-		public bool IsTriggerSet(string n) { return triggers.Contains(n); }
 		public void SetBool(string n, bool v) { parameters[n] = v; }
 		public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && (bool)v; }
 		public void SetFloat(string n, float v) { parameters[n] = v; }
 		public float GetFloat(string n) { return parameters.TryGetValue(n, out object v) ? (float)v : 0f; }
-		public void SetInteger(string n, int v) { parameters[n] = v; }
-		public int GetInteger(string n) { return parameters.TryGetValue(n, out object v) ? (int)v : 0; }
 		public void Play(string state) { Play(state, -1, 0f); }
 		public void Play(string state, int layer) { Play(state, layer, 0f); }
 		public void Play(string state, int layer, float normalizedTime) {
@@ -217,7 +189,6 @@ namespace UnityEngine {
 			StateTime = c != null ? normalizedTime * c.Length : 0f;
 			if (c != null) foreach (KeyValuePair<string, float> f in c.Floats) parameters[f.Key] = f.Value;
 		}
-		public void Rebind() { triggers.Clear(); }
 		public bool IsInTransition(int layer) { return false; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) {
 			AnimatorClip c = clip;

@@ -14,7 +14,6 @@ namespace UnityEngine {
 		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount;
 		internal static void Advance(float step) {
 			frameCount++;
@@ -38,13 +37,11 @@ namespace UnityEngine {
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), pending = new HashSet<KeyCode>();
 		static readonly Queue<Touch[]> script = new Queue<Touch[]>();
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled;
 		public static Vector3 acceleration;
 
 		/// <summary>The host queues the touches of the coming frames, one array a frame.</summary>
 		public static void QueueTouches(params Touch[][] frames) { foreach (Touch[] f in frames) script.Enqueue(f); }
 		public static void PressKey(KeyCode k) { pending.Add(k); }
-		public static bool Idle { get { return script.Count == 0 && pending.Count == 0; } }
 		internal static void BeginFrame() {
 			touchList.Clear();
 			if (script.Count > 0) touchList.AddRange(script.Dequeue());
@@ -57,12 +54,6 @@ namespace UnityEngine {
 		public static Touch[] touches { get { return touchList.ToArray(); } }
 		public static Touch GetTouch(int i) { return touchList[i]; }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return false; }
-		public static bool GetKey(KeyCode k) { return held.Contains(k); }
-		public static bool GetMouseButtonDown(int b) { return b == 0 && touchList.Count > 0 && touchList[0].phase == TouchPhase.Began; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && touchList.Count > 0 && touchList[0].phase == TouchPhase.Ended; }
-		public static bool GetMouseButton(int b) { return b == 0 && touchList.Count > 0; }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -70,7 +61,6 @@ namespace UnityEngine {
 		public static int width = 720, height = 1280;
 		public static float dpi = 320;
 		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-		public static int sleepTimeout;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
 	}
 
@@ -87,33 +77,17 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static bool isPlaying = true, isEditor = false, runInBackground;
 		public static string version = "1.0";
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		/// <summary>The URLs the game asked the phone to open, newest last.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); }
-		public static void CaptureScreenshot(string file) { }
-		public static bool isLoadingLevel { get { return false; } }
 	}
 
 	public static class SystemInfo {
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
 		public static int graphicsMemorySize = 512;
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return Environment.OSVersion.ToString(); } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
 	}
 
-	public static class QualitySettings {
-		public static int antiAliasing, vSyncCount, pixelLightCount;
-		public static float shadowDistance;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int l) { level = l; }
-		public static void SetQualityLevel(int l, bool expensive) { level = l; }
-		static int level;
-	}
 
 	public static class RenderSettings {
 		public static Color fogColor, ambientLight;
@@ -125,7 +99,6 @@ namespace UnityEngine {
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Coin", "Trigger", "Ball", "", "", "", "", "", "Player" };
 		public int value;
 		public static int NameToLayer(string n) { return Array.IndexOf(names, n); }
-		public static string LayerToName(int l) { return l >= 0 && l < names.Length ? names[l] : ""; }
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 	}
@@ -156,7 +129,6 @@ namespace UnityEngine {
 		public static void DeleteAll() { Data.Clear(); }
 		public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(Data)); }
 		/// <summary>Forgets what was read, so the next read loads the file again (a new launch).</summary>
-		public static void Reload() { data = null; }
 	}
 
 	public class TextAsset : Object {
@@ -183,7 +155,6 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static bool isDebugBuild = false;
 		/// <summary>Every line the game logged, newest last; the host and the tests read it.</summary>
 		public static readonly List<string> Lines = new List<string>();
 		public static bool Echo = true;
@@ -199,17 +170,14 @@ namespace UnityEngine {
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 		public static void DrawRay(Vector3 a, Vector3 b) { }
 		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-		public static void Break() { }
 	}
 
 	public static class Random {
 		static System.Random rnd = new System.Random(Environment.GetEnvironmentVariable("RANDOM_SEED") is string s ? int.Parse(s) : Environment.TickCount);
-		public static int seed { set { rnd = new System.Random(value); } }
 		public static float value { get { return (float)rnd.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)rnd.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : rnd.Next(min, max); }
 		public static Vector3 insideUnitSphere { get { Vector3 v; do { v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; } }
-		public static Vector2 insideUnitCircle { get { Vector2 v; do { v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); } while (v.sqrMagnitude > 1f); return v; } }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
@@ -237,7 +205,6 @@ namespace UnityEngine {
 		public string text { get { return task.Result.Item2; } }
 		public byte[] bytes { get { return task.Result.Item3; } }
 		public Texture2D texture { get { Texture2D t = new Texture2D(1, 1); t.LoadImage(bytes); return t; } }
-		public void LoadImageIntoTexture(Texture2D t) { t.LoadImage(bytes); }
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
 		public void Dispose() { }
 	}

@@ -18,7 +18,6 @@ namespace UnityEngine {
 			get { return this is Component c && c.gameObject != null ? c.gameObject.objName : objName; }
 			set { if (this is Component c && c.gameObject != null) c.gameObject.objName = value; else objName = value; }
 		}
-		public HideFlags hideFlags;
 
 		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 		public static bool operator ==(Object a, Object b) {
@@ -30,7 +29,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) {
@@ -186,12 +184,10 @@ namespace UnityEngine {
 				if (t == null || t.name != parts[i]) return false;
 			return !path.StartsWith("/") || t == null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) {
 			foreach (GameObject go in all) if (go.activeInHierarchy && go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return all.FindAll(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
@@ -298,8 +294,6 @@ namespace UnityEngine {
 	}
 
 	public class MonoBehaviour : Behaviour {
-		public bool useGUILayout = true;
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
@@ -311,7 +305,6 @@ namespace UnityEngine {
 		public void StopCoroutine(string method) { EngineLoop.StopCoroutines(this, method, null); }
 		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, null, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null, null); }
 
 		public void Invoke(string method, float time) { EngineLoop.Invoke(this, method, time, -1f); }
 		public void InvokeRepeating(string method, float time, float repeatRate) { EngineLoop.Invoke(this, method, time, repeatRate); }

@@ -59,9 +59,7 @@ namespace UnityEngine {
 		/// whose bounds overlap a trigger's, or a trigger's overlapping another collider's, sends
 		/// OnTriggerEnter, then OnTriggerStay each frame, then OnTriggerExit, to both objects.</summary>
 		internal static void TriggerPass() {
-			List<Collider> all = new List<Collider>();
-			foreach (GameObject go in GameObject.all.ToArray())
-				if (go.activeInHierarchy) foreach (Collider c in go.GetComponents<Collider>()) if (c.enabled) all.Add(c);
+			List<Collider> all = new List<Collider>(Colliders(~0));
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			foreach (Collider m in all) {
 				if (m.GetComponent<CharacterController>() == null && m.attachedRigidbody == null) continue;
@@ -96,12 +94,6 @@ namespace UnityEngine {
 				}
 			return found;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance) { return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(origin, direction, out RaycastHit h, maxDistance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(origin, direction, out RaycastHit h, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out RaycastHit h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray.origin, ray.direction, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray.origin, ray.direction, out hit, Mathf.Infinity, DefaultRaycastLayers); }
 	}
 }

@@ -78,7 +78,6 @@ public class iTween : MonoBehaviour {
 		if (includechildren) foreach (Transform child in target.transform) Stop(child.gameObject, true);
 	}
 	/// <summary>Stops and removes the tweens given this "name".</summary>
-	public static void StopByName(string name) { foreach (iTween tw in tweens.ToArray()) if (tw._name == name) tw.Dispose(); }
 
 	// iTween works in floats: ints and doubles given are taken as floats, and keys are lower-cased.
 	static Hashtable Clean(Hashtable args) {
