@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's static services: Time, Input (fed by the host), Screen, Application,
 // SystemInfo, PlayerPrefs (kept in the file named by the PREFS_FILE setting), Resources (files
 // under Resources/ beside the build; missing art is a blank placeholder), Debug, Random, WWW (real
-// HTTP), the settings objects and the script attributes.
+// HTTP, to this machine only), the settings objects and the script attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
