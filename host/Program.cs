@@ -20,7 +20,7 @@ public static class Host {
 		Frames(1);
 	}
 
-	public static void Frames(int n) { for (int i = 0; i < n; i++) EngineLoop.Frame(); }
+	public static void Frames(int n) { for (int i = 0; i < n && !EngineLoop.Quitting; i++) EngineLoop.Frame(); }
 	public static void Wait(float seconds) { Frames(Mathf.CeilToInt(seconds / EngineLoop.Step)); }
 
 	static Touch T(TouchPhase phase, Vector2 p) { return new Touch { fingerId = 0, phase = phase, position = p, tapCount = 1, deltaTime = EngineLoop.Step }; }
@@ -118,7 +118,7 @@ public static class Host {
 	public static int Main(string[] args) {
 		Launch();
 		string line;
-		while ((line = Console.ReadLine()) != null) {
+		while (!EngineLoop.Quitting && (line = Console.ReadLine()) != null) {
 			if (line.Trim() == "quit") break;
 			string output = Run(line);
 			if (output.Length > 0) Console.WriteLine(output.TrimEnd());

@@ -331,9 +331,11 @@ public class CloudScore : MonoBehaviour {
 						PlayerPrefs.Save();
 					}
 					callback(hash["data1"].ToString(), conflict);
+					yield break;
 				}	
 			}
 		}
+		callback(string.Empty, false);
 	}
 
 	/// <summary>

@@ -83,9 +83,14 @@ public class FacebookRunner : FacebookCore
 	{
 		base.OnLoggedIn (callback);
 
-		// Runs before CheckFriendInvites, which reads the INVITED_ keys through Keys.
-		Keys.LoadCloudState();
+		// CheckFriendInvites reads the INVITED_ keys through Keys, so it waits for the cloud load.
+		Keys.LoadCloudState(CheckSentInvites);
+	}
+	#endregion
 
+	#region friend invites
+	void CheckSentInvites()
+	{
 		//remember facebook ids that we have sent request to and will check to award cups if they join
 		string userSent = PlayerPrefs.GetString("INVITATION_SENT", string.Empty);
 		// With no pending invites, the friend list is not fetched and no cups are checked.
@@ -102,9 +107,7 @@ public class FacebookRunner : FacebookCore
 		//check if any of the friends are invited players then award cups
 		CheckFriendInvites();
 	}
-	#endregion
 
-	#region friend invites
 	/// <summary>
 	/// Awards one cup for each invited id that now appears in the friend list. The INVITED_ flag
 	/// keeps a friend from being rewarded twice. Rewarded ids are dropped, and the rest are written

@@ -251,10 +251,10 @@ public class Keys
 
     // Cloud-related
 
-    public static void LoadCloudState()
+    public static void LoadCloudState(System.Action loaded)
     {
         Debug.Log("LoadCloudState");
-        CloudScore.GetInstance().LoadFromCloud(callback);
+        CloudScore.GetInstance().LoadFromCloud(delegate(string data, bool conflict) { callback(data, conflict); loaded(); });
     }
 
     public static void SaveCloudState()

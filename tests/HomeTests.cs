@@ -71,7 +71,7 @@ public class HomeTests {
 			// Back on home the back key leaves the game, once the screens above have gone.
 			Assert.DoesNotContain("Application.Quit", Debug.Lines);
 			Host.Run("key escape");
-			Assert.Contains("Application.Quit", Debug.Lines);
+			Assert.True(EngineLoop.Quitting);
 		});
 	}
 

@@ -71,25 +71,26 @@ public class OnlineTests {
 				Until(() => GlobalData.ui.uiStats.buttonInvite.activeSelf);
 				Assert.Equal("", Host.Run("click ButtonFaceBookInvite"));
 				Assert.Equal("2711", PlayerPrefs.GetString("INVITATION_SENT"));
+				// The server holds Ann's save from before the invited friend joins.
+				Host.Run("app pause");
+				Until(() => PlayerPrefs.GetInt("CloudSaveVersionControl") == 1);
 				Host.Quit();
 			}, prefs);
+			// Dee has joined: she is among Ann's friends now. Ann is still signed in at launch.
+			Isolated.Run(this, () => {
+				Environment.SetEnvironmentVariable("FB_USER", Ann.Replace("{\"id\":\"2703\",\"name\":\"Cy\"}", "{\"id\":\"2703\",\"name\":\"Cy\"},{\"id\":\"2711\",\"name\":\"Dee\"}"));
+				Host.Launch();
+				Until(() => Keys.GetInt("INVITED_2711") == 1);
+				Host.Wait(1);
+				// The friends kept from the last sign-in are not added twice.
+				Assert.Equal(new[] { "2702", "2703", "2711" }, FacebookCore.GetInstance().GetFriendIDList());
+				// No second 15 over the new player's 5; one cup for the invited friend, kept over the cloud load.
+				Assert.Equal(5 + 15 + 1, GlobalData.totalCups);
+				Assert.Equal("", PlayerPrefs.GetString("INVITATION_SENT"));
+			}, prefs);
 		});
-		// Dee has joined: she is among Ann's friends now. (The game server is out of reach: the cloud
-		// save kept at the quit is not restored over this launch's cups.)
-		Isolated.Run(this, () => {
-			Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
-			Host.Launch();
-			Host.Wait(3);
-			int cups = GlobalData.totalCups;
-			SignIn(Ann.Replace("{\"id\":\"2703\",\"name\":\"Cy\"}", "{\"id\":\"2703\",\"name\":\"Cy\"},{\"id\":\"2711\",\"name\":\"Dee\"}"));
-			// The friends kept from the last sign-in are not added twice.
-			Assert.Equal(new[] { "2702", "2703", "2711" }, FacebookCore.GetInstance().GetFriendIDList());
-			// No second 15; one cup for the invited friend, once.
-			Assert.Equal(cups + 1, GlobalData.totalCups);
-			Assert.Equal(1, Keys.GetInt("INVITED_2711"));
-			Assert.Equal("", PlayerPrefs.GetString("INVITATION_SENT"));
-		}, prefs);
 		System.IO.File.Delete(prefs);
+		System.IO.File.Delete(prefs + ".fb");
 	}
 
 	[Fact]

@@ -128,7 +128,6 @@ public class StoreTests {
 	[Fact]
 	public void CupsForMoneyStayUnpaidUntilTheStoreCompletesThem() {
 		Isolated.Run(this, () => {
-			Phone.Prices["com.melrotia.strikersoccerbrasil.10_cups_"] = "0,89 €";
 			Host.Launch();
 			Host.Wait(3);
 			// The prices and the restore at start.

@@ -12,17 +12,14 @@ public static class AdColony {
 	public static VideoFinishedDelegate OnVideoFinished;
 	public static V4VCResultDelegate OnV4VCResult;
 
-	/// <summary>The reward a V4VC zone reports: no amount is set up here (0) unless a test sets one.</summary>
+	/// <summary>The reward a V4VC zone reports: no amount is set up here (0).</summary>
 	public static int V4VCAmount = 0;
 	public static string V4VCName = "coins";
 
-	/// <summary>The zones given to Configure, and every video shown (zone ids, in order).</summary>
-	public static readonly List<string> Zones = new List<string>();
+	/// <summary>Every video shown (zone ids, in order).</summary>
 	public static readonly List<string> Shown = new List<string>();
 
 	public static void Configure(string appVersion, string appId, params string[] zoneIds) {
-		Zones.Clear();
-		Zones.AddRange(zoneIds);
 		Debug.Log("[AdColony] Configure " + appId + " zones " + string.Join(",", zoneIds));
 	}
 

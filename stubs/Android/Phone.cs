@@ -5,8 +5,8 @@
 // and answered plainly:
 // - Play Games: not signed in until "signInGames"; what is sent is kept; no leaderboard data.
 // - billing: answers unpaid. A purchase stays pending and nothing is awarded; only a test's own
-//   call (Phone.CompletePurchase, CancelPurchase, FailPurchase, CompleteRestore) settles one.
-//   The store has no prices unless a test puts them in Phone.Prices.
+//   call (Phone.CompletePurchase, CancelPurchase) settles one. The prices come from the store's
+//   catalogue, stubs/Android/prices.json (a price by product id).
 // - ads: always ready; a shown interstitial counts as seen.
 // - display: 720x1280 (Screen.width x height) at 320 dpi, density 2.
 using System;
@@ -35,7 +35,7 @@ public static class Phone {
 	const string WindowManager = "android.view.WindowManager", Display = "android.view.Display", DisplayMetrics = "android.util.DisplayMetrics";
 
 	// billing answers, as InAppAndroid reads them
-	public const int IAB_OK = 0, IAB_PENDING = 1, IAB_CANCEL = 2, IAB_FAIL = 3, IAB_RESTORE = 4;
+	public const int IAB_OK = 0, IAB_PENDING = 1, IAB_CANCEL = 2;
 
 	/// <summary>Every call made on a Java object, in order.</summary>
 	public static readonly List<PhoneCall> Calls = new List<PhoneCall>();
@@ -48,20 +48,17 @@ public static class Phone {
 	public static string PlayerId = "g1000", PlayerName = "Player";
 	public static readonly Dictionary<string, int> LeaderboardScores = new Dictionary<string, int>();
 	public static readonly List<string> UnlockedAchievements = new List<string>();
-	public static readonly Dictionary<string, int> AchievementSteps = new Dictionary<string, int>();
-	public static readonly Dictionary<int, string> CloudSaves = new Dictionary<int, string>();
 	public static int DefaultCloudKey;
 
 	// billing
 	public static int BillingState = IAB_PENDING;
 	public static string BillingSku = string.Empty;
 	public static string PendingPurchase;
-	public static readonly List<string> Products = new List<string>(), PermanentProducts = new List<string>();
-	/// <summary>The prices the store reports, by sku: none unless a test gives some.</summary>
-	public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
+	/// <summary>The prices the store reports, by sku: its catalogue.</summary>
+	public static readonly Dictionary<string, string> Prices = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Android", "prices.json")));
 
 	// ads, notifications
-	public static bool BannerShown, AdsDisabled;
+	public static bool AdsDisabled;
 	public static int InterstitialsShown;
 	public static readonly List<PhoneNotification> Notifications = new List<PhoneNotification>();
 
@@ -71,31 +68,10 @@ public static class Phone {
 
 	static AndroidJavaObject activity;
 
-	/// <summary>Test hook: a freshly started phone (nothing recorded, signed out, no purchase pending).</summary>
-	public static void Reset() {
-		Calls.Clear();
-		SignedIn = false;
-		LeaderboardScores.Clear(); UnlockedAchievements.Clear(); AchievementSteps.Clear(); CloudSaves.Clear();
-		DefaultCloudKey = 0;
-		BillingState = IAB_PENDING; BillingSku = string.Empty; PendingPurchase = null;
-		Products.Clear(); PermanentProducts.Clear(); Prices.Clear();
-		BannerShown = false; AdsDisabled = false; InterstitialsShown = 0;
-		Notifications.Clear();
-	}
-
 	/// <summary>Test hook: the store reports the pending purchase (or the given sku) as paid.</summary>
 	public static bool CompletePurchase(string sku = null) { return Settle(IAB_OK, sku); }
 	/// <summary>Test hook: the buyer backs out of the pending purchase.</summary>
 	public static bool CancelPurchase(string sku = null) { return Settle(IAB_CANCEL, sku); }
-	/// <summary>Test hook: the store fails the pending purchase.</summary>
-	public static bool FailPurchase(string sku = null) { return Settle(IAB_FAIL, sku); }
-	/// <summary>Test hook: the store restores these skus as already owned.</summary>
-	public static void CompleteRestore(params string[] skus) {
-		if (skus.Length == 0) return;
-		BillingState = IAB_RESTORE;
-		BillingSku = "[\"" + string.Join("\",\"", skus) + "\"]";
-		Debug.Log("[phone] restore " + BillingSku + " (by the test)");
-	}
 	static bool Settle(int state, string sku) {
 		sku = sku ?? PendingPurchase;
 		if (sku == null) { Debug.Log("[phone] no purchase is pending"); return false; }
@@ -181,12 +157,7 @@ public static class Phone {
 			case "sendAchievementGame":
 				if (!UnlockedAchievements.Contains(Arg(args, 0))) UnlockedAchievements.Add(Arg(args, 0));
 				return null;
-			case "sendIncrementalAchievementGame": {
-				int steps;
-				AchievementSteps.TryGetValue(Arg(args, 0), out steps);
-				AchievementSteps[Arg(args, 0)] = steps + IntArg(args, 1);
-				return null;
-			}
+			case "sendIncrementalAchievementGame":
 			case "showLeaderboardsGames":
 			case "showAchievementsGames":
 			case "requestPlayerAvatarUrlGame":
@@ -205,8 +176,6 @@ public static class Phone {
 			case "setDefaultKeyGames": DefaultCloudKey = IntArg(args, 0); return null;
 			case "saveCloudDataGames":
 			case "resolveConflictCloudDataGames":
-				CloudSaves[IntArg(args, 0)] = Arg(args, 1);
-				return null;
 			case "showRequestList":
 			case "sendRequest":
 			case "getRequests":
@@ -217,11 +186,9 @@ public static class Phone {
 
 			// billing
 			case "setProductsIAB": {
-				Products.Clear(); PermanentProducts.Clear();
-				AddSkus(Products, Arg(args, 0));
-				AddSkus(PermanentProducts, Arg(args, 1));
 				Dictionary<string, object> prices = new Dictionary<string, object>();
-				foreach (string sku in Products) if (Prices.ContainsKey(sku)) prices[sku] = Prices[sku];
+				foreach (object sku in (System.Collections.ArrayList)fastJSON.JsonParser.JsonDecode(Arg(args, 0)))
+					if (Prices.ContainsKey(sku.ToString())) prices[sku.ToString()] = Prices[sku.ToString()];
 				return System.Text.Json.JsonSerializer.Serialize(prices);
 			}
 			case "purchaseIAB":
@@ -239,10 +206,10 @@ public static class Phone {
 			// ads
 			case "setupAds":
 			case "createInterstitial":
+			case "showAd":
+			case "hideAd":
 				return null;
-			case "showAd": if (!AdsDisabled) BannerShown = true; return null;
-			case "hideAd": BannerShown = false; return null;
-			case "disableAds": AdsDisabled = true; BannerShown = false; return null;
+			case "disableAds": AdsDisabled = true; return null;
 			case "isInterstitialReady": return !AdsDisabled;
 			case "showInterstitial":
 				if (AdsDisabled) return false;
@@ -261,10 +228,5 @@ public static class Phone {
 		}
 		Debug.LogWarning("[phone] the activity has no method " + method);
 		return null;
-	}
-
-	static void AddSkus(List<string> list, string json) {
-		System.Collections.ArrayList skus = fastJSON.JsonParser.JsonDecode(json) as System.Collections.ArrayList;
-		if (skus != null) foreach (object s in skus) list.Add(s.ToString());
 	}
 }

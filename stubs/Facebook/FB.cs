@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK (FB, FBResult, FacebookDelegate, Facebook.HttpMethod): no network.
 // Init succeeds; Login signs in a local user read from the FB_USER setting (a JSON file path or
-// JSON text); API answers "/me", "/me/friends", "/me/apprequests", scores and achievements from
+// JSON text) and keeps the sign-in, as the SDK keeps its token, in the file beside the prefs
+// (PREFS_FILE + ".fb"): Init finds the user signed in until Logout. API answers "/me", "/me/friends", "/me/apprequests", scores and achievements from
 // that user's data and from what was posted, in the Graph API's JSON shape; AppRequest and Feed
 // answer as sent (a request id, a post id). Each call is written to the log.
 //
@@ -40,34 +41,22 @@ public static class FB {
 
 	/// <summary>The signed-in user's data (the FB_USER setting), null while signed out.</summary>
 	public static Dictionary<string, object> User { get; private set; }
-	/// <summary>What the game posted: feed stories, app requests, its score and its achievements.</summary>
-	public static readonly List<Dictionary<string, object>> Posts = new List<Dictionary<string, object>>();
-	public static readonly List<Dictionary<string, object>> SentRequests = new List<Dictionary<string, object>>();
+	/// <summary>What the game posted: its score and its achievements.</summary>
 	public static readonly List<string> PostedAchievements = new List<string>();
 	public static int? PostedScore;
 	static int nextId = 1;
-
-	/// <summary>Test hook: signs out and forgets what was posted (a fresh install).</summary>
-	public static void Reset() {
-		IsLoggedIn = false;
-		UserId = string.Empty;
-		User = null;
-		Posts.Clear();
-		SentRequests.Clear();
-		PostedAchievements.Clear();
-		PostedScore = null;
-	}
+	static string token { get { return PlayerPrefs.file + ".fb"; } }
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null) {
 		IsInitialized = true;
-		Debug.Log("[FB] Init");
+		if (File.Exists(token)) SignIn();
+		Debug.Log("[FB] Init" + (IsLoggedIn ? ", signed in as " + UserId : ""));
 		if (onInitComplete != null) onInitComplete();
 	}
 
 	public static void Login(string scope = "", FacebookDelegate callback = null) {
-		User = LoadUser();
-		UserId = (string)User["id"];
-		IsLoggedIn = true;
+		SignIn();
+		File.WriteAllText(token, "local-" + UserId);
 		Debug.Log("[FB] Login " + UserId + " (" + User["name"] + ") scope " + scope);
 		Answer(callback, Json(new Dictionary<string, object> { { "user_id", UserId }, { "access_token", "local-" + UserId }, { "granted_scopes", scope } }), null);
 	}
@@ -77,6 +66,13 @@ public static class FB {
 		IsLoggedIn = false;
 		UserId = string.Empty;
 		User = null;
+		File.Delete(token);
+	}
+
+	static void SignIn() {
+		User = LoadUser();
+		UserId = (string)User["id"];
+		IsLoggedIn = true;
 	}
 
 	/// <summary>options: recipients chosen beforehand; with none, the invite goes to the user's invitable friends.</summary>
@@ -88,14 +84,12 @@ public static class FB {
 		if (excludeIds != null) to.RemoveAll(id => Array.IndexOf(excludeIds, (string)id) >= 0);
 		if (maxRecipients.HasValue && to.Count > maxRecipients.Value) to.RemoveRange(maxRecipients.Value, to.Count - maxRecipients.Value);
 		string requestId = (nextId++).ToString();
-		SentRequests.Add(new Dictionary<string, object> { { "request", requestId }, { "to", to }, { "message", message }, { "data", data }, { "title", title } });
 		Debug.Log("[FB] AppRequest " + requestId + " \"" + message + "\" to " + to.Count);
 		Answer(callback, Json(new Dictionary<string, object> { { "request", requestId }, { "to", to } }), null);
 	}
 
 	public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, FacebookDelegate callback = null) {
 		string postId = (IsLoggedIn ? UserId : "0") + "_" + (nextId++);
-		Posts.Add(new Dictionary<string, object> { { "id", postId }, { "to", toId }, { "link", link }, { "name", linkName }, { "caption", linkCaption }, { "description", linkDescription }, { "picture", picture } });
 		Debug.Log("[FB] Feed " + postId + " " + linkCaption + ": " + linkDescription);
 		Answer(callback, Json(new Dictionary<string, object> { { "id", postId } }), null);
 	}

@@ -80,7 +80,7 @@ namespace UnityEngine {
 		/// <summary>The URLs the game asked the phone to open, newest last.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
+		public static void Quit() { Debug.Log("Application.Quit"); EngineLoop.Quitting = true; }
 	}
 
 	public static class SystemInfo {
@@ -106,7 +106,7 @@ namespace UnityEngine {
 	/// <summary>The saved preferences, kept in the file that the PREFS_FILE setting names.</summary>
 	public static class PlayerPrefs {
 		static Dictionary<string, JsonElement> data;
-		static string file { get { return Environment.GetEnvironmentVariable("PREFS_FILE") ?? Path.Combine(Path.GetTempPath(), "runner-prefs.json"); } }
+		internal static string file { get { return Environment.GetEnvironmentVariable("PREFS_FILE") ?? Path.Combine(Path.GetTempPath(), "runner-prefs.json"); } }
 		static Dictionary<string, JsonElement> Data {
 			get {
 				if (data == null)
@@ -128,7 +128,6 @@ namespace UnityEngine {
 		public static void DeleteKey(string key) { Data.Remove(key); }
 		public static void DeleteAll() { Data.Clear(); }
 		public static void Save() { File.WriteAllText(file, JsonSerializer.Serialize(Data)); }
-		/// <summary>Forgets what was read, so the next read loads the file again (a new launch).</summary>
 	}
 
 	public class TextAsset : Object {

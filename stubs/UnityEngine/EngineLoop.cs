@@ -28,6 +28,8 @@ namespace UnityEngine {
 	public static class EngineLoop {
 		public static float Step = 1f / 30f;
 		public static bool Loading;
+		/// <summary>Set by Application.Quit: the player stops after this frame.</summary>
+		public static bool Quitting;
 		/// <summary>Every exception a script threw (they are logged and the loop goes on, as in Unity).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
