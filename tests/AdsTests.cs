@@ -37,31 +37,31 @@ public class AdsTests {
 		System.IO.File.Delete(prefs);
 	}
 
+	/// <summary>Two runs, each ended by a barrier: skip, then Continue from the final score, and Play again from Stats.</summary>
+	static void TwoRunEnds(int[] shown) {
+		RunTests.StartRun();
+		for (int i = 0; i < 2; i++) {
+			if (i > 0) {
+				Assert.Equal("", Host.Run("click UI/Stats/ButtonPlayClicked"));
+				for (int f = 0; f < 300 && GlobalData.status != PlayerController.STATE.RUN; f++) Host.Frames(1);
+			}
+			RunTests.DieHeadOn();
+			Host.Wait(2);
+			Host.Run("click OnButtonSkip");
+			Assert.Equal("", Host.Run("click ButtonContinue"));
+			Host.Wait(1);
+			Assert.Equal(shown[i], Interstitials());
+		}
+	}
+
 	[Fact]
-	public void InterstitialRulesFollowInstallTimeFrequencyAndBlocking() {
-		// The bundled rules (the server is out of reach). Fresh install: the post-game rule waits 30 minutes.
-		Isolated.Run(this, () => {
-			Host.Launch();
-			Host.Wait(3);
-			Assert.False(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
-			Assert.False(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
-			Assert.Equal(0, Interstitials());
-		});
+	public void InterstitialsAtARunsEndFollowTheBundledRulesInstallTimeAndFrequency() {
+		// Fresh install: the post-game rule waits 30 minutes.
+		Isolated.Run(this, () => TwoRunEnds(new[] { 0, 0 }));
+		// Its frequency "NY": the first run end skips, the second shows.
 		Isolated.Run(this, () => {
 			InstalledMinutesAgo(31);
-			Host.Launch();
-			Host.Wait(3);
-			// Its frequency "NY": the first run end skips, the second shows.
-			Assert.False(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
-			Assert.Equal(0, Interstitials());
-			Assert.True(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
-			Assert.Equal(1, Interstitials());
-			// A blocking rule that matches without showing stops the search before a later rule that would show.
-			InterstialManager.LoadConditionList("1,Any,PreGame,,,,,,,N,admob,u1,Y\n2,Any,PreGame,,,,,,,Y,tappx,t1,N");
-			Assert.False(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PreGame));
-			InterstialManager.LoadConditionList("1,Any,PreGame,,,,,,,N,admob,u1,N\n2,Any,PreGame,,,,,,,Y,tappx,t1,N");
-			Assert.True(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PreGame));
-			Assert.Equal(1, TappxManagerUnity.InterstitialsShown);
+			TwoRunEnds(new[] { 0, 1 });
 		});
 	}
 

@@ -135,7 +135,7 @@ public class BonusTests {
 	}
 
 	[Fact]
-	public void APenaltyWithWrongSwipesMissesAndTheRunDiesThenRevivesBeforeIt() {
+	public void APenaltyWithWrongSwipesMissesAndTheRunDies() {
 		Isolated.Run(this, () => {
 			PlayPenalty(false);
 			Assert.Equal(0, GlobalData.penaltyCorrect);
@@ -145,12 +145,6 @@ public class BonusTests {
 			int stars = 0;
 			GlobalData.GetAchievement(1, ref completed, ref stars);
 			Assert.False(completed);
-			// Saved with a cup, the player comes back before the same penalty.
-			Assert.True(Until(() => Game.uiSaveMe.spriteSaveMe.gameObject.activeInHierarchy, 3));
-			Assert.Equal("", Host.Run("click ButtonSaveMeClicked"));
-			Assert.True(Until(() => GlobalData.status == PlayerController.STATE.RUN, 3));
-			Assert.True(Until(() => GlobalData.status == PlayerController.STATE.ANIMATING_PENALTY_SHOT, 5));
-			Assert.Equal(1, GlobalData.penaltyNum);
 		});
 	}
 

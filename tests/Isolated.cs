@@ -8,7 +8,8 @@ using Xunit;
 
 /// <summary>
 /// The game keeps static state, so each part of a test runs in a fresh process of this assembly
-/// (a fresh launch), with a prefs file of its own unless the test hands one on to a relaunch.
+/// (a fresh launch), with a prefs file of its own unless the test hands one on to a relaunch, and
+/// no game server (a closed port) unless the test names one.
 /// </summary>
 public static class Isolated {
 	static int childLine = -1;
@@ -23,11 +24,12 @@ public static class Isolated {
 		foreach (string a in new[] { "exec", typeof(Isolated).Assembly.Location, test.GetType().FullName, method, line.ToString() }) psi.ArgumentList.Add(a);
 		psi.Environment["PREFS_FILE"] = prefs;
 		psi.Environment["RANDOM_SEED"] = "1";
+		psi.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:1";
 		using Process p = Process.Start(psi);
 		var err = p.StandardError.ReadToEndAsync();
 		string output = p.StandardOutput.ReadToEnd();
 		p.WaitForExit();
-		if (own) File.Delete(prefs);
+		if (own) { File.Delete(prefs); File.Delete(prefs + ".fb"); }
 		Assert.True(p.ExitCode == 0, method + " failed in its own process:\n" + output + err.Result);
 	}
 
