@@ -59,7 +59,6 @@ public static class Phone {
 
 	// ads, notifications
 	public static bool AdsDisabled;
-	public static int InterstitialsShown;
 	public static readonly List<PhoneNotification> Notifications = new List<PhoneNotification>();
 
 	// display
@@ -211,10 +210,7 @@ public static class Phone {
 				return null;
 			case "disableAds": AdsDisabled = true; return null;
 			case "isInterstitialReady": return !AdsDisabled;
-			case "showInterstitial":
-				if (AdsDisabled) return false;
-				InterstitialsShown++;
-				return true;
+			case "showInterstitial": return !AdsDisabled;
 			case "getAdHeight": return AdsDisabled ? 0 : (int)(50 * Density);
 			case "getAdWidth": return AdsDisabled ? 0 : (int)(320 * Density);
 

@@ -35,7 +35,6 @@ public class FBResult {
 
 public static class FB {
 	public static string AppId = "1000000000";
-	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = string.Empty;
 
@@ -48,7 +47,6 @@ public static class FB {
 	static string token { get { return PlayerPrefs.file + ".fb"; } }
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null) {
-		IsInitialized = true;
 		if (File.Exists(token)) SignIn();
 		Debug.Log("[FB] Init" + (IsLoggedIn ? ", signed in as " + UserId : ""));
 		if (onInitComplete != null) onInitComplete();
