@@ -1,21 +1,21 @@
 using UnityEngine;
 
 /// <summary>
-/// Obstacle hits and near misses for the player. Sits on "Player" beside PlayerController and
-/// looks one frame ahead with rays: the body running into an obstacle dies, only the feet meeting
-/// one trips (MISTAKE_FRONT), a lane change running into one from the side stumbles back to the
-/// lane it left (ALMOST_DIE), and a pile in the way is broken.
+/// Obstacle hits for the player. Sits on "Player" beside PlayerController and looks one frame
+/// ahead with rays: the body running into an obstacle dies, only the feet meeting one trips
+/// (MISTAKE_FRONT), a lane change running into one from the side stumbles back to the lane it
+/// left (ALMOST_DIE), and a pile in the way is broken. Stumbles bring the chaser in.
 /// </summary>
 public class CollisionController : MonoBehaviour {
 
 	// Same layers as the ball's rays leave out: coins, triggers, the ball and flying debris.
 	private const int mask = ~0x10700;
 
-	public float nearMissDistance = 1.5f;
+	public float fallBackSeconds = 3f;
 
 	private PlayerController pc;
 	private CharacterController cc;
-	private Collider lastNearMiss;
+	private float timeToFallBack;
 
 	void Start() {
 		pc = GetComponent<PlayerController>();
@@ -23,11 +23,15 @@ public class CollisionController : MonoBehaviour {
 	}
 
 	void Update() {
-		PlayerController.STATE s = GlobalData.status;
+		PlayerController.STATE s = pc.status;
 		if(s != PlayerController.STATE.RUN && s != PlayerController.STATE.JUMP && s != PlayerController.STATE.TACKLE &&
 		   s != PlayerController.STATE.MISTAKE_FRONT && s != PlayerController.STATE.RECEIVE_BALL)
 			return;
 		if(GlobalData.reset || Time.deltaTime == 0) return;
+		if(GlobalData.almostAcum > 0 && Time.time >= timeToFallBack) {
+			GlobalData.almostAcum = 0;
+			GlobalData.puc.FallBack();
+		}
 
 		Vector3 body = transform.position + cc.center;
 		Vector3 feet = transform.position + Vector3.up * 0.1f;
@@ -43,6 +47,7 @@ public class CollisionController : MonoBehaviour {
 			PlayHit(hit);
 			GlobalData.audioManager.PlayOnce("Rebote_barrera", 1f);
 			pc.changeStatus(PlayerController.STATE.MISTAKE_FRONT);
+			AcumPlusPlus();
 			return;
 		}
 		if(pc.isMovingSide()) {
@@ -52,13 +57,6 @@ public class CollisionController : MonoBehaviour {
 				GlobalData.audioManager.PlayOnce("Rebote_barrera", 1f);
 				pc.setOriginalHitX(hit.point.x);
 				pc.changeStatus(PlayerController.STATE.ALMOST_DIE);
-				return;
-			}
-		}
-		// Near misses: an obstacle passing close beside is counted once.
-		if(Ray(body, Vector3.right, nearMissDistance + cc.radius, out hit) || Ray(body, -Vector3.right, nearMissDistance + cc.radius, out hit)) {
-			if(hit.collider != lastNearMiss) {
-				lastNearMiss = hit.collider;
 				AcumPlusPlus();
 			}
 		}
@@ -94,9 +92,16 @@ public class CollisionController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Adds one to the near-miss count (GlobalData.almostAcum).
+	/// Counts a stumble (GlobalData.almostAcum): the first brings the chaser in, a second while he
+	/// is in is caught. Update clears the count and sends him back after fallBackSeconds without one.
 	/// </summary>
 	public void AcumPlusPlus() {
-		GlobalData.almostAcum++;
+		timeToFallBack = Time.time + fallBackSeconds;
+		if(++GlobalData.almostAcum < 2) {
+			GlobalData.puc.MakeEntrance();
+			return;
+		}
+		pc.changeStatus(PlayerController.STATE.DIE);
+		GlobalData.puc.changeStatus(PursuerController.STATE.GOTTCHA);
 	}
 }

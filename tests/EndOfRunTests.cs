@@ -6,10 +6,16 @@ public class EndOfRunTests {
 	static bool Shown(Component c) { return c.gameObject.activeInHierarchy; }
 
 	[Fact]
-	public void ARunIntoABarrierKillsAndALowFenceTrips() {
+	public void ALowFenceTripsAndASecondStumbleIsCaught() {
 		Isolated.Run(this, () => {
 			RunTests.StartRun();
 			MissionControl.activeMissions[0] = new MissionControl.Mission(MissionControl.MISSION_TYPE.MISTAKE, 50, false);
+			System.Func<float> behind = () => GlobalData.player.transform.position.z - GlobalData.puc.transform.position.z;
+			// At x -2 the pile in the middle lane is passed whole.
+			ThrowableObjectCollectionController pile = Object.FindObjectsOfType(typeof(ThrowableObjectCollectionController)).Cast<ThrowableObjectCollectionController>().First();
+			Host.Run("swipe left");
+			for (int i = 0; i < 300 && GlobalData.player.transform.position.z < pile.transform.position.z + 1; i++) Host.Frames(1);
+			Assert.True(pile.collider.enabled);
 			Transform fence = null;
 			for (int i = 0; i < 3000 && fence == null; i++) {
 				Host.Frames(1);
@@ -20,11 +26,17 @@ public class EndOfRunTests {
 			float x = GlobalData.player.transform.position.x;
 			if (fence.position.x != x) Host.Run(fence.position.x > x ? "swipe right" : "swipe left");
 			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
+			// The chaser, in since the start, fell back on the clean run: the trip is no catch and brings him in.
 			Assert.Equal(PlayerController.STATE.MISTAKE_FRONT, GlobalData.status);
+			Assert.True(behind() > 3.5f);
 			Assert.Equal(1, MissionControl.activeMissions[0].current);
 			Host.Wait(1);
 			Assert.Equal(PlayerController.STATE.RUN, GlobalData.status);
-			RunTests.DieHeadOn();
+			Assert.Equal(1.8f, behind(), 3);
+			// A second stumble while he is in, into the wall beside, is caught.
+			Host.Run("swipe left");
+			Assert.Equal(PlayerController.STATE.DIE, GlobalData.status);
+			Assert.Equal(PursuerController.STATE.GOTTCHA, GlobalData.puc.status);
 		});
 	}
 

@@ -67,6 +67,8 @@ public class RunTests {
 		Isolated.Run(this, () => {
 			StartRun();
 			MissionControl.activeMissions[0] = new MissionControl.Mission(MissionControl.MISSION_TYPE.MISTAKE, 50, false);
+			// Past the first fences, when the chaser, in at the start, has fallen back: a stumble while he is in is caught.
+			Host.Wait(4);
 			Host.Run("swipe left");
 			Host.Wait(0.5f);
 			Assert.Equal(-2f, X);
