@@ -41,6 +41,13 @@ public static partial class Scene {
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
+	/// <summary>A sprite part that shows the sprite named.</summary>
+	static UISprite SpritePart(string path, string spriteName) {
+		UISprite s = Part<UISprite>(path);
+		s.spriteName = spriteName;
+		return s;
+	}
+
 	/// <summary>A part that takes clicks: its collider and button.</summary>
 	static UIButton PartButton(string path) {
 		Part<BoxCollider>(path);

@@ -52,12 +52,6 @@ public static partial class Scene {
 		return a;
 	}
 
-	static UISprite BonusSprite(string path, string spriteName) {
-		UISprite s = Part<UISprite>(path);
-		s.spriteName = spriteName;
-		return s;
-	}
-
 	static T Tween<T>(Component on, float duration) where T : UITweener {
 		T t = on.gameObject.AddComponent<T>();
 		t.duration = duration;
@@ -75,10 +69,10 @@ public static partial class Scene {
 	static UISwipeController SwipePrompts(string path) {
 		UISwipeController swipe = Obj(path, typeof(UISwipeController)).GetComponent<UISwipeController>();
 		swipe.myPanel = Part<UIPanel>(path);
-		swipe.spriteLeft = BonusSprite(path + "/arrowLeft", "arrow_left");
-		swipe.spriteRight = BonusSprite(path + "/arrowRight", "arrow_right");
-		swipe.spriteUp = BonusSprite(path + "/arrowUp", "arrow_up");
-		swipe.spriteDown = BonusSprite(path + "/arrowDown", "arrow_down");
+		swipe.spriteLeft = SpritePart(path + "/arrowLeft", "arrow_left");
+		swipe.spriteRight = SpritePart(path + "/arrowRight", "arrow_right");
+		swipe.spriteUp = SpritePart(path + "/arrowUp", "arrow_up");
+		swipe.spriteDown = SpritePart(path + "/arrowDown", "arrow_down");
 		swipe.leftTween = Slide(swipe.spriteLeft, Vector3.left);
 		swipe.rightTween = Slide(swipe.spriteRight, Vector3.right);
 		swipe.upTween = Slide(swipe.spriteUp, Vector3.up);
@@ -101,17 +95,17 @@ public static partial class Scene {
 	static UIPenaltyView PenaltyView(string path) {
 		UIPenaltyView view = Obj(path, typeof(UIPenaltyView)).GetComponent<UIPenaltyView>();
 		view.myPanel = Part<UIPanel>(path);
-		view.spriteSeparator = BonusSprite(path + "/separator", "");
+		view.spriteSeparator = SpritePart(path + "/separator", "");
 		view.labelTime = Part<UILabel>(path + "/labelTime");
 		TweenScale pulse = Tween<TweenScale>(view.labelTime, 0.3f);
 		pulse.from = Vector3.one * 1.5f;
-		view.redLeft = BonusSprite(path + "/redLeft", "");
-		view.redRight = BonusSprite(path + "/redRight", "");
-		view.leftBar = BonusSprite(path + "/leftBar", "");
-		view.rightBar = BonusSprite(path + "/rightBar", "");
-		view.star1 = BonusSprite(path + "/star1", "star");
-		view.star2 = BonusSprite(path + "/star2", "star");
-		view.star3 = BonusSprite(path + "/star3", "star");
+		view.redLeft = SpritePart(path + "/redLeft", "");
+		view.redRight = SpritePart(path + "/redRight", "");
+		view.leftBar = SpritePart(path + "/leftBar", "");
+		view.rightBar = SpritePart(path + "/rightBar", "");
+		view.star1 = SpritePart(path + "/star1", "star");
+		view.star2 = SpritePart(path + "/star2", "star");
+		view.star3 = SpritePart(path + "/star3", "star");
 		return view;
 	}
 
@@ -120,26 +114,26 @@ public static partial class Scene {
 	static UIGoalController GoalCelebration(string path) {
 		UIGoalController goal = Obj(path, typeof(UIGoalController)).GetComponent<UIGoalController>();
 		Part<UIPanel>(path);
-		goal.sBG = BonusSprite(path + "/bg", "");
-		goal.texGoal = BonusSprite(path + "/goal", "goal");
+		goal.sBG = SpritePart(path + "/bg", "");
+		goal.texGoal = SpritePart(path + "/goal", "goal");
 		TweenScale zoom = Tween<TweenScale>(goal.texGoal, 0.3f);
 		zoom.from = Vector3.one * 3f;
-		goal.bgBlue = BonusSprite(path + "/bgBlue", "");
+		goal.bgBlue = SpritePart(path + "/bgBlue", "");
 		Tween<TweenAlpha>(goal.bgBlue, 0.3f).from = 0f;
 		goal.labelBonus = Part<UILabel>(path + "/labelBonus");
 		Tween<TweenAlpha>(goal.labelBonus, 0.3f).from = 0f;
 		goal.labelScore = Part<UILabel>(path + "/labelScore");
 		Tween<TweenAlpha>(goal.labelScore, 0.3f).from = 0f;
-		goal.spriteCup = BonusSprite(path + "/cup", "cup");
+		goal.spriteCup = SpritePart(path + "/cup", "cup");
 		goal.labelNumCups = Part<UILabel>(path + "/cup/labelNumCups");
 		goal.fxCup = Part<ParticleSystem>(path + "/cup/fx");
 		goal.fxStars = new ParticleSystem[3];
 		UISprite[] stars = new UISprite[3], bgs = new UISprite[3];
 		for (int i = 0; i < 3; i++) {
 			string star = path + "/star" + (i + 1);
-			bgs[i] = BonusSprite(star + "bg", "star_bg");
+			bgs[i] = SpritePart(star + "bg", "star_bg");
 			Tween<TweenAlpha>(bgs[i], 0.3f).from = 0f;
-			stars[i] = BonusSprite(star, "star");
+			stars[i] = SpritePart(star, "star");
 			Tween<TweenAlpha>(stars[i], 0.3f).from = 0f;
 			TweenScale land = Tween<TweenScale>(stars[i], 0.3f);
 			land.from = Vector3.one * 3f;

@@ -1,6 +1,7 @@
 // Home's part of the scene: the daily window with its five days, the missions screen's rows, skip
-// rows and skip window, and in the game's HUD the pause panel with its mission rows, the power tray's
-// slots (where the run-start items are offered) and the checkpoint picker with its five prices.
+// rows and skip window, and in the game's HUD the pause button, the pause panel with its mission rows,
+// the power tray's slots (where the run-start items are offered) and the checkpoint picker with its
+// five prices and its not-enough window.
 // Where a script shows or hides a button, its field is the object the scene's button is on.
 // Parts are added without Obj's component list (Part), so that no other script's UILabel,
 // UISprite or BoxCollider field is pointed at them.
@@ -62,6 +63,7 @@ public static partial class Scene {
 		pause.buttonPlay = Obj("UI/Game/uiPause/uiPause/ButtonResum");
 		pause.goButtonVideo = Obj("UI/Game/uiPause/uiPause/ButtonVideoForFrink");
 		game.uiPause = pause;
+		game.pauseButGO = Obj("UI/Game/ButtonPause");
 
 		// The tray's five slots; each slot's button sends the click to the HUD, which reads the slot
 		// from the clicked collider's parent.
@@ -81,7 +83,7 @@ public static partial class Scene {
 			slot.button.onClick.Add(new EventDelegate(game, "PowerButtonClicked"));
 		}
 
-		// The checkpoints at goalkeepers 5, 9, 13, 17 and 20, each with its price in cups.
+		// The checkpoints at goalkeepers 5, 9, 13, 17 and 20, each with its price in cups on its button ButtonGKn.
 		UICheckpointController checkPoint = Obj("UI/Game/checkPoint/checkPoint", typeof(UICheckpointController)).GetComponent<UICheckpointController>();
 		checkPoint.checkpointCosts = new[] { 5, 10, 15, 20, 30 };
 		checkPoint.button = new GameObject[5];
@@ -89,11 +91,15 @@ public static partial class Scene {
 		checkPoint.locked = new GameObject[5];
 		for (int i = 0; i < 5; i++) {
 			string path = "UI/Game/checkPoint/checkPoint/gk" + (i + 1);
-			checkPoint.button[i] = Obj(path + "/button");
-			checkPoint.labelButton[i] = Part<UILabel>(path + "/button/label");
+			checkPoint.button[i] = Obj(path + "/ButtonGK" + (i + 1));
+			checkPoint.labelButton[i] = Part<UILabel>(path + "/ButtonGK" + (i + 1) + "/label");
 			checkPoint.locked[i] = Obj(path + "/locked");
 		}
 		checkPoint.labelCups = Part<UILabel>("UI/Game/checkPoint/checkPoint/labelCups");
 		game.checkPoint = checkPoint;
+		// The window that a checkpoint too dear opens, with its buy button's label.
+		game.goNotEnoughGK = SpritePart("UI/Game/notEnoughGK", "window_not_enough").gameObject;
+		Part<UILabel>("UI/Game/notEnoughGK/ButtonBuyCupsGK/label").text = "BUY";
+		Part<LabelLocalization>("UI/Game/notEnoughGK/ButtonBuyCupsGK/label");
 	}
 }

@@ -1,6 +1,7 @@
 // The scene's objects: what the scripts look up by name or path, the game's components on them, and
 // the inspector values that the scripts' own defaults do not give. Blank art.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -177,17 +178,44 @@ public static partial class Scene {
 		};
 	}
 
-	/// <summary>A button for each of the panels' click handlers, named after the handler, wired to it.</summary>
+	/// <summary>A button for each of the panels' click handlers, named after the handler, wired to it, in the
+	/// window that its script shows and hides (Windows), else on the script's object.</summary>
 	static void Buttons() {
+		Dictionary<string, GameObject> windows = Windows();
 		foreach (Component c in placed.ToArray()) {
 			if (!(c is MonoBehaviour mb) || c.GetType().Assembly != typeof(GlobalData).Assembly) continue;
 			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)) {
 				if (m.GetParameters().Length != 0 || m.ReturnType != typeof(void)) continue;
 				if (!m.Name.StartsWith("Button") && !m.Name.StartsWith("OnButton") && !m.Name.EndsWith("Clicked")) continue;
-				GameObject go = Obj(PathOf(c.transform) + "/" + m.Name, typeof(BoxCollider), typeof(UIButton));
+				if (!windows.TryGetValue(m.Name, out GameObject window)) window = c.gameObject;
+				if (window == null) continue;
+				GameObject go = Obj(PathOf(window.transform) + "/" + m.Name, typeof(BoxCollider), typeof(UIButton));
 				go.GetComponent<UIButton>().onClick.Add(new EventDelegate(mb, m.Name));
 			}
 		}
+	}
+
+	/// <summary>The windows that the scripts show and hide, by the handlers whose buttons lie in them. The
+	/// run-start items and the tray's handler have none: the tray's slots send their clicks (HomeScene).</summary>
+	static Dictionary<string, GameObject> Windows() {
+		UIGameController game = Find<UIGameController>();
+		UIGenericPopUpConfirm popup = Find<UIComonController>().genericPopup;
+		Dictionary<string, GameObject> w = new Dictionary<string, GameObject> {
+			{ "PowerButtonClicked", null }, { "ButtonPlus5Multiplier", null }, { "ButtonInitialPowerShoot", null }, { "ButtonUseTShirt", null }, { "ButtonGKClicked", null },
+			{ "ButtonCloseFromChkp", game.checkPoint.gameObject },
+			{ "ButtonBuyCupsGK", game.goNotEnoughGK }, { "ButtonCloseNotEnoughGK", game.goNotEnoughGK },
+			{ "ButtonExitConfirmationYES", game.uiPause.confirmatiomWindow }, { "ButtonExitConfirmationNO", game.uiPause.confirmatiomWindow },
+			{ "ButtonSkipConfirmClicked", Find<UIMissionController>().skipWindow.gameObject },
+			{ "ButtonCloseDailyClicked", Find<UIHomeController>().dailyWindow },
+			{ "ButtonPrizesPopClose", Find<UIMysteryController>().spritePopup.gameObject },
+			// The pop-up shows and hides each of its buttons by its label's holder.
+			{ "ButtonOkClicked", popup.labelOk.transform.parent.gameObject },
+			{ "ButtonYesClicked", popup.labelYes.transform.parent.gameObject },
+			{ "ButtonNoClicked", popup.labelNo.transform.parent.gameObject },
+		};
+		// Each checkpoint's handler is on its price button (ButtonGKn), which the picker locks.
+		for (int i = 0; i < 5; i++) w["ButtonGK" + (i + 1)] = game.checkPoint.button[i].transform.parent.gameObject;
+		return w;
 	}
 
 	public static T Find<T>() where T : Component { return shared.TryGetValue(typeof(T), out Component c) ? (T)c : null; }

@@ -79,6 +79,10 @@ public static partial class Scene {
 		game.popGK.gameObject.AddComponent<UISprite>();
 		game.goalC.gameObject.AddComponent<UIPanel>();
 		foreach (Type t in new[] { typeof(TweenAlpha), typeof(TweenScale) }) ((Behaviour)game.finalScore.bgHighScore.AddComponent(t)).enabled = false;
+		// The share button and its label are the ones its handler is on: hidden while signed out, off while it waits.
+		string share = PathOf(game.finalScore.transform) + "/ButtonShareClicekd";
+		game.finalScore.shareButton = PartButton(share);
+		game.finalScore.labelButton = Part<UILabel>(share + "/labelButton");
 
 		BallController ball = Find<BallController>();
 		ball.modelTR = Obj(PathOf(ball.transform) + "/model", typeof(MeshRenderer)).transform;

@@ -319,10 +319,14 @@ public class HomeTests {
 			float z = GlobalData.player.transform.position.z;
 			Host.Wait(1);
 			Assert.Equal(z, GlobalData.player.transform.position.z);
+			// The pause button hides with the pause: pressed again, it does not freeze the run for good.
+			Host.Run("click ButtonPause");
 
 			Host.Run("click ButtonResum");
 			Assert.Equal(1f, Time.timeScale);
 			Assert.False(game.uiPause.gameObject.activeSelf);
+			Host.Wait(0.5f);
+			Assert.True(GlobalData.player.transform.position.z > z);
 
 			// The video gives a drink; the home button asks first, and no keeps the run.
 			Host.Run("click ButtonPause");
