@@ -205,8 +205,10 @@ public static partial class Scene {
 		t.transform.localPosition = new Vector3(0, 1f, -9f);
 		t.GetComponent<BoxCollider>().isTrigger = true;
 		t.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
-		Obj(path + "/T").transform.localPosition = new Vector3(0, 0, meetZ + 9f);
-		Obj(path + "/D").transform.localPosition = new Vector3(0, 0, meetZ + 9f);
+		// T and D at the runner's height: the rival runs on the ground, the truck keeps its own.
+		Vector3 meet = new Vector3(0, runner.transform.localPosition.y - t.transform.localPosition.y, meetZ + 9f);
+		Obj(path + "/T").transform.localPosition = meet;
+		Obj(path + "/D").transform.localPosition = meet;
 		TriggerRunby r = t.GetComponent<TriggerRunby>();
 		r.type = type;
 		r._objects = new System.Collections.Generic.List<GameObject> { runner };

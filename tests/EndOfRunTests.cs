@@ -127,4 +127,27 @@ public class EndOfRunTests {
 		}, prefs);
 		System.IO.File.Delete(prefs);
 	}
+
+	[Fact]
+	public void ARivalInThePlayersLaneMeetsHim() {
+		Isolated.Run(this, () => {
+			RunTests.StartRun();
+			// A rival out of the right lane, where his bloc's barrier stands; he runs once the player is in his bloc's trigger.
+			Transform rival = null;
+			for (int i = 0; i < 9000 && rival == null; i++) {
+				RunTests.RunSafely(EngineLoop.Step);
+				rival = Object.FindObjectsOfType(typeof(RivalController)).Cast<RivalController>().Select(r => r.transform)
+					.FirstOrDefault(t => t.position.x < 1 && t.position.z - GlobalData.player.transform.position.z is > 50 and < 70);
+			}
+			Assert.NotNull(rival);
+			for (int i = 0; i < 300 && rival.position.z - GlobalData.player.transform.position.z > 45; i++) RunTests.RunSafely(EngineLoop.Step);
+			for (int k = 0; k < 2 && System.Math.Abs(rival.position.x - GlobalData.player.transform.position.x) > 0.1f; k++) {
+				Host.Run(rival.position.x > GlobalData.player.transform.position.x ? "swipe right" : "swipe left");
+				Host.Wait(0.2f);
+			}
+			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
+			Assert.Contains(GlobalData.status, new[] { PlayerController.STATE.MISTAKE_FRONT, PlayerController.STATE.ALMOST_DIE, PlayerController.STATE.DIE });
+			Assert.InRange(rival.position.z - GlobalData.player.transform.position.z, -1f, 2f);
+		});
+	}
 }
