@@ -1,6 +1,6 @@
 // The run's part of the scene: the animators' states and events, the coin pool, the pooled blocs of
-// each zone under WorldGenerator with their coins, piles and power-ups, and the player's and
-// pursuer's inspector values. Blank art.
+// each zone under WorldGenerator with their coins, piles, power-ups and goal posts, and the player's
+// and pursuer's inspector values. Blank art.
 using System;
 using UnityEngine;
 
@@ -91,9 +91,10 @@ public static partial class Scene {
 	/// <summary>The pooled blocs of each zone under WorldGenerator, by the names WorldGen asks for.</summary>
 	static void Blocs() {
 		Bloc("street_start_empty_A_0", GlobalData.RUN_STATE.STREET, 1, false);
-		Bloc("street_empty", GlobalData.RUN_STATE.STREET, 8, false);
-		Bloc("park_empty", GlobalData.RUN_STATE.PARKING, 8, false);
-		Bloc("camp_empty", GlobalData.RUN_STATE.STADIUM, 8, false);
+		// The empty blocs are the ones laid while the super shot flies: their goal posts wait in its way.
+		Bloc("street_empty", GlobalData.RUN_STATE.STREET, 8, false, Goal);
+		Bloc("park_empty", GlobalData.RUN_STATE.PARKING, 8, false, Goal);
+		Bloc("camp_empty", GlobalData.RUN_STATE.STADIUM, 8, false, Goal);
 		Bloc("park_entrance_0_A_0", GlobalData.RUN_STATE.PARKING, 2, false);
 		Bloc("camp_entrance_0_A_0", GlobalData.RUN_STATE.STADIUM, 2, false);
 		Bloc("street_entrance_0_A_0", GlobalData.RUN_STATE.STREET, 2, false);
@@ -101,7 +102,7 @@ public static partial class Scene {
 		Bloc("street_coins_A_1", GlobalData.RUN_STATE.STREET, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 0), Coins(CoinsGenerator.TYPE.DIAGONAL, -2));
 		Bloc("street_pile_A_1", GlobalData.RUN_STATE.STREET, 3, true, Pile, PowerUps, Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, 2));
 		Bloc("park_coins_A_1", GlobalData.RUN_STATE.PARKING, 3, true, Coins(CoinsGenerator.TYPE.STRAIGHT, 2), PowerUps);
-		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile, Goal);
+		Bloc("camp_coins_A_1", GlobalData.RUN_STATE.STADIUM, 3, true, Coins(CoinsGenerator.TYPE.DIAGONAL, 0), Pile);
 		Bloc("street_fences_A_1", GlobalData.RUN_STATE.STREET, 2, true, Obstacle("fenceC", -2, 0.6f), Obstacle("barrier", 2, 3f), Coins(CoinsGenerator.TYPE.JUMP_WITH_DY, -2));
 		Bloc("street_truck_A_1", GlobalData.RUN_STATE.STREET, 2, true, Truck);
 		Bloc("park_rival_A_1", GlobalData.RUN_STATE.PARKING, 2, true, Rival, Obstacle("barrier", 2, 3f));
@@ -214,14 +215,15 @@ public static partial class Scene {
 		r._objects = new System.Collections.Generic.List<GameObject> { runner };
 	}
 
-	/// <summary>Goal posts in the right lane that the ball knocks over.</summary>
+	/// <summary>Goal posts across the lanes at the super shot's height (7), near the bloc's start, which the
+	/// flying ball knocks over.</summary>
 	static void Goal(Transform bloc) {
 		string path = PathOf(bloc) + "/obstacles/porteria";
 		GameObject goal = Obj(path, typeof(BoxCollider), typeof(PorteriaThrowable));
 		goal.layer = 9;
-		goal.transform.localPosition = new Vector3(2, 1, 8f);
+		goal.transform.localPosition = new Vector3(0, 7f, -8f);
 		goal.GetComponent<BoxCollider>().isTrigger = true;
-		goal.GetComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+		goal.GetComponent<BoxCollider>().size = new Vector3(6, 2, 1);
 		PorteriaThrowable p = goal.GetComponent<PorteriaThrowable>();
 		p.pals = new GameObject[3];
 		for (int i = 0; i < 3; i++) {
