@@ -46,7 +46,7 @@ public static class Host {
 				Frames(4);
 				return "";
 			case "click":
-				return Click(arg);
+				return arg == "" ? "click <object>" : Click(arg);
 			case "key":
 				if (arg != "escape") return "key escape";
 				Input.PressKey(KeyCode.Escape);
