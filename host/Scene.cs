@@ -48,6 +48,14 @@ public static partial class Scene {
 		return s;
 	}
 
+	/// <summary>A label part that shows the literal of the key, which LabelLocalization looks up at its start.</summary>
+	static UILabel LabelPart(string path, string key) {
+		UILabel l = Part<UILabel>(path);
+		l.text = key;
+		Part<LabelLocalization>(path);
+		return l;
+	}
+
 	/// <summary>A part that takes clicks: its collider and button.</summary>
 	static UIButton PartButton(string path) {
 		Part<BoxCollider>(path);

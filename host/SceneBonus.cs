@@ -99,10 +99,10 @@ public static partial class Scene {
 		view.labelTime = Part<UILabel>(path + "/labelTime");
 		TweenScale pulse = Tween<TweenScale>(view.labelTime, 0.3f);
 		pulse.from = Vector3.one * 1.5f;
-		view.redLeft = SpritePart(path + "/redLeft", "");
-		view.redRight = SpritePart(path + "/redRight", "");
-		view.leftBar = SpritePart(path + "/leftBar", "");
-		view.rightBar = SpritePart(path + "/rightBar", "");
+		view.redLeft = SpritePart(path + "/redLeft", "penalty_miss");
+		view.redRight = SpritePart(path + "/redRight", "penalty_miss");
+		view.leftBar = SpritePart(path + "/leftBar", "penalty_time");
+		view.rightBar = SpritePart(path + "/rightBar", "penalty_time");
 		view.star1 = SpritePart(path + "/star1", "star");
 		view.star2 = SpritePart(path + "/star2", "star");
 		view.star3 = SpritePart(path + "/star3", "star");

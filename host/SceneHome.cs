@@ -20,7 +20,7 @@ public static partial class Scene {
 			day.spriteBG = Part<UISprite>(path + "/bg");
 			day.labelDay = Part<UILabel>(path + "/labelDay");
 			day.labelCoins = Part<UILabel>(path + "/labelCoins");
-			day.spriteTick = Part<UISprite>(path + "/tick");
+			day.spriteTick = SpritePart(path + "/tick", "tick");
 			home.days[i] = day;
 		}
 
@@ -33,7 +33,7 @@ public static partial class Scene {
 		for (int i = 0; i < 3; i++) {
 			string path = "UI/Missions/mission" + (i + 1);
 			missions.labelDes[i] = Part<UILabel>(path + "/labelDes");
-			missions.tick[i] = Obj(path + "/tick");
+			missions.tick[i] = SpritePart(path + "/tick", "tick").gameObject;
 			UIStoreItem skip = Part<UISprite>(path + "/skip").gameObject.AddComponent<UIStoreItem>();
 			skip.name = "item_skip" + (i + 1);
 			skip.item = ItemCosts.ITEM.SKIP_MISSION;
@@ -53,7 +53,7 @@ public static partial class Scene {
 		pause.tick = new GameObject[3];
 		pause.labelDes = new UILabel[3];
 		for (int i = 0; i < 3; i++) {
-			pause.tick[i] = Obj("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/tick");
+			pause.tick[i] = SpritePart("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/tick", "tick").gameObject;
 			pause.labelDes[i] = Part<UILabel>("UI/Game/uiPause/uiPause/window/mission" + (i + 1) + "/labelDes");
 			pause.labelDes[i].gameObject.AddComponent<BoxCollider>();
 		}
@@ -99,7 +99,6 @@ public static partial class Scene {
 		game.checkPoint = checkPoint;
 		// The window that a checkpoint too dear opens, with its buy button's label.
 		game.goNotEnoughGK = SpritePart("UI/Game/notEnoughGK", "window_not_enough").gameObject;
-		Part<UILabel>("UI/Game/notEnoughGK/ButtonBuyCupsGK/label").text = "BUY";
-		Part<LabelLocalization>("UI/Game/notEnoughGK/ButtonBuyCupsGK/label");
+		LabelPart("UI/Game/notEnoughGK/ButtonBuyCupsGK/label", "BUY");
 	}
 }

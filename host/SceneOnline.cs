@@ -21,6 +21,7 @@ public static partial class Scene {
 			stats.buttonInvite = Obj("UI/Stats/ButtonFaceBookInvite");
 			stats.goButtonPlussign = Obj("UI/Stats/ButtonGooglePlusLogin");
 			stats.goButtonPlusRank = Obj("UI/Stats/ButtonGooglePlusShowRank");
+			stats.tutorialGoHome = SpritePart("UI/Stats/tutorialGoHome", "tutorial_go_home").gameObject;
 
 			UIAchievementsController ach = Find<UIAchievementsController>();
 			ach.grid = Obj("UI/Achievements/grid").AddComponent<UIGrid>();
@@ -60,6 +61,12 @@ public static partial class Scene {
 		view.gkFace = Obj("Prefabs/ScoreRow/gkFace").AddComponent<UISprite>();
 		view.gkLabel = Obj("Prefabs/ScoreRow/gk").AddComponent<UILabel>();
 		view.tick = Obj("Prefabs/ScoreRow/tick").AddComponent<UISprite>();
+		// Fill copies these onto the background and the labels: the player's row in yellow, the others in black on grey and white.
+		view.c1bg = Color.grey;
+		view.c2bg = Color.white;
+		view.shadowMe = view.shadowOther = Color.black;
+		view.rankMeColor = view.nameMeColor = view.gkNameColorMe = view.scoreColorMe = Color.yellow;
+		view.rankOtherColor = view.nameOtherColor = view.gkNameColorOther = view.scoreColorOther = Color.black;
 		return row;
 	}
 
@@ -72,7 +79,7 @@ public static partial class Scene {
 		view.spriteFace = Obj(path + "/face").AddComponent<UISprite>();
 		view.spriteFace.spriteName = "foto_portero_" + n.ToString("00");
 		view.spriteStars = new UISprite[3];
-		for (int i = 0; i < 3; i++) view.spriteStars[i] = Obj(path + "/star" + (i + 1)).AddComponent<UISprite>();
+		for (int i = 0; i < 3; i++) view.spriteStars[i] = SpritePart(path + "/star" + (i + 1), "star");
 		view.spriteCheckBG = Obj(path + "/checkBG").AddComponent<UISprite>();
 		view.spriteCehck = Obj(path + "/check").AddComponent<UISprite>();
 		view.labelName = Obj(path + "/name").AddComponent<UILabel>();

@@ -83,6 +83,11 @@ public static partial class Scene {
 		string share = PathOf(game.finalScore.transform) + "/ButtonShareClicekd";
 		game.finalScore.shareButton = PartButton(share);
 		game.finalScore.labelButton = Part<UILabel>(share + "/labelButton");
+		// The mystery ball's prize names, localised labels.
+		UIMysteryController mystery = Find<UIMysteryController>();
+		LabelPart(PathOf(mystery.labelNameShot.transform), "flying_shot");
+		LabelPart(PathOf(mystery.labelNamePlus5.transform), "mystery_plus5");
+		LabelPart(PathOf(mystery.labelNameCup.transform), "mystery_cup");
 
 		BallController ball = Find<BallController>();
 		ball.modelTR = Obj(PathOf(ball.transform) + "/model", typeof(MeshRenderer)).transform;

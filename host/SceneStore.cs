@@ -84,7 +84,7 @@ public static partial class Scene {
 		UIStoreItem jump = rows.Find(r => r.name == "coins_upgrade_jump");
 		UITutorialStoreUpgrade tutorial = Add<UITutorialStoreUpgrade>(StorePath + "/tutorialUpgrade");
 		tutorial.bg1 = Obj(StorePath + "/tutorialUpgrade/bg1");
-		tutorial.arrow = Obj(StorePath + "/tutorialUpgrade/arrow");
+		tutorial.arrow = SpritePart(StorePath + "/tutorialUpgrade/arrow", "tutorial_arrow").gameObject;
 		tutorial.m_TrScroll = store.scrollViewCoins.transform;
 		tutorial.m_TrJump = jump.transform;
 		tutorial.labelButton = jump.labelButton;
