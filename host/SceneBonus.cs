@@ -152,7 +152,7 @@ public static partial class Scene {
 		AsideUntilPlaced(bloc);
 		bloc.GetComponent<Bloc>().hasPenalty = true;
 		GameObject kick = Obj(PathOf(bloc) + "/triggers/TriggerPenaltyKick", typeof(TriggerPenaltyKick));
-		BonusTrigger(kick, -6f);
+		LaneTrigger(kick, -6f);
 		Transform gk = Find<GKController>().transform;
 		gk.SetParent(bloc, false);
 		gk.localPosition = Vector3.zero;
@@ -170,7 +170,7 @@ public static partial class Scene {
 
 	static void CelebrationSpot(Transform bloc) {
 		AsideUntilPlaced(bloc);
-		BonusTrigger(Obj(PathOf(bloc) + "/triggers/celebration", typeof(TriggerCelebration)), -5f);
+		LaneTrigger(Obj(PathOf(bloc) + "/triggers/celebration", typeof(TriggerCelebration)), -5f);
 	}
 
 	/// <summary>Until WorldGen places it, a bloc with triggers waits away from the player's start,
@@ -180,7 +180,7 @@ public static partial class Scene {
 	}
 
 	/// <summary>A trigger across the three lanes at z in its bloc, on the triggers' layer.</summary>
-	static void BonusTrigger(GameObject go, float z) {
+	static void LaneTrigger(GameObject go, float z) {
 		go.layer = 9;
 		go.transform.localPosition = new Vector3(0, 1f, z);
 		BoxCollider box = Part<BoxCollider>(PathOf(go.transform));
@@ -194,7 +194,7 @@ public static partial class Scene {
 			AsideUntilPlaced(bloc);
 			bloc.GetComponent<Bloc>().isTutorial = true;
 			GameObject go = Obj(PathOf(bloc) + "/triggers/" + action, typeof(TriggerTutorial));
-			BonusTrigger(go, z);
+			LaneTrigger(go, z);
 			TriggerTutorial t = go.GetComponent<TriggerTutorial>();
 			t.action = action;
 			t.showInfo = text != "";
@@ -205,7 +205,7 @@ public static partial class Scene {
 	static System.Action<Transform> TutorialEnd(float z) {
 		return bloc => {
 			GameObject go = Obj(PathOf(bloc) + "/triggers/end", typeof(TriggerTutorial));
-			BonusTrigger(go, z);
+			LaneTrigger(go, z);
 			go.GetComponent<TriggerTutorial>().endTutorial = true;
 		};
 	}

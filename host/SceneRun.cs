@@ -207,10 +207,7 @@ public static partial class Scene {
 	static void RunBy(Transform bloc, TriggerRunby.RunBy_Type type, float meetZ, GameObject runner) {
 		string path = PathOf(bloc) + "/triggers/runby";
 		GameObject t = Obj(path, typeof(BoxCollider), typeof(TriggerRunby));
-		t.layer = 9;
-		t.transform.localPosition = new Vector3(0, 1f, -9f);
-		t.GetComponent<BoxCollider>().isTrigger = true;
-		t.GetComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
+		LaneTrigger(t, -9f);
 		// T and D at the runner's height: the rival runs on the ground, the truck keeps its own.
 		Vector3 meet = new Vector3(0, runner.transform.localPosition.y - t.transform.localPosition.y, meetZ + 9f);
 		Obj(path + "/T").transform.localPosition = meet;

@@ -44,20 +44,14 @@ public class CollisionController : MonoBehaviour {
 		}
 		// A trip only when not already tripping, or every frame of the same edge would count.
 		if(s != PlayerController.STATE.MISTAKE_FRONT && Ray(feet, Vector3.forward, ahead, out hit)) {
-			PlayHit(hit);
-			GlobalData.audioManager.PlayOnce("Rebote_barrera", 1f);
-			pc.changeStatus(PlayerController.STATE.MISTAKE_FRONT);
-			AcumPlusPlus();
+			Stumble(hit, PlayerController.STATE.MISTAKE_FRONT);
 			return;
 		}
 		if(pc.isMovingSide()) {
 			Vector3 side = pc.getTargetX() > transform.position.x ? Vector3.right : -Vector3.right;
 			if(Ray(body, side, Mathf.Abs(pc.getVelocity().x) * Time.deltaTime + cc.radius, out hit)) {
-				PlayHit(hit);
-				GlobalData.audioManager.PlayOnce("Rebote_barrera", 1f);
 				pc.setOriginalHitX(hit.point.x);
-				pc.changeStatus(PlayerController.STATE.ALMOST_DIE);
-				AcumPlusPlus();
+				Stumble(hit, PlayerController.STATE.ALMOST_DIE);
 			}
 		}
 	}
@@ -77,6 +71,13 @@ public class CollisionController : MonoBehaviour {
 	private void PlayHit(RaycastHit hit) {
 		pc.FX_Hit.transform.position = hit.point;
 		pc.FX_Hit.Play();
+	}
+
+	private void Stumble(RaycastHit hit, PlayerController.STATE status) {
+		PlayHit(hit);
+		GlobalData.audioManager.PlayOnce("Rebote_barrera", 1f);
+		pc.changeStatus(status);
+		AcumPlusPlus();
 	}
 
 	private void DieFront(RaycastHit hit) {
