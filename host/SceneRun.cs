@@ -6,7 +6,12 @@ using UnityEngine;
 
 public static partial class Scene {
 	static partial void RunScene(bool wired) {
-		if (wired) { RunValues(); return; }
+		if (wired) {
+			RunValues();
+			// The copies of a bloc take the pool's shared name once their parts are laid and wired.
+			foreach (Transform t in GameObject.Find("WorldGenerator").transform) t.name = t.name.Split('#')[0];
+			return;
+		}
 		for (int i = 0; i < 160; i++) Coin("StaticObjects/COIN/coin" + i).SetActive(false);
 		Blocs();
 	}
@@ -116,7 +121,8 @@ public static partial class Scene {
 
 	static void Bloc(string name, GlobalData.RUN_STATE zone, int copies, bool candidate, params Action<Transform>[] parts) {
 		for (int i = 0; i < copies; i++) {
-			GameObject go = new GameObject(name);
+			// A name of its own until wired, as Obj finds the parts' paths by name.
+			GameObject go = new GameObject(i == 0 ? name : name + "#" + i);
 			go.transform.SetParent(GameObject.Find("WorldGenerator").transform, false);
 			Bloc b = go.AddComponent<Bloc>();
 			b.runState = zone;

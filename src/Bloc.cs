@@ -56,6 +56,7 @@ public class Bloc : MonoBehaviour
     List<PowerUpItem> lItems;
     ThrowableObjectCollectionController[] throwableCollections;
     Transform throwableFolder;
+    PorteriaThrowable[] goals;
     /// <summary>
     /// Difficulty of bloc (nothing really important)
     /// </summary>
@@ -131,6 +132,8 @@ public class Bloc : MonoBehaviour
 
         if (throwableFolder)
             throwableCollections = throwableFolder.GetComponentsInChildren<ThrowableObjectCollectionController>();
+
+        goals = GetComponentsInChildren<PorteriaThrowable>();
 
         Transform blocFolder = transform.FindChild("blocs");
         if (blocFolder)
@@ -210,6 +213,12 @@ public class Bloc : MonoBehaviour
 
                 throwableItem.initialize();
             }
+        }
+
+        // The posts' own Start has captured their pose on the first frame, before any bloc is laid.
+        for (int i = 0; i < goals.Length; i++)
+        {
+            goals[i].reset();
         }
 
 

@@ -89,6 +89,14 @@ public class BonusTests {
 			Assert.True(Until(() => (received |= GlobalData.status == PlayerController.STATE.RECEIVE_BALL) && GlobalData.status == PlayerController.STATE.RUN, 10));
 			Assert.Equal(0f, GlobalData.player.transform.position.y);
 			Assert.Equal(0, GlobalData.powersActive[GlobalData.POWER_SHOOT]);
+			// The posts the ball passed are down, in later copies of the pooled empty bloc too; the copies laid
+			// ahead since, where the ball knocked them over before, stand again.
+			Transform[] empties = GameObject.Find("WorldGenerator").transform.Cast<Transform>().Where(t => t.name == "park_empty").ToArray();
+			Func<Transform, bool> down = t => !t.Find("obstacles/porteria/pal0").GetComponent<Rigidbody>().isKinematic;
+			Assert.Contains(empties.Skip(1), t => t.position.z < GlobalData.player.transform.position.z && down(t));
+			Transform[] ahead = empties.Where(t => t.gameObject.activeSelf && t.position.z > GlobalData.player.transform.position.z).ToArray();
+			Assert.NotEmpty(ahead);
+			Assert.DoesNotContain(ahead, t => down(t));
 			Host.Wait(0.5f);
 			Assert.True(GlobalData.bc.hasBall());
 			Assert.True(GlobalData.ball.transform.position.y < 2f);
