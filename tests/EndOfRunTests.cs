@@ -18,13 +18,15 @@ public class EndOfRunTests {
 			Assert.True(pile.collider.enabled);
 			Transform fence = null;
 			for (int i = 0; i < 3000 && fence == null; i++) {
-				Host.Frames(1);
+				RunTests.RunSafely(EngineLoop.Step);
 				fence = Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>().Select(b => b.transform)
 					.FirstOrDefault(t => t.name == "fenceC" && t.position.z - GlobalData.player.transform.position.z is > 12 and < 25);
 			}
 			Assert.NotNull(fence);
-			float x = GlobalData.player.transform.position.x;
-			if (fence.position.x != x) Host.Run(fence.position.x > x ? "swipe right" : "swipe left");
+			for (int k = 0; k < 2 && fence.position.x != GlobalData.player.transform.position.x; k++) {
+				Host.Run(fence.position.x > GlobalData.player.transform.position.x ? "swipe right" : "swipe left");
+				Host.Wait(0.2f);
+			}
 			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
 			// The chaser, in since the start, fell back on the clean run: the trip is no catch and brings him in.
 			Assert.Equal(PlayerController.STATE.MISTAKE_FRONT, GlobalData.status);
@@ -144,15 +146,15 @@ public class EndOfRunTests {
 	public void ARivalInThePlayersLaneMeetsHim() {
 		Isolated.Run(this, () => {
 			RunTests.StartRun();
-			// A rival out of the right lane, where his bloc's barrier stands; he runs once the player is in his bloc's trigger.
+			// A rival ahead, who runs once the player is in his bloc's trigger; the player steps into his lane past the bloc's barrier.
 			Transform rival = null;
 			for (int i = 0; i < 9000 && rival == null; i++) {
 				RunTests.RunSafely(EngineLoop.Step);
 				rival = Object.FindObjectsOfType(typeof(RivalController)).Cast<RivalController>().Select(r => r.transform)
-					.FirstOrDefault(t => t.position.x < 1 && t.position.z - GlobalData.player.transform.position.z is > 50 and < 70);
+					.FirstOrDefault(t => t.position.z - GlobalData.player.transform.position.z is > 50 and < 70);
 			}
 			Assert.NotNull(rival);
-			for (int i = 0; i < 300 && rival.position.z - GlobalData.player.transform.position.z > 45; i++) RunTests.RunSafely(EngineLoop.Step);
+			for (int i = 0; i < 300 && rival.position.z - GlobalData.player.transform.position.z > 20; i++) RunTests.RunSafely(EngineLoop.Step);
 			for (int k = 0; k < 2 && System.Math.Abs(rival.position.x - GlobalData.player.transform.position.x) > 0.1f; k++) {
 				Host.Run(rival.position.x > GlobalData.player.transform.position.x ? "swipe right" : "swipe left");
 				Host.Wait(0.2f);

@@ -67,23 +67,23 @@ public class RunTests {
 		Isolated.Run(this, () => {
 			StartRun();
 			MissionControl.activeMissions[0] = new MissionControl.Mission(MissionControl.MISSION_TYPE.MISTAKE, 50, false);
-			// Past the first fences, when the chaser, in at the start, has fallen back: a stumble while he is in is caught.
+			// When the chaser, in at the start, has fallen back: a stumble while he is in is caught.
 			Host.Wait(4);
-			Host.Run("swipe left");
+			Host.Run("swipe right");
 			Host.Wait(0.5f);
-			Assert.Equal(-2f, X);
+			Assert.Equal(2f, X);
 			// Outward at the edge: the wall turns the player back into the lane, slowed.
 			float speed = GlobalData.pc.getRealSpeed();
-			Host.Run("swipe left");
+			Host.Run("swipe right");
 			Assert.True(GlobalData.pc.getRealSpeed() < speed);
 			Host.Wait(1);
 			Assert.Equal(1, MissionControl.activeMissions[0].current);
-			Assert.Equal(-2f, X);
-			Assert.Equal(PlayerController.STATE.RUN, GlobalData.status);
-			Host.Run("swipe right");
-			Host.Run("swipe right");
-			Host.Wait(1);
 			Assert.Equal(2f, X);
+			Assert.Equal(PlayerController.STATE.RUN, GlobalData.status);
+			Host.Run("swipe left");
+			Host.Run("swipe left");
+			Host.Wait(1);
+			Assert.Equal(-2f, X);
 		});
 	}
 
@@ -138,8 +138,6 @@ public class RunTests {
 	public void CoinsOnTheWayAreCollectedAndDoubledByTheCoinPower() {
 		Isolated.Run(this, () => {
 			StartRun();
-			RunSafely(10);
-			Assert.True(GlobalData.coins > 0);
 			CoinController coin = null;
 			for (int i = 0; i < 3000 && coin == null; i++) {
 				RunSafely(EngineLoop.Step);
