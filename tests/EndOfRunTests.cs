@@ -23,10 +23,7 @@ public class EndOfRunTests {
 					.FirstOrDefault(t => t.name == "fenceC" && t.position.z - GlobalData.player.transform.position.z is > 12 and < 25);
 			}
 			Assert.NotNull(fence);
-			for (int k = 0; k < 2 && fence.position.x != GlobalData.player.transform.position.x; k++) {
-				Host.Run(fence.position.x > GlobalData.player.transform.position.x ? "swipe right" : "swipe left");
-				Host.Wait(0.2f);
-			}
+			RunTests.StepIntoLaneOf(fence);
 			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
 			// The chaser, in since the start, fell back on the clean run: the trip is no catch and brings him in.
 			Assert.Equal(PlayerController.STATE.MISTAKE_FRONT, GlobalData.status);
@@ -155,10 +152,7 @@ public class EndOfRunTests {
 			}
 			Assert.NotNull(rival);
 			for (int i = 0; i < 300 && rival.position.z - GlobalData.player.transform.position.z > 20; i++) RunTests.RunSafely(EngineLoop.Step);
-			for (int k = 0; k < 2 && System.Math.Abs(rival.position.x - GlobalData.player.transform.position.x) > 0.1f; k++) {
-				Host.Run(rival.position.x > GlobalData.player.transform.position.x ? "swipe right" : "swipe left");
-				Host.Wait(0.2f);
-			}
+			RunTests.StepIntoLaneOf(rival);
 			for (int i = 0; i < 90 && GlobalData.status == PlayerController.STATE.RUN; i++) Host.Frames(1);
 			Assert.Contains(GlobalData.status, new[] { PlayerController.STATE.MISTAKE_FRONT, PlayerController.STATE.ALMOST_DIE, PlayerController.STATE.DIE });
 			Assert.InRange(rival.position.z - GlobalData.player.transform.position.z, -1f, 2f);

@@ -30,6 +30,14 @@ public class RunTests {
 			&& System.Math.Abs(c.bounds.center.x - lane) < c.bounds.extents.x + 0.5f && c.bounds.max.z > z - 1f && c.bounds.min.z - z < 12f);
 	}
 
+	/// <summary>Swipes, at most twice, into the lane of what stands ahead, waiting the seconds given after each swipe.</summary>
+	public static void StepIntoLaneOf(Transform target, float seconds = 0.2f) {
+		for (int k = 0; k < 2 && System.Math.Abs(target.position.x - X) > 0.1f; k++) {
+			Host.Run(target.position.x > X ? "swipe right" : "swipe left");
+			Host.Wait(seconds);
+		}
+	}
+
 	/// <summary>Runs on until a barrier stands ahead, steps into its lane and runs into it.</summary>
 	public static void DieHeadOn() {
 		Transform barrier = null;
@@ -39,10 +47,7 @@ public class RunTests {
 				.FirstOrDefault(t => t.name == "barrier" && t.position.z - GlobalData.player.transform.position.z is > 12 and < 25);
 		}
 		Assert.NotNull(barrier);
-		for (int k = 0; k < 2 && System.Math.Abs(barrier.position.x - X) > 0.1f; k++) {
-			Host.Run(barrier.position.x > X ? "swipe right" : "swipe left");
-			Host.Wait(0.3f);
-		}
+		StepIntoLaneOf(barrier, 0.3f);
 		for (int i = 0; i < 150 && GlobalData.status != PlayerController.STATE.DIE; i++) Host.Frames(1);
 		Assert.Equal(PlayerController.STATE.DIE, GlobalData.status);
 		Assert.Equal(barrier.position.x, X);
@@ -145,10 +150,7 @@ public class RunTests {
 					.FirstOrDefault(c => c.rebder.enabled && c.GetType() == CoinsGenerator.TYPE.STRAIGHT && !Blocked(c.transform.position.x) && c.transform.position.z - GlobalData.player.transform.position.z is > 8 and < 12);
 			}
 			Assert.NotNull(coin);
-			for (int k = 0; k < 2 && System.Math.Abs(coin.transform.position.x - X) > 0.1f; k++) {
-				Host.Run(coin.transform.position.x > X ? "swipe right" : "swipe left");
-				Host.Wait(0.2f);
-			}
+			StepIntoLaneOf(coin.transform);
 			GlobalData.powersActive[GlobalData.POWER_2XCOIN] = 1;
 			GlobalData.timeTimesTwoCoin = 10;
 			int before = GlobalData.coins;
