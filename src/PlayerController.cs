@@ -1790,11 +1790,11 @@ public class PlayerController : MonoBehaviour
 	{
 		if(almostDieSpeedIncrease)
 		{
-			// Closes deltaTime * 1.1 of the gap each frame. changedSpeed is raised once when the
-			// target is reached.
+			// Closes deltaTime * 1.1 of the gap each frame, which only approaches the target, so it
+			// counts as reached within 0.01. changedSpeed is raised once then.
 			realMovementSpeed = Mathf.Lerp(realMovementSpeed, _movementSpeed, Time.deltaTime * 1.1f);
 			
-			if(realMovementSpeed >= _movementSpeed)
+			if(realMovementSpeed >= _movementSpeed - 0.01f)
 			{
 				realMovementSpeed = _movementSpeed;
 				if(changedSpeed != null)

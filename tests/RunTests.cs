@@ -89,6 +89,9 @@ public class RunTests {
 			Host.Run("swipe left");
 			Host.Wait(1);
 			Assert.Equal(-2f, X);
+			// The speed the stumble took comes back in full.
+			RunSafely(6);
+			Assert.Equal(GlobalData.pc.getMovementSpeed(), GlobalData.pc.getRealSpeed());
 		});
 	}
 
