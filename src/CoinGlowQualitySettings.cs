@@ -12,6 +12,10 @@ public class CoinGlowQualitySettings : MonoBehaviour {
 		OnQualityChanged (GlobalData.quality);
 	}
 
+	void OnDestroy () {
+		GlobalData.eventQualityChanged -= OnQualityChanged;
+	}
+
 	void OnQualityChanged (int quality) {
 		switch (quality) {
 		case 0:

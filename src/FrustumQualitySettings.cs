@@ -6,6 +6,10 @@ public class FrustumQualitySettings : MonoBehaviour {
 		// Applies the quality settings whenever they change
 		GlobalData.eventQualityChanged += OnQualityChanged;
 	}
+
+	void OnDestroy () {
+		GlobalData.eventQualityChanged -= OnQualityChanged;
+	}
 	
 	/// <summary>
 	/// Higher quality pushes the far clip plane and fog further out, with fog ending inside the

@@ -53,6 +53,11 @@ public class InputManager : MonoBehaviour
         UIButton.eventButtonPressed += ButtonPressed;
 	}
 
+    void OnDestroy()
+    {
+        UIButton.eventButtonPressed -= ButtonPressed;
+    }
+
     void ButtonPressed(bool isPressed)
     {
         if(isPressed)

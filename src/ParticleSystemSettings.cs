@@ -18,9 +18,14 @@ public class ParticleSystemSettings : MonoBehaviour
 	{
 		fx = gameObject.GetComponent<ParticleSystem>();
 
-		// This subscription is never removed, so the event keeps a reference to this component
-		// after it is destroyed. The null check below covers the particle system only.
+		// Removed in OnDestroy, so the event keeps no reference to this component after it is
+		// destroyed. The null check below covers the particle system only.
 		GlobalData.eventQualityChanged += OnQualityChanged;
+	}
+
+	void OnDestroy()
+	{
+		GlobalData.eventQualityChanged -= OnQualityChanged;
 	}
 	
 	void OnQualityChanged(int quality)

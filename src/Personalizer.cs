@@ -8,6 +8,10 @@ public class Personalizer : MonoBehaviour {
 		Personalize ();
 	}
 
+	void OnDestroy () {
+		WorldGen.eventReset -= Personalize;
+	}
+
 	public void Personalize()
 	{
 		// Does nothing until the generated texture array exists.

@@ -10,6 +10,10 @@ public class ShadowQualitySettings : MonoBehaviour {
 		shp =  gameObject.GetComponent<ShadowPositioner>();
 		GlobalData.eventQualityChanged += OnQualityChanged;
 	}
+
+	void OnDestroy () {
+		GlobalData.eventQualityChanged -= OnQualityChanged;
+	}
 	
 	private void OnQualityChanged(int quality)
 	{

@@ -12,9 +12,13 @@ public class VegetationQualitySettings : MonoBehaviour
 
     void Awake()
     {
-		// Subscribed in Awake with no matching unsubscribe, so the handler stays on the event
-		// after this object is destroyed.
+		// Subscribed in Awake and removed in OnDestroy, so the event keeps no destroyed object.
 		GlobalData.eventQualityChanged += OnQualityChanged;
+    }
+
+    void OnDestroy()
+    {
+		GlobalData.eventQualityChanged -= OnQualityChanged;
     }
 
     void OnQualityChanged(int quality)
