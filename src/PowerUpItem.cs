@@ -75,10 +75,11 @@ public class PowerUpItem : MonoBehaviour {
                 {
                     activeType = TYPE.SHOOT_BALL;
                 }
-                // When the generator blocks powers, a shoot roll leaves every child disabled and
-                // activePower unchanged, though isActive is still true.
+                // When the generator blocks powers, a shoot roll disables the item, so it shows and
+                // grants nothing.
                 if (activeType == TYPE.SHOOT_BALL && GlobalData.wgen.GetNoPowerUpFromNowOn())
                 {
+                    Disable();
                     return;
                 }
                 if (activeType != TYPE.UNKNOWN)
