@@ -188,8 +188,8 @@ public class Randomizer : MonoBehaviour
 	{
 		bool status=previousRandomizer==null?false:true;
 		
-		//Power poles
-		if (powerPole==true)
+		//Power poles (only a piece that has the power pole set has them)
+		if (powerPole==true && powerPoleFolder!=null)
 		{
 			if(!status)
 				randomizePowerPole(SET.NONE);
