@@ -172,9 +172,9 @@ public class CameraFollow : MonoBehaviour {
 				yOffset = Mathf.Lerp (yOffset, originalYOffset * 1.8f, Time.deltaTime * 4.0f);
 					
 			} else {
-				// Keeps the jump reference height current while not jumping, so the next jump is
-				// measured from here.
-				fakePosY = transform.position.y;	
+				// Keeps the jump reference height at the target's while not jumping, so the next
+				// jump is measured from here.
+				fakePosY = _target.position.y;	
 				yOffset = Mathf.Lerp (yOffset, originalYOffset, Time.deltaTime * 2.0f);
 			}
 			

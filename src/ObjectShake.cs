@@ -16,9 +16,13 @@ public class ObjectShake : MonoBehaviour
 			                                    originRotation.y + Random.Range (-shake_intensity, shake_intensity) * .2f,
 			                                    originRotation.z + Random.Range (-shake_intensity, shake_intensity) * .2f,
 			                                    originRotation.w + Random.Range (-shake_intensity, shake_intensity) * .2f);
-			// The shake stops once intensity drops to zero or below. If shake_decay is 0, it never
-			// stops.
+			// The shake stops once intensity drops to zero or below, back at the captured pose.
+			// If shake_decay is 0, it never stops.
 			shake_intensity -= shake_decay;
+			if (shake_intensity <= 0){
+				transform.position = originPosition;
+				transform.rotation = originRotation;
+			}
 		}
 	}
 

@@ -152,7 +152,7 @@ public class RivalController : ObjectController
 	{
 		AudioSource auSc=gameObject.GetComponent<AudioSource>();
 
-		auSc.clip=tackleAudio[Random.Range(0,2)];
+		auSc.clip=tackleAudio[Random.Range(0,tackleAudio.Length)];
 		auSc.loop=false;
 
 		auSc.Play();

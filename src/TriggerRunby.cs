@@ -70,6 +70,8 @@ public class TriggerRunby : MonoBehaviour {
 				   && (playerPos.z-2f) < _objects[i].transform.position.z
 				   ){
 					Vector3 speed2 = (trobadaTR.position - _objects[i].transform.position)/t;
+					// With random lanes T is in the last runner's lane: each runner keeps its own.
+					if(randomXPosition) speed2.x = 0;
 					oc.setSpeed(speed2);
 				}
 			}
@@ -90,7 +92,8 @@ public class TriggerRunby : MonoBehaviour {
 					Vector3 objPos = go.transform.localPosition;
 					objPos.x = random*GlobalData.pc._distanceChangeTrack - GlobalData.pc._distanceChangeTrack;
 					tPos.x = random*GlobalData.pc._distanceChangeTrack - GlobalData.pc._distanceChangeTrack;
-					// T is moved to the same lane so the runner heads for its own lane.
+					// T is moved to the same lane; the runners keep their own lanes (see
+					// OnTriggerEnter).
 					t.transform.localPosition = tPos;
 					go.transform.localPosition = objPos;
 				}
@@ -125,14 +128,16 @@ public class TriggerRunby : MonoBehaviour {
 			if(type == RunBy_Type.RUN_BY){	
 				float speed = GlobalData.pc.getRealSpeed();
 				Vector3 playerPos = GlobalData.player.transform.position;
-				// Every runner gets the velocity that lands it on T at the same moment the player
-				// arrives.
+				// Every runner gets the velocity that lands it on T's z at the same moment the
+				// player arrives; with random lanes it stays in its own lane, where T is only for the
+				// last runner.
 				float t = (trobada.z - playerPos.z)/speed;
 
 				for(int i =0;i<_objects.Count;i++){
 					GameObject go = _objects[i];
 					ObjectController oc = go.GetComponent<ObjectController>();
 					Vector3 speed2 = (trobada - _objects[i].transform.position)/t;
+					if(randomXPosition) speed2.x = 0;
 					oc.setSpeed(speed2);
 					oc.startRun();
 				}
