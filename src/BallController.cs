@@ -162,8 +162,8 @@ public class BallController : MonoBehaviour {
                 pp.y = 0.0f;
                 GlobalData.player.transform.position = pp;
 
-                // The ball is shifted down by the same amount the player was lowered, so the gap
-                // between them is kept when the player snaps to y = 0.
+                // The ball is parented to the player in flight, so the snap to y = 0 drags it down
+                // by the player's height; shifting it back up keeps its world height for the fall.
                 Vector3 b = transform.position;
                 b.y += -dp;
                 transform.position = b;
