@@ -150,9 +150,9 @@ public class UI : MonoBehaviour {
 			uiAch.Hide(timeHide);
 			panelToShow = uiStats;
 			break;
-		// NONE leaves panelToShow and disableMainCamera from the previous state, so Update will
-		// show that panel again after the delay.
+		// NONE hides every panel and drops any panel still waiting to be shown.
 		case STATE.NONE:
+			timeToShow = -1;
 			uiGame.Hide(timeHide);
 			uiMission.Hide(timeHide);
 			uiHome.Hide(timeHide);

@@ -10,8 +10,7 @@ public class UIChallengeDayView : MonoBehaviour {
 	public Color colorLabelCoinsNormal = Color.white;
 
 	/// <summary>
-	/// The background sprite names are set here but Fill never applies them, and _coins is not
-	/// shown either.
+	/// The selected day has the blue background; the others have none.
 	/// </summary>
 	private string spriteNameBLueBG = "challenge_daymarker_bkg";
 	private string spriteNameNoBG = string.Empty;
@@ -19,9 +18,12 @@ public class UIChallengeDayView : MonoBehaviour {
 	public void Fill(bool _selected, string _day, int _coins, bool _completed) {
 		if(_selected) {
 			labelCoins.color = colorLabelCoinsSelected;
+			spriteBG.spriteName = spriteNameBLueBG;
 		} else {
 			labelCoins.color = colorLabelCoinsNormal;
+			spriteBG.spriteName = spriteNameNoBG;
 		}
+		labelCoins.text = LocaleManager.formatNumber(_coins);
 		if(_completed) {
 			
 			spriteTick.enabled = true;

@@ -73,6 +73,7 @@ public class UIStoreController : UIPanelGeneric
 
 
 	public static bool meAccess = false;
+	private int labelCupsWidth = 0;
 	public void UpdateCoinsCupsLabels(){
 		labelCoins.text = LocaleManager.formatNumber(GlobalData.totalCoins);
 		labelCups.text = LocaleManager.formatNumber(GlobalData.totalCups);
@@ -82,9 +83,10 @@ public class UIStoreController : UIPanelGeneric
 		spriteHeaderCup.UpdateAnchors();
 		headerBG.UpdateAnchors();
 
-		// Widened after the anchors are updated, so later anchor passes start from the doubled
-		// width.
-		labelCups.width*=2;
+		// Widened after the anchors are updated to twice the width it had the first time, so
+		// repeated calls do not widen it further.
+		if(labelCupsWidth == 0) labelCupsWidth = labelCups.width;
+		labelCups.width = labelCupsWidth*2;
 		
 	}
 

@@ -73,6 +73,15 @@ public class HomeTests {
 			Host.Run("key escape");
 			Assert.True(EngineLoop.Quitting);
 		});
+		// The UI's Reset while a chosen screen waits to show hides every screen and shows none.
+		Isolated.Run(this, () => {
+			Launch();
+			Host.Run("click ButtonPlayClicked");
+			GlobalData.ui.Reset();
+			Host.Wait(4);
+			Assert.Equal(UI.STATE.NONE, GlobalData.ui.getState());
+			Assert.False(GlobalData.ui.uiHome.visible || GlobalData.ui.uiGame.visible);
+		});
 	}
 
 	[Fact]
@@ -122,6 +131,9 @@ public class HomeTests {
 			Assert.Equal("1", EncDec.Decrypt(Keys.GetString("CONSECUTIVE_DAY_NUM", "0"), "runforrest"));
 			Assert.Equal(2, Ticks());
 			Assert.True(GlobalData.ui.uiHome.days[1].labelCoins.color == GlobalData.ui.uiHome.days[1].colorLabelCoinsSelected);
+			// Today's day has the blue marker; each day shows its coins.
+			Assert.Equal(new[] { "", "challenge_daymarker_bkg", "", "", "" }, GlobalData.ui.uiHome.days.Select(d => d.spriteBG.spriteName));
+			Assert.All(GlobalData.ui.uiHome.days, d => Assert.Equal("0", d.labelCoins.text));
 			// The window closes with the back key and shows no more this launch.
 			Host.Run("key escape");
 			Assert.False(GlobalData.ui.uiHome.dailyWindow.activeSelf);

@@ -56,6 +56,13 @@ public class StoreTests {
 			Assert.Equal(2, GlobalData.levelJump);
 			Assert.Equal(5000 - 500 - 400 - 300 - 1000, GlobalData.totalCoins);
 			Assert.True(MissionControl.activeMissions[1].completed);
+			// Opened again, the header's cups label keeps its width.
+			OpenStore();
+			int width = Store.labelCups.width;
+			Host.Run("click ButtonClose");
+			Host.Wait(1);
+			OpenStore();
+			Assert.Equal(width, Store.labelCups.width);
 		}, prefs);
 		System.IO.File.Delete(prefs);
 	}
