@@ -73,13 +73,13 @@ public class UIFinalScore : MonoBehaviour {
                 texFace.mainTexture = FacebookCore.instance.me.photo;
                 // The name is shown as the first name plus the initial of the second word.
                 // Example: "Ann Lee" becomes "AnnL.".
-                string[] names = FacebookCore.instance.me.name.Split(' ');
+                string[] names = FacebookCore.instance.me.name.Split(new char[] {' '}, System.StringSplitOptions.RemoveEmptyEntries);
                 if(names != null && names.Length > 0 && names[0] != null) {
                     labelBeatName.text = names[0];
                 }
                 if(names.Length > 1 && names[1] != null) {
-                    // Substring(0, 1) throws when the second word is empty, which happens with a
-                    // double space in the name.
+                    // Empty words from repeated spaces were dropped by the split, so the second
+                    // word has a first letter.
                     labelBeatName.text += names[1].Substring(0, 1) + ".";
                 }
                 labelBeatScore.text = LocaleManager.formatNumber(GlobalData.score > GlobalData.highScore ? GlobalData.score : GlobalData.highScore);
@@ -94,7 +94,7 @@ public class UIFinalScore : MonoBehaviour {
 						texFace.Update();
 					});
 
-				    string[] names = f.name.Split(' ');
+				    string[] names = f.name.Split(new char[] {' '}, System.StringSplitOptions.RemoveEmptyEntries);
 				    if(names != null && names.Length > 0 && names[0] != null) {
 					    labelBeatName.text = names[0];
 				    }
@@ -197,8 +197,10 @@ public class UIFinalScore : MonoBehaviour {
 	}
 
 	private void OnFeedDelegate(FBResult result) {
+		// A failed share gives nothing and leaves the button as it was.
+		if (result.Error != null) return;
 		mobileIntegration.trackEvent("Coins Recibidas", "Social Compartir", "Compartir-PopUpScore-SurpriseBall", 1000);
-		// A golden ball is awarded whenever the feed dialog returns, without checking result.
+		// A golden ball is awarded whenever the feed dialog returns without an error.
 		GlobalData.goldenBalls++;
 		GlobalData.SetSharetime();
 		// The cooldown restarts from now and the button switches to the countdown.

@@ -171,10 +171,12 @@ public class UIGameController : UIPanelGeneric
                 friendSuperation.SetScore(currentBeatScore);
                 friendSuperation.SetTexture(null);
                 // The picture loads in the background. The banner is cleared to no texture first
-                // so the previous friend's face never stays on screen.
+                // so the previous friend's face never stays on screen, and a picture that arrives
+                // after the next friend is dequeued is not shown.
                 SocialUtil.GetInstance().FetchImageFromURLAsync(currentSupProfile.picture, (theTexture, data) =>
                 {
-                    friendSuperation.SetTexture(theTexture);
+                    if (currentSupProfile == currentSup)
+                        friendSuperation.SetTexture(theTexture);
                 }, "");
 
                 friendSuperation.Show(0.2f);
@@ -361,7 +363,7 @@ public class UIGameController : UIPanelGeneric
                     queueSuperation.Enqueue(CloudScore.m_FriendScores[i]);
             }
 	    }
-        else if (FacebookCore.GetInstance().isLoggedIn())
+        else if (FacebookCore.GetInstance().isLoggedIn() && FacebookCore.GetInstance().me.scores.ContainsKey(0))
         {
             queueSuperation.Enqueue(FacebookCore.GetInstance().me);   
         }
@@ -369,8 +371,8 @@ public class UIGameController : UIPanelGeneric
         {
             if(GlobalData.highScore > 0)
             {
-                // With no friends and no Facebook login, the player's own high score becomes the
-                // one target to beat.
+                // With no friends and no cloud score of the player's own (signed out, or not
+                // loaded yet), the local high score becomes the one target to beat.
                 FBprofile profile = FBprofile.FBUser("", LocaleManager.getLiteral("ME"), "", -1);
                 profile.scores[0] = GlobalData.highScore.ToString();
                 queueSuperation.Enqueue(profile);

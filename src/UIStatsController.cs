@@ -223,10 +223,9 @@ public class UIStatsController : UIPanelGeneric {
 		
 		if (FacebookCore.GetInstance () != null && FacebookCore.GetInstance ().me != null) {
 				
-			// Assumes me.scores holds key 0 as an integer string; int.Parse throws on a missing
-			// key or non-numeric text. A higher cloud score replaces the local high score before
-			// ranking.
-			if (int.Parse (FacebookCore.GetInstance ().me.scores [0]) > GlobalData.highScore) {
+			// me.scores key 0, when loaded, holds an integer string; int.Parse throws on
+			// non-numeric text. A higher cloud score replaces the local high score before ranking.
+			if (FacebookCore.GetInstance ().me.scores.ContainsKey (0) && int.Parse (FacebookCore.GetInstance ().me.scores [0]) > GlobalData.highScore) {
 				GlobalData.highScore = int.Parse (FacebookCore.GetInstance ().me.scores [0]);
 			}
 			lfriends.Add (FacebookCore.GetInstance ().me);
@@ -396,8 +395,8 @@ public class UIStatsController : UIPanelGeneric {
 
 
 				// Both local scores are uploaded before friend scores are loaded, so the player's
-				// own row reflects this device's best. Any failure in this chain leaves the
-				// loading indicator on.
+				// own row reflects this device's best. A failure in this chain rebuilds the
+				// screen, which loads the friend scores again and shows the error if they fail.
 				CloudScore.GetInstance().SendScore( GlobalData.highScore, 0, delegate ( bool sendOk ) {
 
 					if (sendOk) {
@@ -427,13 +426,23 @@ public class UIStatsController : UIPanelGeneric {
 													goScreenInvite.SetActive( true );
 												}
 											}
+											else
+											{
+												Reset();
+											}
 										});
+									} else {
+										Reset();
 									}
 											
 								});
+							} else {
+								Reset();
 							}
 							
 						});
+					} else {
+						Reset();
 					}
 				});			
 			} else {

@@ -40,6 +40,21 @@ public class OnlineTests {
 		return rows;
 	}
 
+	/// <summary>From the Stats screen to Home, a run until it dies head-on, then skip: the final score
+	/// window, with the score given (0: the run's own).</summary>
+	static UIFinalScore EndARun(int score) {
+		Host.Run("click UI/Stats/ButtonCloseClicked");
+		Host.Wait(1);
+		Assert.Equal("", Host.Run("click ButtonPlayClicked"));
+		for (int i = 0; i < 300 && GlobalData.status != PlayerController.STATE.RUN; i++) Host.Frames(1);
+		RunTests.DieHeadOn();
+		Host.Wait(2);
+		if (score > 0) GlobalData.score = score;
+		Assert.Equal("", Host.Run("click OnButtonSkip"));
+		Assert.True(GlobalData.ui.uiGame.finalScore.gameObject.activeSelf);
+		return GlobalData.ui.uiGame.finalScore;
+	}
+
 	/// <summary>Runs the parts with a game server stand-in started in this process, which their own
 	/// processes find through GAME_SERVER (in a part's process it is already named).</summary>
 	static void WithServer(Action parts) {
@@ -123,6 +138,38 @@ public class OnlineTests {
 				Assert.Equal(new List<string> { "1 Max 2,000", "2 Ann 1,500" }, Rows());
 				Assert.Equal(1, FacebookCore.GetInstance().me.rank);
 			});
+			// A run's end names the nearest friend beaten, or else the player: the first name and
+			// the initial of the next, whatever spaces lie between them.
+			Isolated.Run(this, () => {
+				PlayerPrefs.SetInt("TUTORIAL_COMPLETED", 1);
+				Host.Launch();
+				Host.Wait(3);
+				SignIn("{\"id\":\"2803\",\"name\":\"Bob  Lee\"}");
+				Assert.Equal("BobL.", EndARun(0).labelBeatName.text);
+				Assert.Equal("", Host.Run("click ButtonContinue"));
+				Until(() => Keys.GetString("Social_Cloud_Score_to_send_soccerrunner", "") == "");
+			});
+			Isolated.Run(this, () => {
+				PlayerPrefs.SetInt("TUTORIAL_COMPLETED", 1);
+				Host.Launch();
+				Host.Wait(3);
+				SignIn("{\"id\":\"2804\",\"name\":\"Dee\",\"friends\":[{\"id\":\"2803\",\"name\":\"Bob  Lee\"}]}");
+				Until(() => Rows().Count > 0);
+				Assert.Equal("BobL.", EndARun(1000000).labelBeatName.text);
+			});
+		});
+		// With the game server out of reach, the sign-in shows the scores' error rather than loading
+		// on, and a run starts with the player's own score not loaded.
+		Isolated.Run(this, () => {
+			PlayerPrefs.SetInt("TUTORIAL_COMPLETED", 1);
+			Host.Launch();
+			Host.Wait(3);
+			SignIn("{\"id\":\"2805\",\"name\":\"Eve\"}");
+			UIStatsController stats = GlobalData.ui.uiStats;
+			Until(() => !stats.loadingGO.activeSelf);
+			Assert.Equal(LocaleManager.getLiteral("scores_not_loaded_error"), stats.labelInfoStatus.text);
+			Assert.Equal("Eve", EndARun(0).labelBeatName.text);
+			Assert.Empty(EngineLoop.Exceptions);
 		});
 	}
 
