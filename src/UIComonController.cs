@@ -106,8 +106,10 @@ public class UIComonController : UIPanelGeneric {
 	IEnumerator waitForSeconds()
 	{
 		// The pop-up holds for 2.4 s after sliding in, then a 0.35 s hide tween runs before the
-		// next one can show.
-		yield return new WaitForSeconds(2.4f);
+		// next one can show. The hold counts real time, like the tweens, so it also ends while
+		// the game is paused.
+		float timeToHide = Time.realtimeSinceStartup + 2.4f;
+		while(Time.realtimeSinceStartup < timeToHide) yield return null;
 		Hide();
 	}
 

@@ -52,7 +52,7 @@ public class UIGKView : MonoBehaviour
 				while (i < array.Length)
 				{
 					UITexture original = array[i];
-					UnityEngine.Object.DestroyImmediate(original);
+					UnityEngine.Object.DestroyImmediate(original.gameObject);
 					i++;
 				}
 				this.tFriends = null;
@@ -61,10 +61,10 @@ public class UIGKView : MonoBehaviour
 			// gives -100, and each later face moves right by its width plus 5.
 			int num = Mathf.FloorToInt(-(float)this.thisSprite.width / 2f * 0.5f);
 			int num2 = Mathf.FloorToInt((float)(-(float)this.thisSprite.height) * 0.69f);
-			this.tFriends = new UITexture[pictures_url.Length];
+			this.tFriends = new UITexture[Mathf.Min(pictures_url.Length, 5)];
 			for (int j = 0; j < pictures_url.Length; j++)
 			{
-				// At most five faces are built; array slots from index 5 onward stay null.
+				// At most five faces are built, one for each array slot.
 				if (j == 5)
 				{
 					break;
@@ -81,10 +81,12 @@ public class UIGKView : MonoBehaviour
 				(gameObject as GameObject).transform.localPosition = new Vector3((float)num + (float)j * ((float)component.width + 5f), (float)num2, 0f);
 				SocialUtil.GetInstance().FetchImageFromURLAsync(pictures_url[j], delegate(Texture2D theTexture, string data)
 				{
-					// The index travels as the callback's data string and is parsed back, so each
-					// downloaded texture lands in its own slot whatever order the downloads finish
-					// in.
-					this.tFriends[int.Parse(data)].mainTexture = theTexture;
+					// Each downloaded texture lands on the face it was requested for, whatever order
+					// the downloads finish in; a face destroyed by a later call takes none.
+					if (component != null)
+					{
+						component.mainTexture = theTexture;
+					}
 				}, j.ToString());
 			}
 		}

@@ -93,7 +93,7 @@ public class UIPopGKController : MonoBehaviour
     {
         CancelInvoke("ShowName");
         CancelInvoke("ShowNewGK");
-        CancelInvoke("HideDefeated");
+        CancelInvoke("HideEverything");
         transform.localPosition = originalPos;
         status = newStatus;
 
