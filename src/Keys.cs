@@ -98,8 +98,8 @@ public class Keys
     
     public static void DeleteKey(string key)
     {
-        // The type passed here is never recorded: a found key is removed from tracking, and only
-        // an untracked key is added as a new String entry.
+        // The type passed here is never recorded: a found key is removed from tracking, and an
+        // untracked key is not added.
         Refresh(key, Key.Type.String, string.Empty, Action.Delete);
         PlayerPrefs.DeleteKey(key);
     }
@@ -192,7 +192,7 @@ public class Keys
             }
         }
         if(key2.key != null) keys.Remove(key2.key);
-        if(found == false) {
+        if(found == false && action != Action.Delete) {
             Key key3 = new Key();
             key3.key = key;
             key3.type = type;
@@ -281,20 +281,22 @@ public class Keys
             Key key = Key.deserialize(kk);
             if (key == null) continue;
             
-            // Keys already tracked keep their old tracked object and value, though PlayerPrefs
-            // below still takes the cloud value.
+            // A key already tracked takes the cloud value too, as PlayerPrefs does below, so a
+            // resolved copy sends what was loaded.
             if (!keys.ContainsKey(key.key)){
                 keys[key.key] = key;
+            }
+            else {
+                keys[key.key].value = key.value;
             }
             
             switch(key.type) {
                 case Key.Type.Int:
-                    // Numbers are parsed with the current culture; a value written as "1.5" may
-                    // not parse where the culture uses a comma decimal.
                     PlayerPrefs.SetInt(key.key, int.Parse(key.value));
                     break;
                 case Key.Type.Float:
-                    PlayerPrefs.SetFloat(key.key, float.Parse(key.value));
+                    // Written with the saving device's culture: "1.5" or "1,5" both read as 1.5.
+                    PlayerPrefs.SetFloat(key.key, float.Parse(key.value.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 case Key.Type.String:
                     PlayerPrefs.SetString(key.key, key.value);

@@ -128,6 +128,7 @@ public class OnlineTests {
 
 	[Fact]
 	public void CloudSaveRestoresThePrefsOnAnotherLaunch() {
+		string prefs = Isolated.NewPrefs();
 		WithServer(() => {
 			string user = "{\"id\":\"2900\",\"name\":\"Eve\"}";
 			Isolated.Run(this, () => {
@@ -135,11 +136,14 @@ public class OnlineTests {
 				Host.Wait(3);
 				SignIn(user);
 				GlobalData.AwardCoins(1234);
-				// Going to the background saves to the cloud.
+				// Saved, and going to the background at once saves again: the two saves cross, and
+				// the server holds the first with a conflict.
+				Keys.SaveCloudState();
 				Host.Run("app pause");
 				Until(() => PlayerPrefs.GetInt("CloudSaveVersionControl") == 1);
-			});
-			// Another phone: fresh prefs, restored at the sign-in.
+				Thread.Sleep(200);
+			}, prefs);
+			// Another phone: fresh prefs, restored at the sign-in; it resolves the conflict.
 			Isolated.Run(this, () => {
 				Host.Launch();
 				Host.Wait(3);
@@ -147,8 +151,20 @@ public class OnlineTests {
 				SignIn(user);
 				Until(() => GlobalData.totalCoins == 1234);
 				Assert.Equal(1, Keys.GetInt("GIVEN_CUPS_FOR_LOGIN_FB"));
+				Thread.Sleep(200);
 			});
+			// The first phone again, still signed in: the resolved save holds what the other phone loaded.
+			Isolated.Run(this, () => {
+				Environment.SetEnvironmentVariable("FB_USER", user);
+				Host.Launch();
+				bool loaded = false;
+				Keys.LoadCloudState(() => loaded = true);
+				Until(() => loaded);
+				Assert.Equal(1234, GlobalData.totalCoins);
+			}, prefs);
 		});
+		System.IO.File.Delete(prefs);
+		System.IO.File.Delete(prefs + ".fb");
 	}
 
 	[Fact]
