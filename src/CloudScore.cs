@@ -122,7 +122,7 @@ public class CloudScore : MonoBehaviour {
     /// <param name="friends">Friends ID list.</param>
 	public void LoadFriendScores(string[] friends, int index = 0, OnFriendsScoresLoaded callback = null) 
 	{
-		if(!FacebookCore.GetInstance().isLoggedIn())
+		if(FacebookCore.GetInstance() == null || !FacebookCore.GetInstance().isLoggedIn())
 		{
 			if(callback != null) callback(false);
 			return;
@@ -330,12 +330,12 @@ public class CloudScore : MonoBehaviour {
 						PlayerPrefs.SetInt("CloudSaveVersionControl", int.Parse(hash["version"].ToString()));
 						PlayerPrefs.Save();
 					}
-					callback(hash["data1"].ToString(), conflict);
+					if(callback != null) callback(hash["data1"].ToString(), conflict);
 					yield break;
 				}	
 			}
 		}
-		callback(string.Empty, false);
+		if(callback != null) callback(string.Empty, false);
 	}
 
 	/// <summary>
