@@ -33,6 +33,7 @@ public class FBprofile {
         data.name = n;
         data.score = s;
         data.picture = "https://graph.facebook.com/" + data.id + "/picture?width=100&height=100";
+        data.rank = rank;
 		return data;
 	}
 

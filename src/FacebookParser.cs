@@ -102,6 +102,7 @@ public class FacebookParser {
     {
         bool ok = false;
         Dictionary<string, System.Object> data = (Dictionary<string, System.Object>)JsonParser.JsonDecode(text, out ok);
+        if (!ok) return;
         ArrayList theData = (ArrayList)data["data"];
         int count = theData.Count;
 
@@ -155,7 +156,7 @@ public class FacebookParser {
 
                 Dictionary<string, System.Object> logro = (Dictionary<string, System.Object>)theData[i];
 
-                Dictionary<string, System.Object> logroD = (Dictionary<string, System.Object>)logro["data"];
+                Dictionary<string, System.Object> logroD = logro.ContainsKey("data") ? (Dictionary<string, System.Object>)logro["data"] : null;
                 Dictionary<string, System.Object> theLogro;
                 if (logroD != null)
                 {
