@@ -144,9 +144,8 @@ public class mobileIntegration : MonoBehaviour
             androidTracker.Call("trackECommerce", product, price, platform, currency);
         }
 
-        // The price is sent in hundredths. For example, 0.99 becomes 99, and the cast truncates
-        // any further fraction.
-        GA.API.Business.NewEvent("IAP:"+product+":"+platform, currency, (int)(price*100f));
+        // The price is sent in hundredths, rounded to the nearest. For example, 0.99 becomes 99.
+        GA.API.Business.NewEvent("IAP:"+product+":"+platform, currency, Mathf.RoundToInt(price*100f));
     }
     
     public static void trackStop()
@@ -337,12 +336,13 @@ public class mobileIntegration : MonoBehaviour
 
     public static void sendScoreGame(int score, string lid)
     {
-        // The best score is kept as the maximum of the new score and any pending one. It is stored
-        // while signed out and sent once signed in. For example, pending 900 and new 700 sends
-        // 900. The pending value is never cleared here, so it keeps acting as a floor.
-        int best_score = Mathf.Max(score, PlayerPrefs.GetInt("pendingBestScore", 0));
+        // The best score is kept as the maximum of the new score and any pending one of the same
+        // board. It is stored while signed out and sent once signed in. For example, pending 900
+        // and new 700 sends 900. The pending value is never cleared here, so it keeps acting as a
+        // floor.
+        int best_score = Mathf.Max(score, PlayerPrefs.GetInt("pendingBestScore" + lid, 0));
         if (!isLoggedGames()) {
-            PlayerPrefs.SetInt("pendingBestScore", best_score);
+            PlayerPrefs.SetInt("pendingBestScore" + lid, best_score);
             PlayerPrefs.Save();
         } else {
             currentActivity.Call("sendScoreGame", lid, best_score);
@@ -564,7 +564,7 @@ public class mobileIntegration : MonoBehaviour
         // resolution.
         decodeAppState(localString);
         decodeAppState(serverString);
-        resolveConflictCloudDataGames(encodeAppState(key));
+        resolveConflictCloudDataGames(key, encodeAppState(key));
     }
 
     public static string appStateSeparator = "|";
@@ -634,13 +634,14 @@ public class mobileIntegration : MonoBehaviour
         {
             bool last_date_ok = false;
             string lastdate = PlayerPrefs.GetString("lastdate", string.Empty);
-            // With no local lastdate, last_date_ok is set true. The date comparison below does not
-            // feed into any of the merge decisions that follow.
+            // With no local lastdate, last_date_ok is set true; with no cloud lastdate it stays
+            // false. The date comparison below does not feed into any of the merge decisions that
+            // follow.
             if (lastdate == string.Empty)
             {
                 last_date_ok = true;
             }
-            else
+            else if (dataParts[3] != string.Empty)
             {
                 string cloudlastdate = dataParts[3];
                 DateTime local = DateTime.Parse(lastdate);
@@ -714,10 +715,15 @@ public class mobileIntegration : MonoBehaviour
             {
                 coins_actual = int.Parse(EncDec.Decrypt(encrypted_coins_actual, "YOUR_CURRENCY_KEY"));
             }
-            // The cloud coin field has to be decryptable with the same key as the local value. A
-            // parse or decrypt failure falls to the catch, which returns false. The values written
-            // to prefs before that point stay written, but PlayerPrefs.Save is not called.
-            int coins_cloud = int.Parse(EncDec.Decrypt(dataParts[pos], "YOUR_CURRENCY_KEY"));
+            // The cloud coin field is "0" (no coins, as saved) or decryptable with the same key as
+            // the local value. A parse or decrypt failure falls to the catch, which returns false.
+            // The values written to prefs before that point stay written, but PlayerPrefs.Save is
+            // not called.
+            int coins_cloud = 0;
+            if (dataParts[pos] != "0")
+            {
+                coins_cloud = int.Parse(EncDec.Decrypt(dataParts[pos], "YOUR_CURRENCY_KEY"));
+            }
             // The coin count decides the whole block, including the power counts and levels. When
             // the cloud has more coins, the local power values are replaced as well.
             if (coins_cloud > coins_actual || FORCE)

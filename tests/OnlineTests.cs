@@ -196,6 +196,17 @@ public class OnlineTests {
 			GlobalData.score = 4400;
 			GlobalData.CheckHighScoreRunEnd();
 			Assert.Equal(4400, Phone.LeaderboardScores[GlobalData.GOOGLE_PLUS_LEADERBOARD_ID]);
+			// It waits for its own board only.
+			mobileIntegration.sendScoreGame(100, "OTHER_BOARD");
+			Assert.Equal(100, Phone.LeaderboardScores["OTHER_BOARD"]);
+			// Play Games' cloud save: one made with no coins and no last date loads where a last date is set,
+			// and a conflict on another slot is resolved on that slot.
+			mobileIntegration.saveCloudDataGames();
+			string saved = (string)Phone.Calls.FindLast(c => c.method == "saveCloudDataGames").args[1];
+			PlayerPrefs.SetString("lastdate", DateTime.Now.ToString());
+			Assert.True(mobileIntegration.decodeAppState(saved));
+			GameObject.Find("Services").SendMessage("resolveConflictCloudSaveGamesSelector", "3)" + saved + "#" + saved);
+			Assert.Equal(3, (int)Phone.Calls.FindLast(c => c.method == "resolveConflictCloudDataGames").args[0]);
 
 			Host.Run("click UI/Stats/ButtonCloseClicked");
 			Host.Wait(1);
