@@ -340,12 +340,12 @@ public class InterstialManager : MonoBehaviour
     public static void LoadConditionList(string data)
     {
         conditionsList = new List<InterstitialCondition>();
-        string[] rows = data.Split("\n".ToCharArray());
+        string[] rows = data.Split("\r\n".ToCharArray());
 
         for (int i = 0; i < rows.Length; i++)
         {
-            // Empty lines and lines starting with "#" are skipped. A trailing carriage return from
-            // CRLF line endings stays in the last column.
+            // Empty lines and lines starting with "#" are skipped. Rows split on carriage returns
+            // too, so CRLF line endings leave only empty lines between them.
             if (rows[i] != string.Empty && !rows[i].StartsWith("#"))
             {
                 InterstitialCondition ic = InterstitialCondition.Parse(rows[i]);
@@ -384,7 +384,8 @@ public class InterstialManager : MonoBehaviour
                 throw new ArgumentException();
             }
 
-            result = response;
+            LoadConditionList(response);
+            return;
         }
         catch (Exception e)
         {

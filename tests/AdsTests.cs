@@ -62,6 +62,10 @@ public class AdsTests {
 		Isolated.Run(this, () => {
 			InstalledMinutesAgo(31);
 			TwoRunEnds(new[] { 0, 1 });
+			// The same rules with CRLF line endings and blank lines: "NY" again, a skip, then a show.
+			InterstialManager.LoadConditionList((Resources.Load("interstitials") as TextAsset).text.Replace("\n", "\r\n\r\n"));
+			Assert.False(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
+			Assert.True(InterstialManager.showInterstitial(InterstialManager.KeyPoint.PostGame));
 		});
 	}
 
