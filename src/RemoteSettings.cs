@@ -45,11 +45,11 @@ public class RemoteSettings : MonoBehaviour {
 		
 		Debug.Log ("RemoteSettings start Parse");
 		object parsedObj = JsonParser.JsonDecode(data);
-		settings = new Dictionary<string, string>();
-		Dictionary<string, object> resp = (Dictionary<string, object>)parsedObj;
+		Dictionary<string, object> resp = parsedObj as Dictionary<string, object>;
 		if (resp == null) {
 			return;
 		}
+		settings = new Dictionary<string, string>();
 		foreach (string key in resp.Keys) {
 			if (resp[key] is string) {
 				settings.Add(key, (string)resp[key]);
