@@ -65,6 +65,9 @@ public class OnlineTests {
 				Assert.Equal("Ann", fb.me.name);
 				Assert.Equal(new[] { "2702", "2703" }, fb.GetFriendIDList());
 				Assert.Equal(cups + 15, GlobalData.totalCups);
+				// An achievements answer that is no JSON is passed over; a user's achievement given at the top level is read.
+				FacebookParser.ParseFBAchievements("");
+				Assert.True(FacebookParser.ParseMYAchievements("{\"data\":[{\"id\":\"2701_1\",\"achievement\":{\"id\":\"a1\"},\"likes\":{\"count\":0},\"comments\":{\"count\":0}}]}"));
 				// The award's pop-up shows on the Stats screen.
 				Assert.Equal("15", GlobalData.ui.uiComon.spritePopup.labelCups.text);
 				// The invite button comes once the friends' scores are in.
