@@ -92,6 +92,14 @@ public class OnlineTests {
 				Assert.Equal("", PlayerPrefs.GetString("INVITATION_SENT"));
 			}, prefs);
 		});
+		// The game server out of reach: the failed cloud load still lets the invites be checked.
+		Isolated.Run(this, () => {
+			PlayerPrefs.SetString("INVITATION_SENT", "2711");
+			Host.Launch();
+			Host.Wait(3);
+			SignIn(Ann.Replace("\"id\":\"2703\"", "\"id\":\"2711\""));
+			Until(() => Keys.GetInt("INVITED_2711") == 1);
+		});
 		System.IO.File.Delete(prefs);
 		System.IO.File.Delete(prefs + ".fb");
 	}
