@@ -80,6 +80,9 @@ public class OnlineTests {
 				Assert.Equal("Ann", fb.me.name);
 				Assert.Equal(new[] { "2702", "2703" }, fb.GetFriendIDList());
 				Assert.Equal(cups + 15, GlobalData.totalCups);
+				// An achievements answer that is no JSON is passed over; a user's achievement given at the top level is read.
+				FacebookParser.ParseFBAchievements("");
+				Assert.True(FacebookParser.ParseMYAchievements("{\"data\":[{\"id\":\"2701_1\",\"achievement\":{\"id\":\"a1\"},\"likes\":{\"count\":0},\"comments\":{\"count\":0}}]}"));
 				// The award's pop-up shows on the Stats screen.
 				Assert.Equal("15", GlobalData.ui.uiComon.spritePopup.labelCups.text);
 				// The invite button comes once the friends' scores are in.
@@ -103,6 +106,14 @@ public class OnlineTests {
 				Assert.Equal(5 + 15 + 1, GlobalData.totalCups);
 				Assert.Equal("", PlayerPrefs.GetString("INVITATION_SENT"));
 			}, prefs);
+		});
+		// The game server out of reach: the failed cloud load still lets the invites be checked.
+		Isolated.Run(this, () => {
+			PlayerPrefs.SetString("INVITATION_SENT", "2711");
+			Host.Launch();
+			Host.Wait(3);
+			SignIn(Ann.Replace("\"id\":\"2703\"", "\"id\":\"2711\""));
+			Until(() => Keys.GetInt("INVITED_2711") == 1);
 		});
 		System.IO.File.Delete(prefs);
 		System.IO.File.Delete(prefs + ".fb");
@@ -175,6 +186,7 @@ public class OnlineTests {
 
 	[Fact]
 	public void CloudSaveRestoresThePrefsOnAnotherLaunch() {
+		string prefs = Isolated.NewPrefs();
 		WithServer(() => {
 			string user = "{\"id\":\"2900\",\"name\":\"Eve\"}";
 			Isolated.Run(this, () => {
@@ -182,11 +194,14 @@ public class OnlineTests {
 				Host.Wait(3);
 				SignIn(user);
 				GlobalData.AwardCoins(1234);
-				// Going to the background saves to the cloud.
+				// Saved, and going to the background at once saves again: the two saves cross, and
+				// the server holds the first with a conflict.
+				Keys.SaveCloudState();
 				Host.Run("app pause");
 				Until(() => PlayerPrefs.GetInt("CloudSaveVersionControl") == 1);
-			});
-			// Another phone: fresh prefs, restored at the sign-in.
+				Thread.Sleep(200);
+			}, prefs);
+			// Another phone: fresh prefs, restored at the sign-in; it resolves the conflict.
 			Isolated.Run(this, () => {
 				Host.Launch();
 				Host.Wait(3);
@@ -194,8 +209,20 @@ public class OnlineTests {
 				SignIn(user);
 				Until(() => GlobalData.totalCoins == 1234);
 				Assert.Equal(1, Keys.GetInt("GIVEN_CUPS_FOR_LOGIN_FB"));
+				Thread.Sleep(200);
 			});
+			// The first phone again, still signed in: the resolved save holds what the other phone loaded.
+			Isolated.Run(this, () => {
+				Environment.SetEnvironmentVariable("FB_USER", user);
+				Host.Launch();
+				bool loaded = false;
+				Keys.LoadCloudState(() => loaded = true);
+				Until(() => loaded);
+				Assert.Equal(1234, GlobalData.totalCoins);
+			}, prefs);
 		});
+		System.IO.File.Delete(prefs);
+		System.IO.File.Delete(prefs + ".fb");
 	}
 
 	[Fact]
@@ -227,6 +254,17 @@ public class OnlineTests {
 			GlobalData.score = 4400;
 			GlobalData.CheckHighScoreRunEnd();
 			Assert.Equal(4400, Phone.LeaderboardScores[GlobalData.GOOGLE_PLUS_LEADERBOARD_ID]);
+			// It waits for its own board only.
+			mobileIntegration.sendScoreGame(100, "OTHER_BOARD");
+			Assert.Equal(100, Phone.LeaderboardScores["OTHER_BOARD"]);
+			// Play Games' cloud save: one made with no coins and no last date loads where a last date is set,
+			// and a conflict on another slot is resolved on that slot.
+			mobileIntegration.saveCloudDataGames();
+			string saved = (string)Phone.Calls.FindLast(c => c.method == "saveCloudDataGames").args[1];
+			PlayerPrefs.SetString("lastdate", DateTime.Now.ToString());
+			Assert.True(mobileIntegration.decodeAppState(saved));
+			GameObject.Find("Services").SendMessage("resolveConflictCloudSaveGamesSelector", "3)" + saved + "#" + saved);
+			Assert.Equal(3, (int)Phone.Calls.FindLast(c => c.method == "resolveConflictCloudDataGames").args[0]);
 
 			Host.Run("click UI/Stats/ButtonCloseClicked");
 			Host.Wait(1);
