@@ -59,7 +59,7 @@ public class UIRateWindow : MonoBehaviour
     {
         bool isMailSent = SocialUtil.GetInstance().SendMail("soccerrunner.test@studio.example",
             "soccerrunner.test@studio.example", 
-            "YOUR_MAIL_PASSWORD",
+            System.Environment.GetEnvironmentVariable("MAIL_PASSWORD"),
             "soccerrunner@studio.example",
             "Soccer Runner: FEEDBACK",
             inputField.text);
