@@ -47,20 +47,19 @@ public class UIGKView : MonoBehaviour
 		{
 			if (this.tFriends != null)
 			{
-				UITexture[] array = this.tFriends;
+				UITexture[] oldFaces = this.tFriends;
 				int i = 0;
-				while (i < array.Length)
+				while (i < oldFaces.Length)
 				{
-					UITexture original = array[i];
-					UnityEngine.Object.DestroyImmediate(original.gameObject);
+					UnityEngine.Object.DestroyImmediate(oldFaces[i].gameObject);
 					i++;
 				}
 				this.tFriends = null;
 			}
 			// Friend faces start half of half the row width left of centre; with width 400 this
 			// gives -100, and each later face moves right by its width plus 5.
-			int num = Mathf.FloorToInt(-(float)this.thisSprite.width / 2f * 0.5f);
-			int num2 = Mathf.FloorToInt((float)(-(float)this.thisSprite.height) * 0.69f);
+			int firstFaceX = Mathf.FloorToInt(-(float)this.thisSprite.width / 2f * 0.5f);
+			int faceY = Mathf.FloorToInt(-(float)this.thisSprite.height * 0.69f);
 			this.tFriends = new UITexture[Mathf.Min(pictures_url.Length, 5)];
 			for (int j = 0; j < pictures_url.Length; j++)
 			{
@@ -69,23 +68,23 @@ public class UIGKView : MonoBehaviour
 				{
 					break;
 				}
-				UnityEngine.Object gameObject = UnityEngine.Object.Instantiate(this.prefab, Vector3.zero, Quaternion.identity);
-				(gameObject as GameObject).transform.parent = base.transform;
-				(gameObject as GameObject).transform.localScale = Vector3.one;
-				UITexture component = (gameObject as GameObject).GetComponent<UITexture>();
+				GameObject faceObject = UnityEngine.Object.Instantiate(this.prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				faceObject.transform.parent = base.transform;
+				faceObject.transform.localScale = Vector3.one;
+				UITexture face = faceObject.GetComponent<UITexture>();
 				// Faces are square at 45% of the row height, so a row 100 high gives 45 by 45
 				// faces.
-				component.height = Mathf.FloorToInt((float)this.thisSprite.height * 0.45f);
-				component.width = component.height;
-				this.tFriends[j] = component;
-				(gameObject as GameObject).transform.localPosition = new Vector3((float)num + (float)j * ((float)component.width + 5f), (float)num2, 0f);
+				face.height = Mathf.FloorToInt(this.thisSprite.height * 0.45f);
+				face.width = face.height;
+				this.tFriends[j] = face;
+				faceObject.transform.localPosition = new Vector3(firstFaceX + j * (face.width + 5f), faceY, 0f);
 				SocialUtil.GetInstance().FetchImageFromURLAsync(pictures_url[j], delegate(Texture2D theTexture, string data)
 				{
 					// Each downloaded texture lands on the face it was requested for, whatever order
 					// the downloads finish in; a face destroyed by a later call takes none.
-					if (component != null)
+					if (face != null)
 					{
-						component.mainTexture = theTexture;
+						face.mainTexture = theTexture;
 					}
 				}, j.ToString());
 			}
