@@ -75,8 +75,7 @@ public class UIGameController : UIPanelGeneric
     bool showDrinkWhenResum = false;
     void Start()
     {
-        UIPower[] array = tablepower.transform.GetComponentsInChildren<UIPower>();
-        powers = new List<UIPower>(array);
+        powers = new List<UIPower>(tablepower.transform.GetComponentsInChildren<UIPower>());
         tweenAlphaMult = labelMult.gameObject.GetComponent<TweenAlpha>();
         tweenScaleMult = labelMult.gameObject.GetComponent<TweenScale>();
         powersAvailability = new int[powers.Count];
