@@ -78,7 +78,7 @@ public class UISaveMe : UIPanelGeneric
         // A revive is free when score divided by xMult is 30 or less. For example, a score of 250
         // with xMult 10 gives 25, so it costs nothing. The xMult > 0.1 check keeps the division
         // away from zero.
-        if ((GlobalData.xMult > 0.1f) && ((((float)GlobalData.score) / ((float)GlobalData.xMult)) <= 30.0))
+        if ((GlobalData.xMult > 0.1f) && ((((float)GlobalData.score) / GlobalData.xMult) <= 30.0))
             costSave = 0;
         else
             costSave = GlobalData.GetCupsSaveMe();
