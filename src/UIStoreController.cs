@@ -316,7 +316,7 @@ public class UIStoreController : UIPanelGeneric
 			{
 				if(AdVideoManager.isAwardedVideoAvailable())
 				{
-					AdVideoManager.ShowAwardedVideo((AdVideoManager.OnVideoViewed)delegate(string name, int n) {
+					AdVideoManager.ShowAwardedVideo(delegate(string name, int n) {
 						Debug.Log("Award cup for viewing video");
 						mobileIntegration.trackEvent("Trofeos Recibidos", "Ver Video", "TrofeosRecibidos-Shop-Video", 1);
 						GlobalData.AwardCups(1);
@@ -495,8 +495,7 @@ public class UIStoreController : UIPanelGeneric
 		}
 		else if(item.Contains("item_skip"))
 		{
-			bool ret = false;
-			ret = GlobalData.Buy(ItemCosts.ITEM.SKIP_MISSION);
+			bool ret = GlobalData.Buy(ItemCosts.ITEM.SKIP_MISSION);
 			if(ret)
 			{
 				// The single digit right after "item_skip" is the 1-based mission slot, e.g.
