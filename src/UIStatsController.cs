@@ -471,7 +471,7 @@ public class UIStatsController : UIPanelGeneric {
 	
 	public void ButtonGooglePlusShowRank()
 	{
-		mobileIntegration.showLeaderboardsGames("LEADERBOARD_ID_PLACEHOLDER");
+		mobileIntegration.showLeaderboardsGames(GlobalData.GOOGLE_PLUS_LEADERBOARD_ID);
 	}
 	
 	
