@@ -185,14 +185,14 @@ public class UIFinalScore : MonoBehaviour {
 		System.TimeSpan diff = System.DateTime.Now - lastTimeShare;
 		// Seconds left until sharing is allowed again. Once it goes negative, the button
 		// re-enables and the timer stops.
-		int freshSeconds = GlobalData.iSecondsShareDelay - Mathf.FloorToInt((float)diff.TotalSeconds);
-		if(freshSeconds < 0) {
+		int secondsLeft = GlobalData.iSecondsShareDelay - Mathf.FloorToInt((float)diff.TotalSeconds);
+		if(secondsLeft < 0) {
 			SetShareButton(true);
 			return;
 		}
-		int hours = freshSeconds / 3600;
-		int minutes = (freshSeconds % 3600) / 60;
-		int seconds = (freshSeconds % 3600) % 60;
+		int hours = secondsLeft / 3600;
+		int minutes = (secondsLeft % 3600) / 60;
+		int seconds = (secondsLeft % 3600) % 60;
 		labelButton.text = hours.ToString("00") + ":" + minutes.ToString("00") + ":" + seconds.ToString("00");
 	}
 
