@@ -21,7 +21,7 @@ public class FacebookRunner : FacebookCore
 	/// Stores the recipients of a sent invite in "INVITATION_SENT" as comma-separated ids. A
 	/// cancelled or undecodable response leaves the stored list untouched.
 	/// </summary>
-	static FacebookCore.OnAppRequestSent cf = delegate(FBResult result) {
+	static FacebookCore.OnAppRequestSent onInviteSent = delegate(FBResult result) {
 		if (result == null)
 			return;
 
@@ -156,7 +156,7 @@ public class FacebookRunner : FacebookCore
 	public void Invite() 
 	{
 		FacebookCore.instance.AppRequestPopup("Soccer Runner", "invite_request", LocaleManager.getLiteral("check_this_game"), 100,
-		                                      null, cf
+		                                      null, onInviteSent
 		                                      );
 	}
 		
