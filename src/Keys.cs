@@ -92,8 +92,7 @@ public class Keys
     
     public static bool HasKey(string key)
     {
-        bool value = PlayerPrefs.HasKey(key);
-        return value;
+        return PlayerPrefs.HasKey(key);
     }
     
     public static void DeleteKey(string key)
@@ -179,26 +178,26 @@ public class Keys
         // The first access of any kind loads the stored key list before this key is merged in.
         if(!keys_loaded) { LoadKeys(); keys_loaded = true; }
         bool found = false;
-        Key key2 = new Key();
+        Key removed = new Key();
         foreach(string k in keys.Keys) {
-            Key key3 = keys[k];
-            if(key3.key == key) {
-                key3.value = value;
+            Key tracked = keys[k];
+            if(tracked.key == key) {
+                tracked.value = value;
                 found = true;
                 // Only deletes mark the match for removal; removal happens after the loop because
                 // the dictionary cannot change while being enumerated.
-                if(action == Action.Delete) key2 = key3;
+                if(action == Action.Delete) removed = tracked;
                 break;
             }
         }
-        if(key2.key != null) keys.Remove(key2.key);
+        if(removed.key != null) keys.Remove(removed.key);
         if(found == false && action != Action.Delete) {
-            Key key3 = new Key();
-            key3.key = key;
-            key3.type = type;
-            key3.value = value;
-            if (!keys.ContainsKey(key3.key)){
-                keys[key3.key] = key3;
+            Key added = new Key();
+            added.key = key;
+            added.type = type;
+            added.value = value;
+            if (!keys.ContainsKey(added.key)){
+                keys[added.key] = added;
             }
         }
         // Gets change tracked values but not the name list, so only Set and Delete rewrite it.
