@@ -296,8 +296,7 @@ public class FacebookCore : MonoBehaviour {
     private void Preload() {
 		if (me != null) 
 		{
-			string meData = string.Empty;			
-			meData = PlayerPrefs.GetString("Social_FacebookMeCache", string.Empty);
+			string meData = PlayerPrefs.GetString("Social_FacebookMeCache", string.Empty);
 			if (meData != string.Empty) 
 			{
 				FacebookParser.ParseMe(meData);
@@ -306,8 +305,7 @@ public class FacebookCore : MonoBehaviour {
 		
 		if (achievements == null || achievements.Count <= 0) 
 		{
-			string stringData = string.Empty;			
-			stringData = PlayerPrefs.GetString("loadAchievements", string.Empty);
+			string stringData = PlayerPrefs.GetString("loadAchievements", string.Empty);
 			if (stringData != string.Empty) {
 				FacebookParser.ParseFBAchievements(stringData);
 			}			

@@ -307,11 +307,9 @@ public class mobileIntegration : MonoBehaviour
 
     public static bool isLoggedGames()
     {
-        bool logged = false;
         // Unlike the ad methods, the Games calls do not check currentActivity for null and need
         // inicializar to have run first.
-        logged = currentActivity.Call<bool>("isSignedIn");
-        return logged;
+        return currentActivity.Call<bool>("isSignedIn");
     }
 
     public static void signInGames()
@@ -361,23 +359,17 @@ public class mobileIntegration : MonoBehaviour
 
     public static string getShowNameGame()
     {
-        string name = string.Empty;
-        name = currentActivity.Call<string>("getShowNameGame");
-        return name;
+        return currentActivity.Call<string>("getShowNameGame");
     }
 
     public static string getPlayerId()
     {
-        string name = string.Empty;
-        name = currentActivity.Call<string>("getPlayerId");
-        return name;
+        return currentActivity.Call<string>("getPlayerId");
     }
 
     public static string getAvatarUrlGame(bool highres)
     {
-        string url = string.Empty;
-        url = currentActivity.Call<string>("getAvatarUrlGame", highres);
-        return url;
+        return currentActivity.Call<string>("getAvatarUrlGame", highres);
     }
 
     public static void requestPlayerAvatarUrlGame(bool highres, string id)
@@ -440,9 +432,7 @@ public class mobileIntegration : MonoBehaviour
 
     public static bool isLoadedImageGame(string location)
     {
-        bool loaded = false;
-        loaded = currentActivity.Call<bool>("isLoadedImageGame", location);
-        return loaded;
+        return currentActivity.Call<bool>("isLoadedImageGame", location);
     }
 
     public static Texture2D getLoadedImageGame(string location)
@@ -468,9 +458,7 @@ public class mobileIntegration : MonoBehaviour
 
     public static int getDefaultKeyGames()
     {
-        int key = 0;
-        key = currentActivity.Call<int>("getDefaultKeyGames");
-        return key;
+        return currentActivity.Call<int>("getDefaultKeyGames");
     }
 
     public static void setDefaultKeyGames(int key)
