@@ -219,7 +219,7 @@ public class CloudScore : MonoBehaviour {
 	public void SendScore(int score, int index = 0, OnScoreSent callback = null)
 	{
 		score = Mathf.Clamp(score, 0, int.MaxValue);
-        Keys.SetString("Social_Cloud_Score_to_send_" + RenmetraGameID[index], EncDec.Encrypt((int)score + "","YOUR_ENCRYPTION_KEY"));
+        Keys.SetString("Social_Cloud_Score_to_send_" + RenmetraGameID[index], EncDec.Encrypt(score + "","YOUR_ENCRYPTION_KEY"));
         if (FacebookCore.GetInstance() == null || !FacebookCore.GetInstance().isLoggedIn() || FacebookCore.GetInstance().me == null)
         {
             if (callback != null)

@@ -172,10 +172,10 @@ public class FacebookParser {
 
                 if (theLogro != null)
                 {
-                    string s1 = theLogro["id"].ToString();
-                    if (FacebookCore.GetInstance().achievements.ContainsKey(s1))
+                    string achievementId = theLogro["id"].ToString();
+                    if (FacebookCore.GetInstance().achievements.ContainsKey(achievementId))
                     {
-                        FacebookCore.GetInstance().achievements[s1].achieve(logro["id"].ToString(), likes["count"].ToString(), comments["count"].ToString());
+                        FacebookCore.GetInstance().achievements[achievementId].achieve(logro["id"].ToString(), likes["count"].ToString(), comments["count"].ToString());
                     }
                 }
             }

@@ -33,9 +33,9 @@ public class HTTPRequest {
 				wresp = (HttpWebResponse)wreq.GetResponse();
 				if(wresp.StatusCode == HttpStatusCode.OK){
 					Stream mystream = wresp.GetResponseStream ();
-					byte[] editorsText = ReadFully(mystream);
+					byte[] content = ReadFully(mystream);
 					wresp.Close();
-					return editorsText;
+					return content;
 				}
 				wresp.Close();
 				
