@@ -32,12 +32,12 @@ public class InAppsRunner : InAppCore {
 	{
 		List<InAppBase.InAppProduct> prods = new List<InAppBase.InAppProduct>();
 			
-		prods.Add(new InAppBase.InAppProduct( 0, "com.melrotia.strikersoccerbrasil.10_cups_","...", false, 1, 0.89f));
-		prods.Add(new InAppBase.InAppProduct( 1, "com.melrotia.strikersoccerbrasil.25_cups_", "...", false, 1, 1.79f));
-		prods.Add(new InAppBase.InAppProduct( 2, "com.melrotia.strikersoccerbrasil.60_cups", "...", false, 1, 3.59f));
-		prods.Add(new InAppBase.InAppProduct( 3, "com.melrotia.strikersoccerbrasil.175_cups", "...", false, 1, 8.99f));
-		prods.Add(new InAppBase.InAppProduct( 4, "com.melrotia.strikersoccerbrasil.400_cups", "...", false, 1, 17.99f));
-		prods.Add(new InAppBase.InAppProduct( 5, "com.melrotia.strikersoccerbrasil.1000_cups", "...", false, 1, 41.99f));
+		prods.Add(new InAppBase.InAppProduct( cups_10, "com.melrotia.strikersoccerbrasil.10_cups_","...", false, 1, 0.89f));
+		prods.Add(new InAppBase.InAppProduct( cups_25, "com.melrotia.strikersoccerbrasil.25_cups_", "...", false, 1, 1.79f));
+		prods.Add(new InAppBase.InAppProduct( cups_60, "com.melrotia.strikersoccerbrasil.60_cups", "...", false, 1, 3.59f));
+		prods.Add(new InAppBase.InAppProduct( cups_175, "com.melrotia.strikersoccerbrasil.175_cups", "...", false, 1, 8.99f));
+		prods.Add(new InAppBase.InAppProduct( cups_400, "com.melrotia.strikersoccerbrasil.400_cups", "...", false, 1, 17.99f));
+		prods.Add(new InAppBase.InAppProduct( cups_1000, "com.melrotia.strikersoccerbrasil.1000_cups", "...", false, 1, 41.99f));
 
 		if(prods.Count > 0){
 			Init(prods);
