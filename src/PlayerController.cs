@@ -232,24 +232,24 @@ public class PlayerController : MonoBehaviour
 		// penaltyNum is 1-based; a number without keeper data falls back to the first keeper. The
 		// file name is two digits, e.g. penaltyNum 7 loads "07" from the folder for that keeper's
 		// model.
-		int num = GlobalData.penaltyNum - 1;
-		if (num < 0 || num >= this.gkc.keeperData.Length)
+		int keeperid = GlobalData.penaltyNum - 1;
+		if (keeperid < 0 || keeperid >= this.gkc.keeperData.Length)
 		{
-			num = 0;
+			keeperid = 0;
 		}
 		string url;
-		string str = (num + 1).ToString("00");
-		if (this.gkc.keeperData[num].model == GKController.KeeperData.MODEL.GORRA)
+		string fileName = (keeperid + 1).ToString("00");
+		if (this.gkc.keeperData[keeperid].model == GKController.KeeperData.MODEL.GORRA)
 		{
-			url = "textures/gorra/" + str;
+			url = "textures/gorra/" + fileName;
 		}
-		else if (this.gkc.keeperData[num].model == GKController.KeeperData.MODEL.NO_GORRA)
+		else if (this.gkc.keeperData[keeperid].model == GKController.KeeperData.MODEL.NO_GORRA)
 		{
-			url = "textures/nogorra/" + str;
+			url = "textures/nogorra/" + fileName;
 		}
 		else
 		{
-			url = "textures/calb/" + str;
+			url = "textures/calb/" + fileName;
 		}
 		this.LoadCacheTexture(url);
 	}
