@@ -186,12 +186,12 @@ public class Randomizer : MonoBehaviour
 
 	public void randomize(Randomizer previousRandomizer)
 	{
-		bool status=previousRandomizer==null?false:true;
+		bool hasPrevious=previousRandomizer==null?false:true;
 		
 		//Power poles (only a piece that has the power pole set has them)
 		if (powerPole==true && powerPoleFolder!=null)
 		{
-			if(!status)
+			if(!hasPrevious)
 				randomizePowerPole(SET.NONE);
 			else
 				randomizePowerPole(previousRandomizer.getSet());
@@ -661,30 +661,18 @@ public class Randomizer : MonoBehaviour
 	
 	public BUILDING_TYPE getActiveBuildingTypeLeft()
 	{
-		BUILDING_TYPE result;
-		
-		result=activeBuildingTypeLeft;
-		
-		return result;
+		return activeBuildingTypeLeft;
 	}
 
 	public BUILDING_TYPE getActiveBuildingTypeRight()
 	{
-		BUILDING_TYPE result;
-		
-		result=activeBuildingTypeRight;
-		
-		return result;
+		return activeBuildingTypeRight;
 	}
 
 	
 	public SET getSet()
 	{
-		SET result;
-		
-		result=set;
-		
-		return result;
+		return set;
 	}
 	
 	
