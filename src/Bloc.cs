@@ -364,7 +364,7 @@ public class Bloc : MonoBehaviour
         // The perfect-end flag is set before randomize, and the previous bloc's randomizer is
         // passed so the two can join. A null previous bloc means this is the first one.
         currentRandomizer.MakePerfectEnd(makePerfectEnding);
-        currentRandomizer.randomize(previousBloc == null ? (Randomizer)null : previousBloc.getActiveSubBlocRandomizer());
+        currentRandomizer.randomize(previousBloc == null ? null : previousBloc.getActiveSubBlocRandomizer());
     }
 
     public void MakeHalfCourt()

@@ -60,18 +60,17 @@ public class CharacterCustomizer : MonoBehaviour {
 		targetSkMeshRend.transform.parent.gameObject.SetActive (true);
 		// style must be a valid index into this preset's styles or this throws.
 		CharactersData.Character.STYLE style = data.characters[index].styles[this.style];
-		Texture2D text = null;
-			text = Resources.Load ("textures/players/" + style.texture, typeof(Texture2D)) as Texture2D;
+		Texture2D texture = Resources.Load ("textures/players/" + style.texture, typeof(Texture2D)) as Texture2D;
 		targetSkMeshRend.enabled = true;
 		// Cleared before being set so the old texture loses its last reference before the unload
 		// below.
 		targetSkMeshRend.material.mainTexture = null;
-		targetSkMeshRend.material.mainTexture = text;
+		targetSkMeshRend.material.mainTexture = texture;
 
 		// Only the MARK model shows the hair mesh, which shares the body texture.
 		if (data.characters[index].model == CharactersData.Character.MODEL.MARK) {
 			hairRenderer.enabled = true;
-			hairRenderer.material.mainTexture = text;
+			hairRenderer.material.mainTexture = texture;
 		} else {
 			hairRenderer.enabled = false;
 			hairRenderer.material.mainTexture = null;

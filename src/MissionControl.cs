@@ -110,8 +110,7 @@ public class MissionControl : MonoBehaviour {
         /// </summary>
         public string GetSerialized() {
             sb.Length = 0;
-            string result = sb.Append(((int)type).ToString()).Append("-").Append(number.ToString()).Append("-").Append(current.ToString()).Append("-").Append(aux).Append("-").Append(oneRun ? "1" : "0").Append("-").Append(completed ? "1" : "0").ToString();
-            return result;
+            return sb.Append(((int)type).ToString()).Append("-").Append(number.ToString()).Append("-").Append(current.ToString()).Append("-").Append(aux).Append("-").Append(oneRun ? "1" : "0").Append("-").Append(completed ? "1" : "0").ToString();
         }
     }
 

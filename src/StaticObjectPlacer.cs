@@ -42,8 +42,7 @@ public class StaticObjectPlacer : MonoBehaviour {
 	/// </summary>
 	private Bloc SearchBlocAtParentFromChild(Transform child){
 		if(child.parent != null){
-			Bloc tempB = null;
-			tempB = child.parent.gameObject.GetComponent<Bloc>();
+			Bloc tempB = child.parent.gameObject.GetComponent<Bloc>();
 			if(tempB != null){
 				return tempB;
 			}
