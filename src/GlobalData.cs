@@ -1807,8 +1807,6 @@ public class GlobalData : MonoBehaviour {
 
     ///mission global methods
     public static int GetSkipCost(int mission) {
-        int retu = 0;
-
         //count how many missions are completed
         int numCompletedMissions = 0;
         for(int i = 0; i < MissionControl.activeMissions.Length; i++) {
@@ -1864,7 +1862,7 @@ public class GlobalData : MonoBehaviour {
             else return 35000;
         }
 
-        return retu;
+        return 0;
     }
 
     public static int GetCupsSaveMe() {
