@@ -15,7 +15,6 @@ public class StoreTests {
 
 	const string Cups25 = "com.melrotia.strikersoccerbrasil.25_cups_";
 
-	// J22
 	[Fact]
 	public void CoinsBuyAnUpgradeItemsAMissionSkipAndAGoldenBall() {
 		string prefs = Isolated.NewPrefs();
@@ -67,7 +66,6 @@ public class StoreTests {
 		System.IO.File.Delete(prefs);
 	}
 
-	// J23
 	[Fact]
 	public void CupsBuyCoinsAndADoubleCoinsBonusThatRunsOut() {
 		Isolated.Run(this, () => {
@@ -109,7 +107,6 @@ public class StoreTests {
 		});
 	}
 
-	// J24
 	[Fact]
 	public void CupsForMoneyStayUnpaidUntilTheStoreCompletesThem() {
 		Isolated.Run(this, () => {
@@ -144,7 +141,6 @@ public class StoreTests {
 		});
 	}
 
-	// J25
 	[Fact]
 	public void AStyleIsBoughtChosenSavedAndWornInTheNextRun() {
 		string prefs = Isolated.NewPrefs();
@@ -195,7 +191,6 @@ public class StoreTests {
 		System.IO.File.Delete(prefs);
 	}
 
-	// J26
 	[Fact]
 	public void TheFirstJumpUpgradeAfterTheGoHomeTutorialIsFree() {
 		string prefs = Isolated.NewPrefs();
@@ -233,7 +228,7 @@ public class StoreTests {
 		System.IO.File.Delete(prefs);
 	}
 
-	// J22, J23, J25 mistakes: a refused purchase spends, awards and reports nothing.
+	// A refused purchase spends, awards and reports nothing.
 	[Fact]
 	public void TooFewCoinsOrCupsBuyNothing() {
 		Isolated.Run(this, () => {
